@@ -1,0 +1,7 @@
+namespace ZaldaTix.Local.API
+{
+    public class CloudApiSetting
+    {
+        public string URL { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZaldaTix.Local.API
+{
+    public class DataStreamSetting
+    {
+        public string Url { get; set; }
+    }
+}
