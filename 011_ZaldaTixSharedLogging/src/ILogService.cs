@@ -10,7 +10,10 @@ namespace ZaldaTix.Shared.Logging
     {
         Information = 0,
         Warning = 1,
-        Error = 2
+        Error = 2,
+        Critical = 3,
+        Debug = 4,
+        SystemInformation = 5
     }
 
     public interface ILogService
