@@ -1,6 +1,5 @@
 using Microsoft.EntityFrameworkCore;
 using ZaldaTix.Shared.Data.DataContexts;
-using ZaldaTix.Shared.Data.Entities;
 
 namespace ZaldaTix.Shared.ImportExport
 {

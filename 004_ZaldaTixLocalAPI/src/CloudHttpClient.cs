@@ -6,12 +6,6 @@ using System.Threading.Tasks;
 
 namespace ZaldaTix.Local.API
 {
-    public interface ICloudHttpClient
-    {
-        Task<T> GetAsync<T>(string requestURL);
-        Task<TOutput> PostAsync<T, TOutput>(string requestURL, T param);
-    }
-
     public class CloudHttpClient : ICloudHttpClient
     {
         private readonly string _cloudAPIURL;

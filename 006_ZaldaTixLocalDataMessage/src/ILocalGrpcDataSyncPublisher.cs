@@ -8,7 +8,7 @@ namespace ZaldaTix.Local.DataMessage
     /// <summary>
     /// The same instance is also registered as IDataSyncPublisher.
     /// </summary>
-    public interface ILocalGrpcDataSyncPublisher
+    public interface ILocalGrpcDataSyncPublisher : IDataSyncPublisher
     {
         Task PublishDataChanges(DataChanges dataChanges);
         Task PublishDataFromDataChangeCache(CancellationToken cancellationToken);

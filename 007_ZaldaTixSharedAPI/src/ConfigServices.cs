@@ -154,6 +154,12 @@ namespace ZaldaTix.Shared.API
         /// Bound from the "environment" configuration section.
         /// </summary>
         public EnvironmentTarget Target { get; set; }
+
+        public enum EnvironmentTarget
+        {
+            LOCAL,
+            CLOUD
+        }
     }
     
     public class JwtOptions

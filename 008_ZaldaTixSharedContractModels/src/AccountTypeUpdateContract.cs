@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using AutoMapper;
 using Newtonsoft.Json;
-using ZaldaTix.Shared.Data.DBContext;
 using ZaldaTix.Shared.Data.Models;
 using ZaldaTix.Shared.Data.Models.Enums;
 using AutoMapper.QueryableExtensions;

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using ZaldaTix.Shared.Data.DBContext;
 using ZaldaTix.Shared.Data.Extensions;
 using ZaldaTix.Shared.Data.Models;
 

@@ -1,4 +1,3 @@
-using ZaldaTix.Shared.Contract.Models.ValueObject;
 using System;
 
 namespace ZaldaTix.Shared.Contract.Models

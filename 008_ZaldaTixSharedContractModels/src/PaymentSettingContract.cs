@@ -1,4 +1,3 @@
-using ZaldaTix.Shared.Data.DBContext;
 using ZaldaTix.Shared.Data.Models;
 
 namespace ZaldaTix.Shared.Contract.Models

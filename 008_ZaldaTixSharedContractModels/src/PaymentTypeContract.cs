@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
-using ZaldaTix.Shared.Data.DBContext;
 using ZaldaTix.Shared.Data.Models;
 
 namespace ZaldaTix.Shared.Contract.Models

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using AutoMapper;
-using ZaldaTix.Shared.Data.DBContext;
 using ZaldaTix.Shared.Data.Models;
 using ZaldaTix.Shared.Data.Models.Enums;
 

@@ -1,4 +1,3 @@
-using ZaldaTix.Shared.Contract.Models.Enums;
 using System;
 
 namespace ZaldaTix.Shared.Contract.Models

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ZaldaTix.Shared.Data.DBContext;
 using ZaldaTix.Shared.Data.Models;
 using ZaldaTix.Shared.Data.Models.Enums;
 

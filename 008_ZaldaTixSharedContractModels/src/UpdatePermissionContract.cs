@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using ZaldaTix.Shared.Data.Interfaces.Repositories;
 using ZaldaTix.Shared.Data.Models.Enums;
 
 namespace ZaldaTix.Shared.Contract.Models

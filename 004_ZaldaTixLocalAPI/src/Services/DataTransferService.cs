@@ -149,7 +149,7 @@ namespace ZaldaTix.Local.API.Services
                         // The extracted export is removed only after all three saves succeed.
                         _databaseResolver.DeleteDatabase();
 
-                        AppSettingUpdater.UpdateDataStatus(new Shared.Contract.DataImportStatus { Status = DataImportStatus.UpToDate });
+                        AppSettingUpdater.UpdateDataStatus(new DataImportStatus { Status = DataImportStatus.UpToDate });
                         AppSettingUpdater.SetDataSyncEnable(true);
 
                         isSeeding = false;

@@ -8,12 +8,9 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Logging;
-using ZaldaTix.Shared.API.Common;
-using ZaldaTix.Shared.API.Common.Interfaces;
 using ZaldaTix.Shared.API.Services;
 using ZaldaTix.Shared.API.Validation;
 using ZaldaTix.Shared.Contract.Models;
-using ZaldaTix.Shared.Contract.Utils;
 using ZaldaTix.Shared.Data.DataContexts;
 using ZaldaTix.Shared.Data.Models;
 

@@ -1,4 +1,3 @@
-using ZaldaTix.Shared.API.Providers.PrintingExceptions;
 using ZaldaTix.Shared.Data.Models;
 
 namespace ZaldaTix.Shared.API.Providers

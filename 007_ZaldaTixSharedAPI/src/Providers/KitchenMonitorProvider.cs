@@ -6,10 +6,10 @@ using Microsoft.AspNetCore.SignalR;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using ZaldaTix.Shared.API.SignalR;
-using ZaldaTix.Shared.Contract.Controllers;
 using ZaldaTix.Shared.Contract.Models;
 using ZaldaTix.Shared.Data.DataContexts;
 using ZaldaTix.Shared.Data.Models;
+using ZaldaTix.Shared.Data.Models.Enums;
 
 namespace ZaldaTix.Shared.API.Providers
 {

@@ -1,4 +1,5 @@
 using System;
+using ZaldaTix.Shared.API.Providers.Printing;
 namespace ZaldaTix.Shared.API.Providers
 {
     public class PrinterFactory : IPrinterFactory

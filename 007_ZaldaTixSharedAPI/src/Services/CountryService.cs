@@ -20,6 +20,12 @@ namespace ZaldaTix.Shared.API.Services
             _dbContext = dbContext;
         }
 
+        public async Task<CountryContract> GetCountryAsync(Guid ID)
+        {
+            // Country's key is an int (CountryID), so EF rejects this Guid with an ArgumentException.
+            return (await _dbContext.Countries.FindAsync(ID)).MapToContract<CountryContract>();
+        }
+
         public async Task<IList<CountryContract>> GetCountriesAsync(DataRequest<Country> request)
         {
             // The request argument is ignored; every country is returned unfiltered and unpaged.

@@ -5,7 +5,6 @@ using ZaldaTix.Shared.Data;
 using ZaldaTix.Shared.Data.DataContexts;
 using ZaldaTix.Shared.Data.Models;
 using ZaldaTix.Shared.Data.Models.Enums;
-using ZaldaTix.Shared.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;

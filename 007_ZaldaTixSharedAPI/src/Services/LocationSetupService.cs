@@ -9,7 +9,6 @@ using System.Security.Cryptography;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
-using ZaldaTix.Shared.Logging.Extensions;
 
 namespace ZaldaTix.Shared.API.Services
 {

@@ -1,15 +1,12 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using ZaldaTix.Shared.API.Data.Common;
 using Microsoft.Extensions.Configuration;
-using ZaldaTix.Shared.API.Constants;
 using ZaldaTix.Shared.Contract;
 using ZaldaTix.Shared.Data.DataContexts;
 using ZaldaTix.Shared.Data.Models;
 using ZaldaTix.Shared.Logging;
 using ZaldaTix.Shared.Data.Models.Enums;
-using ZaldaTix.Shared.Data.Security;
 using ZaldaTix.Shared.Data.Common;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.AspNetCore.Identity;

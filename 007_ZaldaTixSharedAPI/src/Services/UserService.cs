@@ -9,7 +9,6 @@ using Microsoft.AspNetCore.Identity;
 using Microsoft.AspNetCore.Http;
 using System.Security.Claims;
 using Microsoft.EntityFrameworkCore;
-using ZaldaTix.Shared.Data.Extension;
 using ZaldaTix.Shared.Contract.Models;
 using ZaldaTix.Shared.Contract;
 

@@ -31,7 +31,7 @@ namespace ZaldaTix.Shared.API.Services
             var model = _dbContext.VoidReasons.Where(v => v.VoidCompReasonID == contract.VoidCompReasonID).FirstOrDefault();
             if (model != null)
             {
-                throw new HttpResponseException(Interfaces.ErrorType.Validation, "Void/Comp reason already created.", null, 400);
+                throw new HttpResponseException(ErrorType.Validation, "Void/Comp reason already created.", null, 400);
             } 
             var model1 = contract.MapToModel<VoidCompReason>();
             _dbContext.VoidReasons.Add(model1);

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.EntityFrameworkCore;
 using ZaldaTix.Shared.API.Providers;
-using ZaldaTix.Shared.Contract.Controllers;
 using ZaldaTix.Shared.Contract.Models;
 using ZaldaTix.Shared.Data.DataContexts;
 using ZaldaTix.Shared.Data.Models;

@@ -7,7 +7,6 @@ using Microsoft.Extensions.Options;
 using Microsoft.Extensions.Logging.Abstractions;
 using ZaldaTix.Shared.Data.Models;
 using ZaldaTix.Shared.Data.Models.Enums;
-using ZaldaTix.Shared.Logging.Extensions;
 
 using Newtonsoft.Json;
 
@@ -17,7 +16,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.IO;
 using NpgsqlTypes;
-using ZaldaTix.Shared.Data.Models.Interfaces;
 using System.Security.Claims;
 
 using System.Security.Cryptography;
@@ -71,7 +69,7 @@ namespace ZaldaTix.Shared.Data.DataContexts
             await _context.SaveChangesAsync();
         }
 
-        private async Task SeedRolePermissionTesting(string name, string pin, int[] moduleActionId)
+        private async Task SeedRolePermissionTesting(string name, string pin, params int[] moduleActionId)
         {
             var role = new ApplicationRole()
             {

@@ -2,7 +2,6 @@ using Microsoft.EntityFrameworkCore;
 using Npgsql;
 using ZaldaTix.Shared.Data.Models;
 using ZaldaTix.Shared.Data.Models.Enums;
-using ZaldaTix.Shared.Logging.Loggers;
 using System;
 using System.Collections.Generic;
 using System.IO;

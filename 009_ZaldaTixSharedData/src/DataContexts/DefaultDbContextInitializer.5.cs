@@ -213,132 +213,6 @@ namespace ZaldaTix.Shared.Data.DataContexts
             return variantGroupCSV;
         }
 
-        private async Task SeedProducts()
-        {
-            try
-            {
-                // Load CSV
-                List<ItemCSV> productsCSV = ParseProductsCSV(GetAbsoluteFilePath("./Seed_Data/Imports/IMPORT_PRODUCTS.csv"));
-
-                // Prepare objects
-                List<Item> products = new();
-                List<InventoryAdjustment> inventoryAdjustments = new();
-                // Groups are loaded once, before the loop, so only groups saved earlier are seen.
-                // Their VariantOptions must be loaded or set up for the match at line 282 to work.
-                List<VariantGroup> allVariantGroups = _context.VariantGroups.ToList();
-
-                // Save data
-                foreach (var itemCSV in productsCSV)
-                {
-                    Item product = new()
-                    {
-                        Name = itemCSV.Name,
-                        DisplayName = itemCSV.DisplayName,
-                        Category = !string.IsNullOrEmpty(itemCSV.CategoryName) ? _context.ItemCategories.SingleOrDefault(m => m.Name == itemCSV.CategoryName) : null,
-                        Description = !string.IsNullOrEmpty(itemCSV.Description) ? itemCSV.Description : null,
-                        UOM = _context.UOM.Single(m => m.Symbol == itemCSV.UOMSymbol),
-                        SKU = !string.IsNullOrEmpty(itemCSV.SKU) ? itemCSV.SKU : null,
-                        IsItemVariant = itemCSV.IsItemVariant == "YES",
-                        CombinationIndices = !string.IsNullOrEmpty(itemCSV.CombinationDisplay) ? itemCSV.CombinationDisplay : null,
-                        BaseItem = !string.IsNullOrEmpty(itemCSV.BaseItemName) ? _context.Items.Single(m => m.Name == itemCSV.BaseItemName) : null,
-                        ItemVariantProperties = string.IsNullOrEmpty(itemCSV.BaseItemName) &&
-                                                (
-                                                    !string.IsNullOrEmpty(itemCSV.VariantGroupName1) ||
-                                                    !string.IsNullOrEmpty(itemCSV.VariantGroupName2) ||
-                                                    !string.IsNullOrEmpty(itemCSV.VariantGroupName3)
-                                                ) ? new List<ItemVariantProperties> {
-                            new() {
-                                // Options are matched by both option name and group name, because
-                                // the same option name can occur in more than one group.
-                                VariantOption = !string.IsNullOrEmpty(itemCSV.VariantOptionName1) ? _context.VariantOptions.Single(m => m.Name == itemCSV.VariantOptionName1 && m.VariantGroup.Name == itemCSV.VariantGroupName1) : null
-                            },
-                            new() {
-                                VariantOption = !string.IsNullOrEmpty(itemCSV.VariantOptionName2) ? _context.VariantOptions.Single(m => m.Name == itemCSV.VariantOptionName2 && m.VariantGroup.Name == itemCSV.VariantGroupName2) : null
-                            },
-                            new() {
-                                VariantOption = !string.IsNullOrEmpty(itemCSV.VariantOptionName3) ? _context.VariantOptions.Single(m => m.Name == itemCSV.VariantOptionName3 && m.VariantGroup.Name == itemCSV.VariantGroupName3) : null
-                            }
-                        } : null,
-                        CompositeItemType = CompositeItemType.NonComposite,
-                        IsSellable = true,
-                        IsTrackedInventoryItem = (string.IsNullOrEmpty(itemCSV.BaseItemName) && itemCSV.IsItemVariant == "NO") || itemCSV.IsTrackedInventoryItem == "YES",
-                        IsPerishable = itemCSV.IsPerishable == "YES",
-                        RevenueAccount = !string.IsNullOrEmpty(itemCSV.RevenueAccountCode) ? _context.Accounts.SingleOrDefault(a => a.Code == itemCSV.RevenueAccountCode) : null,
-                        COGSAccount = !string.IsNullOrEmpty(itemCSV.COGSAccountCode) ? _context.Accounts.SingleOrDefault(a => a.Code == itemCSV.COGSAccountCode) : null,
-                        InventoryAccount = !string.IsNullOrEmpty(itemCSV.InventoryAccountCode) ? _context.Accounts.SingleOrDefault(a => a.Code == itemCSV.InventoryAccountCode) : null,
-                        ImageUrl = !string.IsNullOrEmpty(itemCSV.Image) ? GetAbsoluteFilePath("./Seed_Data/Images/" + itemCSV.Image) : null,
-                        IsActive = itemCSV.IsActive == "YES",
-                        IsUseAsIngredient = itemCSV.IsItemVariant == "YES",
-                        IsUseAsModifier = false,
-                        LocationItems = new List<LocationItem>
-                        {
-                            new() {
-                                Cost = decimal.TryParse(itemCSV.Cost, out decimal cost) ? cost : 0,
-                                Price = decimal.TryParse(itemCSV.Price, out decimal price) ? price : 0,
-                                Tax = !string.IsNullOrEmpty(itemCSV.SalesTaxName) ? _context.SalesTaxes.Single(t => t.Name == itemCSV.SalesTaxName) : null,
-                                IsTaxInclusive = itemCSV.IsTaxInclusive == "YES",
-                                PreferedVendor = !string.IsNullOrEmpty(itemCSV.PreferredVendor) ? _context.Vendors.Single(v => v.Name == itemCSV.PreferredVendor) : null,
-                                StockUnits = float.TryParse(itemCSV.StockUnits, out float stockUnit) ? stockUnit : 0,
-                                SafetyStockLevel = float.TryParse(itemCSV.SafetyStockLevel, out float safetyStockLevel) ? safetyStockLevel : 0,
-                                ShelfLifeAlertDays = int.TryParse(itemCSV.ShelfLifeAlertDays, out int shelfLifeAlertDays) ? shelfLifeAlertDays : 0,
-                                IsAvailableForSelection = itemCSV.IsAvailableInPOS == "YES" && itemCSV.IsActive == "YES",
-                                IsAvailableInOnlineMenu = itemCSV.IsAvailableInMenuLive == "YES" && itemCSV.IsActive == "YES",
-                            }
-                        }
-                    };
-
-                    // Variant groups are built only for a base product, meaning a row marked as a
-                    // variant with no base item and with at least one group column filled. Child
-                    // variants get their options through ItemVariantProperties alone.
-                    if (product.IsItemVariant && (product.BaseItem == null) && product.ItemVariantProperties != null)
-                    {
-                        List<MenuProductVariantGroup> menuProductVariantGroups = new();
-                        foreach (ItemVariantProperties itemVariantProperties in product.ItemVariantProperties.ToList())
-                        {
-                            if (itemVariantProperties.VariantOption != null)
-                            {
-                                // The group is found by option name alone, across all groups. If
-                                // two groups share an option name, Single throws and the whole
-                                // seeding run fails.
-                                VariantGroup variantGroup = allVariantGroups.Single(v => v.VariantOptions.Any(o => o.Name == itemVariantProperties.VariantOption.Name));
-                                // Options from the same group are collected under one
-                                // MenuProductVariantGroup, so a group appears once per product
-                                // however many of its options the product uses.
-                                MenuProductVariantGroup alreadyExists = menuProductVariantGroups.SingleOrDefault(m => m.VariantGroup == variantGroup);
-                                if (alreadyExists == null)
-                                {
-                                    menuProductVariantGroups.Add(new MenuProductVariantGroup
-                                    {
-                                        VariantGroup = variantGroup,
-                                        VariantOptions = new List<VariantOption> { itemVariantProperties.VariantOption }
-                                    });
-                                }
-                                else
-                                {
-                                    alreadyExists.VariantOptions.Add(itemVariantProperties.VariantOption);
-                                }
-                            }
-                        }
-                        product.MenuProductVariantGroups = menuProductVariantGroups;
-                    }
-                
-                    products.Add(product);
-                }
-
-                _context.Items.AddRange(products);
-                _context.InventoryAdjustments.AddRange(inventoryAdjustments);
-
-                await _context.SaveChangesAsync();
-            }
-            catch (System.Exception e)
-            {
-                System.Console.WriteLine(e);
-                throw;
-            }
-
-            System.Console.WriteLine("Seed Products Complete");
-        }
-
         private static List<ItemCSV> ParseProductsCSV(string path)
         {
             List<ItemCSV> productsCSV = new();
@@ -422,7 +296,7 @@ namespace ZaldaTix.Shared.Data.DataContexts
                         updateIsUseAsIngredientList.Add(elementItem);
                         // Variants of a sellable element are flagged as well. This relies on
                         // BaseItemID, so the products must already have been saved, which means
-                        // SeedProducts has to run first.
+                        // SeedProductsAsync has to run first.
                         List<Item> childItems = _context.Items.Where(e => e.BaseItemID == elementItem.ItemID).ToList();
                         if (childItems.Count > 0)
                         {
@@ -490,74 +364,6 @@ namespace ZaldaTix.Shared.Data.DataContexts
             }
 
             return itemUnitsCSV;
-        }
-
-        private async Task SeedCombos()
-        {
-            try
-            {
-                // Load CSV
-                List<ItemCSV> combosCSV = ParseCombosCSV(GetAbsoluteFilePath("./Seed_Data/Imports/IMPORT_COMBOS.csv"));
-
-                // Prepare objects
-                List<Item> combos = new();
-                List<InventoryAdjustment> inventoryAdjustments = new();
-                foreach (var itemCSV in combosCSV)
-                {
-                    Item combo = new()
-                    {
-                        Name = itemCSV.Name,
-                        DisplayName = null,
-                        Category = !string.IsNullOrEmpty(itemCSV.CategoryName) ? _context.ItemCategories.SingleOrDefault(m => m.Name == itemCSV.CategoryName) : null,
-                        Description = !string.IsNullOrEmpty(itemCSV.Description) ? itemCSV.Description : null,
-                        UOM = _context.UOM.Single(m => m.Symbol == itemCSV.UOMSymbol),
-                        SKU = !string.IsNullOrEmpty(itemCSV.SKU) ? itemCSV.SKU : null,
-                        IsItemVariant = false,
-                        CombinationIndices = null,
-                        BaseItem = null,
-                        CompositeItemType = CompositeItemType.Combo,
-                        IsSellable = true,
-                        IsTrackedInventoryItem = false,
-                        IsPerishable = false,
-                        RevenueAccount = !string.IsNullOrEmpty(itemCSV.RevenueAccountCode) ? _context.Accounts.SingleOrDefault(a => a.Code == itemCSV.RevenueAccountCode) : null,
-                        COGSAccount = !string.IsNullOrEmpty(itemCSV.COGSAccountCode) ? _context.Accounts.SingleOrDefault(a => a.Code == itemCSV.COGSAccountCode) : null,
-                        InventoryAccount = null,
-                        ImageUrl = null,
-                        IsActive = itemCSV.IsActive == "YES" || string.IsNullOrEmpty(itemCSV.IsActive),
-                        IsUseAsIngredient = false,
-                        IsUseAsModifier = false,
-                        LocationItems = new List<LocationItem>
-                        {
-                            new() {
-                                // Combos carry no cost or stock of their own.
-                                Cost = decimal.Zero,
-                                Price = decimal.TryParse(itemCSV.Price, out decimal price) ? price : 0,
-                                Tax = !string.IsNullOrEmpty(itemCSV.SalesTaxName) ? _context.SalesTaxes.Single(t => t.Name == itemCSV.SalesTaxName) : null,
-                                IsTaxInclusive = itemCSV.IsTaxInclusive == "YES",
-                                PreferedVendor = null,
-                                StockUnits = 0,
-                                SafetyStockLevel = 0,
-                                ShelfLifeAlertDays = 0,
-                                IsAvailableForSelection = itemCSV.IsAvailableInPOS == "YES" && (itemCSV.IsActive == "YES" || string.IsNullOrEmpty(itemCSV.IsActive)),
-                                IsAvailableInOnlineMenu = itemCSV.IsAvailableInMenuLive == "YES" && (itemCSV.IsActive == "YES" || string.IsNullOrEmpty(itemCSV.IsActive)),
-                            }
-                        }
-                    };
-
-                    combos.Add(combo);
-                }
-
-                _context.Items.AddRange(combos);
-                _context.InventoryAdjustments.AddRange(inventoryAdjustments);
-                await _context.SaveChangesAsync();
-            }
-            catch (System.Exception e)
-            {
-                System.Console.WriteLine(e);
-                throw;
-            }
-
-            System.Console.WriteLine("Seed Combos Complete");
         }
 
         private static List<ItemCSV> ParseCombosCSV(string path)

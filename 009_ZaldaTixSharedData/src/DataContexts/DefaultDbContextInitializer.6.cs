@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using ZaldaTix.Shared.Data.Models;
 using ZaldaTix.Shared.Data.Models.Enums;
-using ZaldaTix.Shared.Data.Models.Products;
 using ZaldaTix.Shared.Logging;
 
 #nullable enable

@@ -7,12 +7,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using ZaldaTix.Shared.Data.Models;
 using System.Linq;
-using ZaldaTix.Shared.Data.Models.ERP;
 using ZaldaTix.Shared.Data.Models.Enums;
-using ZaldaTix.Shared.Data.Models.Inventory;
-using ZaldaTix.Shared.Data.Models.Purchasing;
-using ZaldaTix.Shared.Data.Models.Sales;
-using ZaldaTix.Shared.Data.Models.Staff;
 using Npgsql;
 
 namespace ZaldaTix.Shared.Data.DataContexts

@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Configuration;
-using ZaldaTix.Shared.Data.Helpers;
 using ZaldaTix.Shared.Data.Models;
 using ZaldaTix.Shared.Data.Models.Enums;
 using System;
@@ -9,7 +8,6 @@ using System.Linq;
 using Microsoft.Extensions.DependencyInjection;
 using ZaldaTix.Shared.Data.DataContexts;
 using System.Threading.Tasks;
-using ZaldaTix.Shared.Data.Exceptions;
 
 namespace ZaldaTix.Shared.Data.DataContexts
 {

@@ -1,4 +1,3 @@
-using ZaldaTix.Shared.Data.DataScopes;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

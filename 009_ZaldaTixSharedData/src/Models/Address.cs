@@ -1,4 +1,3 @@
-using ZaldaTix.Shared.Data.DataScopes;
 using ZaldaTix.Shared.Data.Models.Enums;
 using System;
 using System.ComponentModel.DataAnnotations;

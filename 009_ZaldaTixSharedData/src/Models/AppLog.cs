@@ -1,4 +1,3 @@
-using ZaldaTix.Shared.Data.DataScopes;
 using ZaldaTix.Shared.Logging;
 using System;
 using System.ComponentModel.DataAnnotations;

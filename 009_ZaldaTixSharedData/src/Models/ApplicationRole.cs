@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Identity;
-using ZaldaTix.Shared.Data.DataScopes;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Identity;
-using ZaldaTix.Shared.Data.DataScopes;
 using System;
 
 namespace ZaldaTix.Shared.Data.Models

@@ -1,4 +1,3 @@
-using ZaldaTix.Shared.Data.DataScopes;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 

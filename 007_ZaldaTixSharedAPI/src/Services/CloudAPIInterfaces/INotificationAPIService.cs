@@ -1,4 +1,4 @@
-using Cheftech.CloudAPI.Client.Model;
+using ZaldaTix.CloudAPI.Client.Model;
 using System.Threading.Tasks;
 
 namespace ZaldaTix.Shared.API.Services.CloudAPIInterfaces

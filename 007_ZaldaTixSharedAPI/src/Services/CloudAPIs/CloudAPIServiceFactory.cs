@@ -1,8 +1,8 @@
-using Cheftech.CloudAPI.Client.Client;
+using ZaldaTix.CloudAPI.Client.Client;
 using ZaldaTix.Shared.Data.DataContexts;
 using ZaldaTix.Shared.API.Services.CloudAPIInterfaces;
-using Cheftech.CloudAPI.Client.Api;
-using Cheftech.CloudAPI.Client.Model;
+using ZaldaTix.CloudAPI.Client.Api;
+using ZaldaTix.CloudAPI.Client.Model;
 using ZaldaTix.Shared.Contract;
 
 namespace ZaldaTix.Shared.API.Services.CloudAPIs 

@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
-using Cheftech.CloudAPI.Client.Api;
-using Cheftech.CloudAPI.Client.Model;
+using ZaldaTix.CloudAPI.Client.Api;
+using ZaldaTix.CloudAPI.Client.Model;
 using ZaldaTix.Shared.API.Services.CloudAPIInterfaces;
 using ZaldaTix.Shared.Contract;
 

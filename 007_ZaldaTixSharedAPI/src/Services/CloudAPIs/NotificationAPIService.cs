@@ -1,7 +1,7 @@
 using ZaldaTix.Shared.API.Services.CloudAPIInterfaces;
-using Cheftech.CloudAPI.Client.Api;
+using ZaldaTix.CloudAPI.Client.Api;
 using System.Threading.Tasks;
-using Cheftech.CloudAPI.Client.Model;
+using ZaldaTix.CloudAPI.Client.Model;
 using ZaldaTix.Shared.Contract;
 
 namespace ZaldaTix.Shared.API.Services.CloudAPIs

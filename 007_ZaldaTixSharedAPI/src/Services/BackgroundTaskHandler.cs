@@ -1,0 +1,9 @@
+namespace ZaldaTix.Shared.API.Services
+{
+    /// <summary>
+    /// The transient behind IBackgroundTaskHandler; it holds no state.
+    /// </summary>
+    public class BackgroundTaskHandler : IBackgroundTaskHandler
+    {
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using ZaldaTix.Shared.Data.Models;
+
+namespace ZaldaTix.Shared.Contract.Models
+{
+    /// <summary>
+    /// A combo: an item with choice slots and a location price.
+    /// </summary>
+    [MapFrom(typeof(Item))]
+    [MapTo(typeof(Item))]
+    public class ComboContract
+    {
+        public Guid ItemID { get; set; }
+        public string Name { get; set; }
+        public string SKU { get; set; }
+        public bool IsActive { get; set; }
+        public List<ComboChoiceContract> ComboChoices { get; set; }
+        public List<LocationItemContract> LocationItems { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZaldaTix.Shared.Contract.Models
+{
+    /// <summary>
+    /// Product search request; no member is read.
+    /// </summary>
+    public class SearchProductRequest
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZaldaTix.Shared.Contract
+{
+    /// <summary>
+    /// An online order arriving from the message queue; the local server only passes it on.
+    /// </summary>
+    public class OnlineOrder
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZaldaTix.Shared.Data
+{
+    public enum DataChangeAction
+    {
+        Added,
+        Modified,
+        Deleted
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZaldaTix.Shared.Data.Models.Enums
+{
+    public enum AddressEntityType
+    {
+        Customer,
+        Employee,
+        Vendor,
+        Location
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZaldaTix.Shared.Data.Models.Enums
+{
+    public enum ClientType
+    {
+        KitchenMonitor,
+        POSTerminal,
+        VD
+    }
+}

@@ -1,0 +1,8 @@
+namespace ZaldaTix.Shared.Data.Models.Enums
+{
+    public enum DiscountAppliesTo
+    {
+        Item,
+        ItemCategory
+    }
+}

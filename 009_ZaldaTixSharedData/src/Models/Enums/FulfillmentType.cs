@@ -1,0 +1,11 @@
+namespace ZaldaTix.Shared.Data.Models.Enums
+{
+    /// <summary>
+    /// Discriminator of the Fulfillment hierarchy.
+    /// </summary>
+    public enum FulfillmentType
+    {
+        DELIVERY_EXTERNAL,
+        DELIVERY_INTERNAL
+    }
+}

@@ -1,0 +1,6 @@
+namespace ZaldaTix.Shared.Data.Models.Enums
+{
+    public enum InventoryAdjustmentType
+    {
+    }
+}

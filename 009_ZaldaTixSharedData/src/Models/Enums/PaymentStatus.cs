@@ -1,0 +1,7 @@
+namespace ZaldaTix.Shared.Data.Models.Enums
+{
+    public enum PaymentStatus
+    {
+        Paid
+    }
+}

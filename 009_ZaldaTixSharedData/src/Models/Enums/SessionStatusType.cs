@@ -1,0 +1,9 @@
+namespace ZaldaTix.Shared.Data.Models.Enums
+{
+    public enum SessionStatusType
+    {
+        Open,
+        Closed,
+        Unknown
+    }
+}

@@ -1,0 +1,6 @@
+namespace ZaldaTix.Shared.DataMessage
+{
+    public class DbExportReadyConfiguration : MessageQueueConfiguration
+    {
+    }
+}

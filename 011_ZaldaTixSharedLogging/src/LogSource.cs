@@ -1,0 +1,7 @@
+namespace ZaldaTix.Shared.Logging
+{
+    public static class LogSource
+    {
+        public const string System = "System";
+    }
+}
