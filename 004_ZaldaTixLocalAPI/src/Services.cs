@@ -11,7 +11,6 @@ using IOUtil = System.IO;
 using ZaldaTix.Local.Common;
 using ZaldaTix.Shared.ImportExport;
 using Microsoft.Extensions.Caching.Memory;
-using ZaldaTix.Shared.Data.EntityExtensions;
 using Microsoft.Extensions.DependencyInjection;
 using System.Security.Cryptography;
 using ZaldaTix.Shared.Data.DataContexts;

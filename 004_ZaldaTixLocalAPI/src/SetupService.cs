@@ -10,7 +10,6 @@ using ZaldaTix.Shared.Data.DataContexts;
 using ZaldaTix.Shared.Data.Models;
 using ZaldaTix.Local.API.Services;
 using ZaldaTix.Shared.API.Services;
-using ZaldaTix.Local.Data.DataContexts;
 using Microsoft.Extensions.Caching.Memory;
 using ZaldaTix.Shared.Contract.Models;
 using ZaldaTix.Local.Common;

@@ -5,13 +5,11 @@ namespace STAN.Client
 {
     public class StanConnLostHandlerArgs : EventArgs
     {
-        internal StanConnLostHandlerArgs(IStanConnection connection, Exception error)
+        internal StanConnLostHandlerArgs(Exception error)
         {
-            Connection = connection;
             ConnectionException = error;
         }
 
-        public IStanConnection Connection { get; }
         public Exception ConnectionException { get; }
     }
 }

@@ -32,7 +32,7 @@ namespace STAN.Client
             if (_closing)
                 return;
             _nc = null;
-            _options.ConnectionLostEventHandler?.Invoke(this, new StanConnLostHandlerArgs(this, error));
+            _options.ConnectionLostEventHandler?.Invoke(this, new StanConnLostHandlerArgs(error));
         }
 
         /// <summary>Completes once nats-server has the message; returns the message's id.</summary>

@@ -8,17 +8,15 @@ namespace STAN.Client
         public bool ManualAcks { get; set; }
         /// <summary>Milliseconds before an unacknowledged message is delivered again.</summary>
         public int AckWait { get; set; } = 30000;
-        /// <summary>Set by DeliverAllAvailable; without a store only messages published after Subscribe can arrive.</summary>
-        public bool DeliverAll { get; private set; }
 
         public static StanSubscriptionOptions GetDefaultOptions()
         {
             return new StanSubscriptionOptions();
         }
 
+        /// <summary>Nothing is stored without a streaming server, so only messages published after Subscribe can arrive.</summary>
         public void DeliverAllAvailable()
         {
-            DeliverAll = true;
         }
     }
 }

@@ -12,9 +12,7 @@ using System.IO;
 using System.Threading.Tasks;
 using System.Linq;
 using ZaldaTix.Shared.Contract.Models;
-using ZaldaTix.Shared.Data.EntityExtensions;
 using ZaldaTix.Local.API.Services;
-using ZaldaTix.Shared.Data.EntityExtension;
 
 namespace ZaldaTix.Local.API.Services
 {

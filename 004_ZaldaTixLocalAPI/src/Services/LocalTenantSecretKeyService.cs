@@ -6,7 +6,6 @@ using ZaldaTix.Shared.Data.DataContexts;
 using System.Collections.Generic;
 using Microsoft.EntityFrameworkCore;
 using System.Linq;
-using ZaldaTix.Shared.Data.DataContexts.Impls;
 using ZaldaTix.Shared.API.Services;
 using ZaldaTix.Shared.Data.Models;
 

@@ -20,14 +20,19 @@ namespace ZaldaTix.Shared.API.Services
 
         public async Task SendEmailAsync(string toEmail, string subject, string htmlMessage, string textMessage = null)
         {
-            using (var message = new MailMessage(_options.From, toEmail, subject, htmlMessage))
+            using (var message = new MailMessage(_options.From, toEmail) { Subject = subject })
             using (var client = new SmtpClient(_options.Host, _options.Port))
             {
-                message.IsBodyHtml = true;
-                // The plain-text form travels as an alternative view beside the HTML body.
-                if (textMessage != null)
+                if (textMessage == null)
                 {
+                    message.Body = htmlMessage;
+                    message.IsBodyHtml = true;
+                }
+                else
+                {
+                    // Plain text first and HTML last, so a client that shows HTML prefers it.
                     message.AlternateViews.Add(AlternateView.CreateAlternateViewFromString(textMessage, null, MediaTypeNames.Text.Plain));
+                    message.AlternateViews.Add(AlternateView.CreateAlternateViewFromString(htmlMessage, null, MediaTypeNames.Text.Html));
                 }
                 client.EnableSsl = _options.EnableSsl;
                 if (!string.IsNullOrEmpty(_options.UserName))

@@ -75,42 +75,22 @@ namespace ZaldaTix.Shared.API.Services
         }
 
         /// <summary>
-        /// The stored location row takes the first one sent; when none is sent it stays as it is.
+        /// Only the values the contract carries are copied onto the stored item (SetValues reads
+        /// the properties of the same name). The stored location row takes the first one sent;
+        /// when none is sent it stays as it is.
         /// </summary>
         public async Task Update(Guid id, ItemContract data)
         {
-            var existing = await _dbContext.Items.Include(i => i.LocationItems).AsNoTracking()
-                .FirstOrDefaultAsync(i => i.ItemID == id && !i.IsSellable);
+            var existing = await _dbContext.Items.FirstOrDefaultAsync(i => i.ItemID == id && !i.IsSellable);
             if (existing == null)
             {
                 throw new NotFoundException(notFoundError);
             }
             data.ItemID = id;
             ValidateName(data);
-            var storedLocationItem = existing.LocationItems.FirstOrDefault();
-            var sentLocationItem = data.LocationItems?.FirstOrDefault();
-            data.MapToModel(existing);
+            _dbContext.Entry(existing).CurrentValues.SetValues(data);
             SetIngredientProperty(existing);
-            // The item row alone is marked Modified; the location row is written on its own below.
-            existing.LocationItems = null;
-            _dbContext.Entry(existing).State = EntityState.Modified;
-            if (sentLocationItem != null)
-            {
-                var locationItem = sentLocationItem.MapToModel<LocationItem>();
-                locationItem.ItemID = id;
-                locationItem.Tax = null;
-                if (storedLocationItem != null)
-                {
-                    locationItem.LocationItemID = storedLocationItem.LocationItemID;
-                    locationItem.CreatedOn = storedLocationItem.CreatedOn;
-                    _dbContext.Entry(locationItem).State = EntityState.Modified;
-                }
-                else
-                {
-                    locationItem.LocationItemID = Guid.NewGuid();
-                    _dbContext.Entry(locationItem).State = EntityState.Added;
-                }
-            }
+            await UpdateLocationItem(id, data.LocationItems?.FirstOrDefault());
             await _dbContext.SaveChangesAsync();
         }
 
@@ -157,6 +137,24 @@ namespace ZaldaTix.Shared.API.Services
         {
             InputValidationUtils.ValidateStringDuplications(_dbContext.Items.Select(i => new Tuple<Guid, String>(i.ItemID, i.Name)).AsNoTracking(),
                 data.ItemID, data.Name, duplicateNameError);
+        }
+
+        private async Task UpdateLocationItem(Guid itemId, LocationItemContract sent)
+        {
+            if (sent == null)
+            {
+                return;
+            }
+            var locationItem = await _dbContext.LocationItems.FirstOrDefaultAsync(l => l.ItemID == itemId);
+            if (locationItem == null)
+            {
+                locationItem = new LocationItem { ItemID = itemId };
+                _dbContext.LocationItems.Add(locationItem);
+            }
+            // The stored keys are kept whatever the contract carries.
+            sent.LocationItemID = locationItem.LocationItemID;
+            sent.ItemID = itemId;
+            _dbContext.Entry(locationItem).CurrentValues.SetValues(sent);
         }
 
         private static void SetIngredientProperty(Item item)

@@ -42,21 +42,16 @@ namespace ZaldaTix.Shared.API.Services
         public async Task<ServiceChargeSettingContract> CreateOrUpdateServiceChargeSetting(Guid id, ServiceChargeSettingContract contract)
         {
             var setting = await _dbContext.ServiceChargeSettings.FirstOrDefaultAsync(e => e.ServiceChargeSettingID == id);
-            var fulfillmentTypes = contract.ServiceChargeOrderFulfillmentTypes;
-            // The links are written below, not through the mapper.
-            contract.ServiceChargeOrderFulfillmentTypes = null;
             if (setting == null)
             {
-                setting = contract.MapToModel<ServiceChargeSetting>();
-                setting.ServiceChargeSettingID = id == Guid.Empty ? Guid.NewGuid() : id;
+                setting = new ServiceChargeSetting { ServiceChargeSettingID = id == Guid.Empty ? Guid.NewGuid() : id };
                 _dbContext.ServiceChargeSettings.Add(setting);
             }
-            else
-            {
-                contract.MapToModel(setting);
-                setting.ServiceChargeSettingID = id;
-            }
-            contract.ServiceChargeOrderFulfillmentTypes = fulfillmentTypes;
+            contract.ServiceChargeSettingID = setting.ServiceChargeSettingID;
+            // Only the setting's own values are copied (SetValues reads the properties of the same
+            // name); the links are written below.
+            _dbContext.Entry(setting).CurrentValues.SetValues(contract);
+            var fulfillmentTypes = contract.ServiceChargeOrderFulfillmentTypes;
 
             var oldLinks = await _dbContext.ServiceChargeOrderFulfillmentType
                 .Where(e => e.ServiceChargeSettingID == setting.ServiceChargeSettingID)

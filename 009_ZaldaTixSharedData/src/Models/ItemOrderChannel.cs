@@ -13,7 +13,6 @@ namespace ZaldaTix.Shared.Data.Models
         public Guid ItemOrderChannelID { get; set; } = Guid.NewGuid();
         [Required]
         public Guid ItemID { get; set; }
-        public Item Item { get; set; }
         [Required]
         public int OrderChannelID { get; set; }
         public OrderChannel OrderChannel { get; set; }

@@ -14,7 +14,6 @@ namespace ZaldaTix.Shared.Data.Models
         public Guid ItemVariantGroupOptionID { get; set; } = Guid.NewGuid();
         [Required]
         public Guid ItemVariantGroupID { get; set; }
-        public ItemVariantGroup ItemVariantGroup { get; set; }
         [Required]
         public Guid VariantOptionID { get; set; }
         public VariantOption VariantOption { get; set; }

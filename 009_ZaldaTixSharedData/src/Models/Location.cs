@@ -34,5 +34,13 @@ namespace ZaldaTix.Shared.Data.Models
         public string Website { get; set; }
         public string EncryptionKey { get; set; }
         public string EncryptionIV { get; set; }
+
+        /// <summary>
+        /// Not mapped: TenantIdentifier.Location (FK LocationID) is the link between the two, and a
+        /// second FK from Location back to TenantIdentifier would make inserting both in one save a
+        /// circular dependency (DataTransferService adds locations and tenant identifiers together).
+        /// </summary>
+        [NotMapped]
+        public new TenantIdentifier TenantIdentifier { get; set; }
     }
 }

@@ -13,7 +13,6 @@ namespace ZaldaTix.Shared.Data.Models
         public Guid OrderPaymentStatusLogID { get; set; } = Guid.NewGuid();
         [Required]
         public Guid OrderID { get; set; }
-        public Order Order { get; set; }
         public Guid UserID { get; set; }
     }
 }

@@ -13,10 +13,8 @@ namespace ZaldaTix.Shared.Data.Models
         public Guid OrderServiceChargeTaxComponentID { get; set; } = Guid.NewGuid();
         [Required]
         public Guid OrderID { get; set; }
-        public Order Order { get; set; }
         [Required]
         public Guid TaxID { get; set; }
-        public Tax Tax { get; set; }
         public decimal TaxRate { get; set; }
         public decimal TaxAmount { get; set; }
     }

@@ -13,9 +13,7 @@ namespace ZaldaTix.Shared.Data.Models
         public Guid PaymentID { get; set; } = Guid.NewGuid();
         [Required]
         public Guid ReceiptID { get; set; }
-        public Receipt Receipt { get; set; }
         public int PaymentTypeID { get; set; }
-        public PaymentType PaymentType { get; set; }
         public decimal TenderedAmount { get; set; }
     }
 }

@@ -15,6 +15,5 @@ namespace ZaldaTix.Shared.Data.Models
         public Guid TerminalID { get; set; }
         [Required]
         public Guid MenuID { get; set; }
-        public Menu Menu { get; set; }
     }
 }

@@ -12,9 +12,7 @@ namespace ZaldaTix.Shared.Data.Models
         public Guid SalesJournalDetailsID { get; set; } = Guid.NewGuid();
         public DateTime TransactionDateTime { get; set; }
         public Guid SalesJournalID { get; set; }
-        [ForeignKey("Invoice")]
         public Guid InvoiceId { get; set; }
-        public Invoice Invoice { get; set; }
         public Guid Entity { get; set; }
         public bool TaxIncluded { get; set; }
         public decimal AmountDecimals { get; set; }

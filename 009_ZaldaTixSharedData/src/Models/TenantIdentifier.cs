@@ -14,8 +14,6 @@ namespace ZaldaTix.Shared.Data.Models
         public string Note { get; set; }
         public string SubDomain { get; set; }
         public Guid? CompanyID { get; set; }
-        [ForeignKey(nameof(CompanyID))]
-        public Company Company { get; set; }
         public Guid? LocationID { get; set; }
         [ForeignKey(nameof(LocationID))]
         public Location Location { get; set; }

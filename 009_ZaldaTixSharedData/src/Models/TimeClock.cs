@@ -15,7 +15,6 @@ namespace ZaldaTix.Shared.Data.Models
         public DateTimeOffset ClockTime { get; set; }
         [Required]
         public Guid ApplicationUserId { get; set; }
-        public ApplicationUser ApplicationUser { get; set; }
         public TimeClockType Type { get; set; }
     }
 }

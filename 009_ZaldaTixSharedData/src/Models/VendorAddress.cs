@@ -13,7 +13,6 @@ namespace ZaldaTix.Shared.Data.Models
         public Guid VendorAddressID { get; set; } = Guid.NewGuid();
         [Required]
         public Guid VendorID { get; set; }
-        public Vendor Vendor { get; set; }
         public Guid AddressID { get; set; }
         public Address Address { get; set; }
     }

@@ -5,7 +5,6 @@ using Microsoft.Extensions.Options;
 using ZaldaTix.Local.API;
 using ZaldaTix.Local.API.Services;
 using ZaldaTix.Local.Common;
-using ZaldaTix.Local.Data;
 using ZaldaTix.Shared.Contract;
 using ZaldaTix.Shared.DataMessage;
 using ZaldaTix.Shared.Logging;
