@@ -70,7 +70,7 @@ namespace ZaldaTix.Local.API
         public async Task ClaimLocation(string locationKey)
         {
             var companyLocationTenantIdentifier = await _cloudHttpClient
-                .GetAsync<IList<TenantIdentifierContract>>($"api/locationapi/claimlocation?locationkey={locationKey}");
+                .GetAsync<IList<TenantIdentifierContract>>($"api/locationapi/claimlocation?locationkey={Uri.EscapeDataString(locationKey)}");
 
             // Expects one entry with a LocationID (the location) and one without (the company);
             // SingleOrDefault throws on duplicates, and a missing entry gives null and fails when

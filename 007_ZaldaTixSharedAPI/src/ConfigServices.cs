@@ -112,6 +112,7 @@ namespace ZaldaTix.Shared.API
                 {
                     AppId = facebookConfig.GetValue<string>("appId"),
                     AppSecret = facebookConfig.GetValue<string>("appSecret"),
+                    Url = facebookConfig.GetValue<string>("url") ?? "https://graph.facebook.com",
                 };
 
                 var googleConfig = configuration.GetSection("socialAuthConfig:google");
@@ -119,6 +120,7 @@ namespace ZaldaTix.Shared.API
                 {
                     AppId = googleConfig.GetValue<string>("appId"),
                     AppSecret = googleConfig.GetValue<string>("appSecret"),
+                    Url = googleConfig.GetValue<string>("url") ?? "https://www.googleapis.com",
                 };
             });
             // Singleton, so it receives the social auth options once and must not depend on scoped

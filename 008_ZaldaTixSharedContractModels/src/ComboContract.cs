@@ -14,8 +14,11 @@ namespace ZaldaTix.Shared.Contract.Models
         public Guid ItemID { get; set; }
         public string Name { get; set; }
         public string SKU { get; set; }
+        public int UOMID { get; set; }
         public bool IsActive { get; set; }
         public List<ComboChoiceContract> ComboChoices { get; set; }
         public List<LocationItemContract> LocationItems { get; set; }
+        public List<MenuItemContract> MenuItems { get; set; }
+        public List<ItemOrderChannelContract> ItemOrderChannels { get; set; }
     }
 }

@@ -130,7 +130,7 @@ namespace ZaldaTix.Shared.API.Services
 
         public ApplicationUser FindUserByPin(string pincode)
         {
-            return _dbContext.ApplicationUsers.ToList().FirstOrDefault(a => a.UserPins.FirstOrDefault(p => p.Pin == pincode) != null);
+            return _dbContext.ApplicationUsers.Include(a => a.UserPins).ToList().FirstOrDefault(a => a.UserPins.FirstOrDefault(p => p.Pin == pincode) != null);
         }
     }
 }

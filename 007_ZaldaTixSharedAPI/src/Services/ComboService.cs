@@ -45,6 +45,9 @@ namespace ZaldaTix.Shared.API.Services
             ValidateAndNormalizeContract(contract);
 
             var item = contract.MapToModel<Item>();
+            // The choices are staged by UpdateCombo below; the mapped copies must not be added
+            // with the item.
+            item.ComboChoices = null;
             await SetItemProperty(item);
 
             var combos = new List<ComboChoice>();
@@ -154,7 +157,7 @@ namespace ZaldaTix.Shared.API.Services
             contract.LocationItems = contract.LocationItems.Take(1).ToList();
             // The incoming location price reuses the stored row's key, so the update edits the
             // existing row rather than inserting a second one.
-            contract.LocationItems[0].LocationItemID = existing.LocationItems.ElementAt(0).LocationItemID;
+            contract.LocationItems[0].LocationItemID = hasLocationItem ? existing.LocationItems.ElementAt(0).LocationItemID : Guid.NewGuid();
             contract.LocationItems[0].ItemID = id;
 
             contract.MapToModel(existing);

@@ -28,8 +28,14 @@ namespace ZaldaTix.Shared.API.Services
 
         public async Task<IList<CountryContract>> GetCountriesAsync(DataRequest<Country> request)
         {
-            // The request argument is ignored; every country is returned unfiltered and unpaged.
-            return await _dbContext.Countries.SelectTo<CountryContract>().ToListAsync();
+            // The request's filter, order and page apply when given; without one every country is returned.
+            IQueryable<Country> countries = _dbContext.Countries;
+            if (request?.Where != null) countries = countries.Where(request.Where);
+            if (request?.OrderBy != null) countries = countries.OrderBy(request.OrderBy);
+            if (request?.OrderByDesc != null) countries = countries.OrderByDescending(request.OrderByDesc);
+            if (request?.Skip != null) countries = countries.Skip(request.Skip.Value);
+            if (request?.Take != null) countries = countries.Take(request.Take.Value);
+            return await countries.SelectTo<CountryContract>().ToListAsync();
         }
     }
 }

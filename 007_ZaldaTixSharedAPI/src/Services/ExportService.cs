@@ -52,7 +52,7 @@ namespace ZaldaTix.Shared.API.Services
             var entityType = FindEntityType(entityName);
             var method = typeof(ExportService).GetMethod(nameof(GetValuesOf), BindingFlags.NonPublic | BindingFlags.Instance)
                 .MakeGenericMethod(entityType.ClrType);
-            return (Dictionary<string, string>[])method.Invoke(this, new object[] { entityType, paths });
+            return (Dictionary<string, string>[])method.Invoke(this, BindingFlags.DoNotWrapExceptions, null, new object[] { entityType, paths }, null);
         }
 
         private Dictionary<string, string>[] GetValuesOf<T>(IEntityType entityType, string[] paths) where T : class

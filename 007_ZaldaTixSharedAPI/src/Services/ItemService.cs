@@ -37,6 +37,7 @@ namespace ZaldaTix.Shared.API.Services
         private async Task<Item> LoadProductAndUnsellableDurations(Guid id)
         {
             var product = await _dbContext.Items
+                .Include(r => r.Unsellables)
                 .Include(r => r.BaseItem)
                 .ThenInclude(a => a.Unsellables)
                 .Include(a => a.Category)
@@ -69,7 +70,7 @@ namespace ZaldaTix.Shared.API.Services
             {
                 // Load parent category
                 currentCategory = await _dbContext.ItemCategories
-                    .Include(a => a.ParentCategory)
+                    .Include(a => a.Unsellables)
                     .FirstAsync(c => c.ItemCategoryID == currentCategory.ParentCategoryID);
 
                 productUnsellableDuration = productUnsellableDuration

@@ -95,10 +95,13 @@ namespace ZaldaTix.Shared.API.Services
                     var newEntity = i.MapToModel<LocationTimeScheduleDaysOfWeek>();
                     newEntity.LocationTimePeriodID = periodStandard.LocationTimePeriodID;
                     newEntity.TenantIdentifierID = tenantIdentifier.TenantIdentifierID;
+                    // An empty ID gets a new key, as the hours below do.
+                    if (newEntity.LocationTimeScheduleDaysOfWeekID == Guid.Empty) newEntity.LocationTimeScheduleDaysOfWeekID = Guid.NewGuid();
                     
                     // New hours take the location's tenant identifier, the same as their day.
                     newEntity.LocationTimeScheduleHours.ToList().ForEach(a => { 
-                        a.TenantIdentifierID = tenantIdentifier.TenantIdentifierID; });
+                        a.TenantIdentifierID = tenantIdentifier.TenantIdentifierID;
+                        if (a.LocationTimeScheduleHourID == Guid.Empty) a.LocationTimeScheduleHourID = Guid.NewGuid(); });
                     _dbContext.Add(newEntity);
                     return;
                 }
@@ -113,13 +116,20 @@ namespace ZaldaTix.Shared.API.Services
                         var existingHour = currHours.Where(k => k.LocationTimeScheduleHourID == j.LocationTimeScheduleHourID).FirstOrDefault();
 
                         // Request hour values are copied onto the stored hour that has the same
-                        // ID.
-                        j.MapToModel(existingHour);
+                        // ID; an hour with no stored match is added to the day.
+                        if (existingHour == null)
+                            _dbContext.Add(new LocationTimeScheduleHour { LocationTimeScheduleDaysOfWeekID = foundExisting.LocationTimeScheduleDaysOfWeekID,
+                                TenantIdentifierID = tenantIdentifier.TenantIdentifierID, OpenTime = j.OpenTime, CloseTime = j.CloseTime, LastDeliveryOrderTime = j.LastDeliveryOrderTime });
+                        else
+                            j.MapToModel(existingHour);
                     });
                     
                 }
-                // The day's own fields are mapped last, after its hours have been processed.
+                // The day's own fields are mapped last, after its hours have been processed; the
+                // mapping replaces the hour list with copies, so the tracked hours are put back.
+                var trackedHours = foundExisting.LocationTimeScheduleHours.ToList();
                 i.MapToModel(foundExisting);
+                foundExisting.LocationTimeScheduleHours = trackedHours;
             });
             // One save writes the soft deletes, creates and updates together. The schedule is then
             // read back fresh from the database.

@@ -144,7 +144,7 @@ namespace ZaldaTix.Shared.API.Services
                 .FirstOrDefaultAsync(a => a.ModifierGroupID == id);
 
             if (modifierGroup is null)
-                throw new HttpResponseException(ErrorType.Validation, "Modifier not found.", StatusCodes.Status404NotFound);
+                throw new HttpResponseException(ErrorType.Validation, "Modifier not found.", null, StatusCodes.Status404NotFound);
 
             var result = fillModifierGroupContract(modifierGroup);
 
@@ -865,6 +865,8 @@ namespace ZaldaTix.Shared.API.Services
                     }
 
                     var newLM = newMO.LocationModifierOptions.ElementAt(0);
+                    // The location row PreUpsertValidation adds carries no id yet.
+                    newLM.LocationModifierOptionID = newLM.LocationModifierOptionID == Guid.Empty ? Guid.NewGuid() : newLM.LocationModifierOptionID;
                     newLM.ModifierOptionID = mo.ModifierOptionID;
                     newLM.MapToModel<LocationModifierOption>();
                     newLM.LastModifiedOn = DateTime.Now;

@@ -44,9 +44,8 @@ namespace ZaldaTix.Shared.API.Services
             }
 
             int lastOrderNo;
-            // Only the last four characters are read, so from 10000 on the counter wraps:
-            // "...10000" is read as 0 and gives 00001 again.
-            if (!int.TryParse(lastOrder.OrderNo.Substring(lastOrder.OrderNo.Length - 4), out lastOrderNo))
+            // The counter is the last five characters, as written by D5.
+            if (!int.TryParse(lastOrder.OrderNo.Substring(lastOrder.OrderNo.Length - 5), out lastOrderNo))
             {
                 // A non-numeric suffix restarts the counter at 1 instead of throwing.
                 lastOrderNo = 0;

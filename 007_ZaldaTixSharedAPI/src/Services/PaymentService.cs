@@ -162,10 +162,10 @@ namespace ZaldaTix.Shared.API.Services
                 throw new HttpResponseException(ErrorType.Validation, "Order not found");
             }
 
-            // Rounding applies only when cash rounding is enabled and the denomination is
-            // non-zero, which keeps RoundCashDenomination from dividing by zero. Otherwise the
-            // adjustment stays 0.
-            if (paymentSetting.IsCashRoundingEnabled && paymentSetting.RoundOffTotalsToNearest != 0)
+            // Rounding applies only when a cash setting exists, cash rounding is enabled and the
+            // denomination is non-zero, which keeps RoundCashDenomination from dividing by zero.
+            // Otherwise the adjustment stays 0.
+            if (paymentSetting != null && paymentSetting.IsCashRoundingEnabled && paymentSetting.RoundOffTotalsToNearest != 0)
             {
                 // round to nearest denomination
                 roundingAdjustAmount = RoundCashDenomination(order.TotalDueAmount, paymentSetting.RoundOffTotalsToNearest) - order.TotalDueAmount;

@@ -30,5 +30,10 @@ namespace ZaldaTix.Shared.API.Services
         /// secret
         /// </summary>
         public string AppSecret { get; set; }
+
+        /// <summary>
+        /// Provider address the token checks call (setting "url"; defaults to the provider's own)
+        /// </summary>
+        public string Url { get; set; }
     }
 }

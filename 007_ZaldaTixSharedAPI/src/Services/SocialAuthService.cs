@@ -27,8 +27,8 @@ namespace ZaldaTix.Shared.API.Services
             var httpClient = new HttpClient();
             // The fields list decides which values come back. If a field such as email is not
             // granted, it is absent, and the string cast later gives null.
-            string userInfoEndpoint = string.Format("https://graph.facebook.com/me?access_token={0}&fields=id,email,name,first_name,last_name", token);
-            string verifyAppEndpoint = string.Format("https://graph.facebook.com/app?access_token={0}", token);
+            string userInfoEndpoint = string.Format("{1}/me?access_token={0}&fields=id,email,name,first_name,last_name", token, _socialAuthConfig.Facebook.Url);
+            string verifyAppEndpoint = string.Format("{1}/app?access_token={0}", token, _socialAuthConfig.Facebook.Url);
 
             var resultUserInfo = await httpClient.GetAsync(userInfoEndpoint);
             if (resultUserInfo.IsSuccessStatusCode)
@@ -68,8 +68,8 @@ namespace ZaldaTix.Shared.API.Services
             SocialUser user = null;
 
             var httpClient = new HttpClient();
-            string userInfoEndpoint = string.Format("https://www.googleapis.com/oauth2/v1/userinfo?alt=json&access_token={0}", token);
-            string verifyAppEndpoint = string.Format("https://www.googleapis.com/oauth2/v1/tokeninfo?access_token={0}", token);
+            string userInfoEndpoint = string.Format("{1}/oauth2/v1/userinfo?alt=json&access_token={0}", token, _socialAuthConfig.Google.Url);
+            string verifyAppEndpoint = string.Format("{1}/oauth2/v1/tokeninfo?access_token={0}", token, _socialAuthConfig.Google.Url);
 
             var resultUserInfo = await httpClient.GetAsync(userInfoEndpoint);
             if (resultUserInfo.IsSuccessStatusCode)

@@ -125,10 +125,10 @@ namespace ZaldaTix.Shared.API.Services
                     break;
 
             }
-            // ClockTime is not set here, so the stored punch time comes from the entity or the
-            // data layer.
+            // The punch is stamped with the time it is recorded.
             var timeClockEntity = new TimeClock
             {
+                ClockTime = DateTimeOffset.Now,
                 Type = contract.Type,
                 ApplicationUserId = contract.ApplicationUserId
             };

@@ -4,6 +4,6 @@ namespace ZaldaTix.Shared.Data.Models.Enums
     {
         KitchenMonitor,
         POSTerminal,
-        VD
+        VD = KitchenMonitor
     }
 }

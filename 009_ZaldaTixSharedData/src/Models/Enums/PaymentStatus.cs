@@ -2,6 +2,6 @@ namespace ZaldaTix.Shared.Data.Models.Enums
 {
     public enum PaymentStatus
     {
-        Paid
+        Paid = 1
     }
 }

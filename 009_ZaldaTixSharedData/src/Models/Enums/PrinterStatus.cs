@@ -2,6 +2,6 @@ namespace ZaldaTix.Shared.Data.Models.Enums
 {
     public enum PrinterStatus
     {
-        Unavailable
+        Unavailable = 1
     }
 }

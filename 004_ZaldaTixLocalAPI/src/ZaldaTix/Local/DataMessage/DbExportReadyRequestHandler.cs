@@ -39,7 +39,7 @@ namespace ZaldaTix.Local.DataMessage
         {
             var (request, ex) = obj;
 
-            Console.WriteLine($"DbExportReady Handler for {request.LocationTenantIdentifierID} with download url {request.DownloadUrl}");
+            Console.WriteLine($"DbExportReady Handler for {request?.LocationTenantIdentifierID} with download url {request?.DownloadUrl}");
             if (ex is RpcException downloadEx)
             {
                 if (downloadEx.StatusCode == StatusCode.DeadlineExceeded)
