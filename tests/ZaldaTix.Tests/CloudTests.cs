@@ -71,7 +71,7 @@ namespace ZaldaTix.Tests
             private async Task<AppSetupContract> SetUpFromCloudAsync()
             {
                 Token = await TokenAsync();
-                // Validated once, so its key stays cached when the cloud setup reseeds the locations.
+                // Validated once, so its key stays cached when the database is replaced below.
                 CreateScope(Token).Dispose();
                 // Setup with a cloud code is a new installation: it starts on a new database.
                 using (var scope = Services.CreateScope())
@@ -147,8 +147,7 @@ namespace ZaldaTix.Tests
         public async Task DatabaseImport_CopiesTheExportAndEnablesDataSync()
         {
             var setup = await _cloud.Imported();
-            Assert.Equal(DataImportStatus.UpToDate, Configuration["DataImportStatus:Status"]);
-            Assert.Equal("True", Configuration["DataSync:Enable"]);
+            await Until(() => Configuration["DataImportStatus:Status"] == DataImportStatus.UpToDate && Configuration["DataSync:Enable"] == "True");
             using var scope = _cloud.Services.CreateScope();
             var db = scope.ServiceProvider.GetRequiredService<DefaultDbContext>();
             Assert.Equal(_cloud.StandInLocation.Name, (await db.Locations.SingleAsync(l => l.LocationID == setup.LocationID)).Name);

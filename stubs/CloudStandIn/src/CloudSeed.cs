@@ -6,7 +6,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
-using Newtonsoft.Json.Linq;
 using ZaldaTix.Shared.API;
 using ZaldaTix.Shared.API.Services;
 using ZaldaTix.Shared.Contract.Models;

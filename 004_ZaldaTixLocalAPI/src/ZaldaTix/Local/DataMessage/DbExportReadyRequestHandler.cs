@@ -54,7 +54,7 @@ namespace ZaldaTix.Local.DataMessage
                 await _logService.WriteAsync(LogType.Error, LogSource.System, nameof(DbExportReadyRequestHandler), nameof(Handler), "DB Export fail", "DB Export fail");
                 return false;
             }
-            if (DateTime.Now > request.ExpireOn)
+            if (DateTime.UtcNow > request.ExpireOn)
             {
                 Console.WriteLine($"File is expired: {request.DownloadUrl}");
                 AppSettingUpdater.UpdateDataStatus(new DataImportStatus { Status = DataImportStatus.DownloadFail });
