@@ -5,11 +5,5 @@ namespace STAN.Client
 {
     public class StanConnLostHandlerArgs : EventArgs
     {
-        internal StanConnLostHandlerArgs(Exception error)
-        {
-            ConnectionException = error;
-        }
-
-        public Exception ConnectionException { get; }
     }
 }

@@ -27,12 +27,12 @@ namespace STAN.Client
         }
 
         /// <summary>The NATS connection closed: by Close, or because it was lost for good (then the lost handler runs).</summary>
-        internal void OnNatsClosed(Exception error)
+        internal void OnNatsClosed()
         {
             if (_closing)
                 return;
             _nc = null;
-            _options.ConnectionLostEventHandler?.Invoke(this, new StanConnLostHandlerArgs(error));
+            _options.ConnectionLostEventHandler?.Invoke(this, new StanConnLostHandlerArgs());
         }
 
         /// <summary>Completes once nats-server has the message; returns the message's id.</summary>

@@ -16,7 +16,7 @@ namespace STAN.Client
             natsOptions.Url = options.NatsURL;
             natsOptions.Name = clusterID + "/" + clientID;
             var connection = new StanConnection(options);
-            natsOptions.ClosedEventHandler = (sender, e) => connection.OnNatsClosed(e.Error);
+            natsOptions.ClosedEventHandler = (sender, e) => connection.OnNatsClosed();
             try
             {
                 connection.Open(new ConnectionFactory().CreateConnection(natsOptions));

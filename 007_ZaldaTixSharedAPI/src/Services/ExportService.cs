@@ -1,12 +1,12 @@
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata;
 using ZaldaTix.Shared.API.Services.Interfaces;
+using ZaldaTix.Shared.Data;
 using ZaldaTix.Shared.Data.DataContexts;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 
 namespace ZaldaTix.Shared.API.Services
 {
@@ -50,16 +50,9 @@ namespace ZaldaTix.Shared.API.Services
         public Dictionary<string, string>[] GetValues(string entityName, string[] paths)
         {
             var entityType = FindEntityType(entityName);
-            var method = typeof(ExportService).GetMethod(nameof(GetValuesOf), BindingFlags.NonPublic | BindingFlags.Instance)
-                .MakeGenericMethod(entityType.ClrType);
-            return (Dictionary<string, string>[])method.Invoke(this, BindingFlags.DoNotWrapExceptions, null, new object[] { entityType, paths }, null);
-        }
-
-        private Dictionary<string, string>[] GetValuesOf<T>(IEntityType entityType, string[] paths) where T : class
-        {
             // Each path is resolved against the model first, so its navigations can be included.
             var resolved = paths.Select(path => ResolvePath(entityType, path)).ToList();
-            IQueryable<T> query = _dbContext.Set<T>();
+            var query = _dbContext.Set(entityType.ClrType);
             foreach (var include in resolved.Where(r => r.Count > 1)
                 .Select(r => string.Join(".", r.Take(r.Count - 1).Select(p => p.Name))).Distinct())
             {
