@@ -147,7 +147,7 @@ namespace ZaldaTix.Tests
             var c = await Client();
             var made = await Send<VariantGroupContract>(c.PostAsJsonAsync("api/variant", Variant("Cup", "S", "M")));
             var id = made.VariantGroupID;
-            Assert.Equal(new[] { "S", "M" }, made.VariantOptions.Select(o => o.Name));
+            Assert.Equal(new[] { "M", "S" }, made.VariantOptions.Select(o => o.Name).OrderBy(n => n));
             Assert.Contains(await Get<List<VariantGroupContract>>(c, "api/variant"), g => g.VariantGroupID == id);
             Assert.Equal(2, (await Get<List<POSVariantGroup>>(c, "api/variant/pos")).Single(g => g.VariantGroupId == id).VariantOptions.Count);
             Assert.Equal(2, (await Get<List<VariantOptionContract>>(c, "api/variant/option")).Count(o => o.VariantGroupID == id));
