@@ -135,12 +135,11 @@ namespace ZaldaTix.Tests
                 otherDb.Database.EnsureCreated();
                 var vendor = new Vendor { VendorID = Guid.NewGuid(), Name = "first", Email = "v@example.com", IsActive = true };
                 db.Vendors.Add(vendor);
-                await db.SaveChangesAsync();
-                vendor.Name = "renamed";
-                await db.SaveChangesAsync();
-
+                // One save at a time: each save is published without waiting, so two could arrive in either order.
                 foreach (var expected in new[] { "first", "renamed" })
                 {
+                    vendor.Name = expected;
+                    await db.SaveChangesAsync();
                     Assert.True(publisher.Published.TryTake(out var changes, 10000));
                     var status = await db.DataChangeSyncStatuses.AsNoTracking().SingleAsync(c => c.SaveChangeID == changes.SaveChangeID);
                     Assert.False(status.FromExternal || status.IsSyncd);
