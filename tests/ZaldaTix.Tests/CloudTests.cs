@@ -104,6 +104,8 @@ namespace ZaldaTix.Tests
                     using var scope = StandIn.Services.CreateScope();
                     return scope.ServiceProvider.GetRequiredService<DefaultDbContext>().LocationSetups.Any(s => s.LocationSetupID == setup.LocationSetupID && s.SetupComplete);
                 });
+                // The host reads DataSync:Enable back from appsettings.json a moment after the import writes it.
+                await Until(() => Services.GetRequiredService<IConfiguration>().GetValue<bool>("DataSync:Enable"));
                 return setup;
             }
 
