@@ -180,6 +180,11 @@ namespace ZaldaTix.Tests
                 types[1].IsActive = false;
                 await service.Update(new[] { types[1] });
                 created = await service.Create(new LocationOrderFulfillmentTypeContract { OrderFulfillmentTypeID = types[0].OrderFulfillmentTypeID, TenantIdentifierID = tenant, IsActive = true });
+                // A contract without an id leaves each new row the key it gives itself.
+                var second = await service.Create(new LocationOrderFulfillmentTypeContract { OrderFulfillmentTypeID = types[1].OrderFulfillmentTypeID, TenantIdentifierID = tenant });
+                Assert.DoesNotContain(Guid.Empty, new[] { created.LocationOrderFulfillmentTypeID, second.LocationOrderFulfillmentTypeID });
+                Assert.NotEqual(created.LocationOrderFulfillmentTypeID, second.LocationOrderFulfillmentTypeID);
+                await service.Delete(second.LocationOrderFulfillmentTypeID);
             }
             using (var s = _fx.CreateScope())
             {
@@ -242,7 +247,7 @@ namespace ZaldaTix.Tests
         }
 
         [Fact]
-        public async Task Employee_IsCreatedFoundUpdatedAndDeleted_AndANewOneMayNotBringAnId()
+        public async Task Employee_TheFirstManagesThemself_TheNextIsCreatedFoundUpdatedAndDeleted()
         {
             EmployeeContract grace;
             var request = new DataRequest<Employee> { Where = e => e.FamilyName == "Hopper" };
@@ -250,18 +255,15 @@ namespace ZaldaTix.Tests
             {
                 var employees = S<IEmployeeService>(s);
                 var user = (await S<UserManager<ApplicationUser>>(s).FindByEmailAsync(SetUpProgram.AdminEmail)).Id;
-                // Every employee has a manager: the first one, stored directly, manages itself.
-                var boss = new Employee { GivenName = "Top", FamilyName = "Boss", ApplicationUserID = user, PrimaryLocation = _fx.CompanyID };
-                boss.ManagerID = boss.EmployeeID;
-                S<DefaultDbContext>(s).Add(boss);
-                await S<DefaultDbContext>(s).SaveChangesAsync();
-                Assert.Equal(1, await employees.CreateEmployeeAsync(new EmployeeContract { GivenName = "Grace", FamilyName = "Hopper", ApplicationUserID = user, PrimaryLocation = _fx.CompanyID, ManagerID = boss.EmployeeID, IsActive = true }));
-                await Assert.ThrowsAsync<InvalidActionException>(() => employees.CreateEmployeeAsync(new EmployeeContract { EmployeeID = Guid.NewGuid() }));
+                // Every employee has a manager: the first one manages themself.
+                var boss = Guid.NewGuid();
+                Assert.Equal(1, await employees.CreateEmployeeAsync(new EmployeeContract { EmployeeID = boss, ManagerID = boss, GivenName = "Top", FamilyName = "Boss", ApplicationUserID = user, PrimaryLocation = _fx.CompanyID }));
+                Assert.Equal(1, await employees.CreateEmployeeAsync(new EmployeeContract { GivenName = "Grace", FamilyName = "Hopper", ApplicationUserID = user, PrimaryLocation = _fx.CompanyID, ManagerID = boss, IsActive = true }));
                 grace = (await employees.GetEmployeesAsync(request)).Single();
                 grace.WorkEmail = "grace@pos.example";
                 Assert.Equal(1, await employees.UpdateEmployeeAsync(grace));
                 Assert.Equal(0, await employees.UpdateEmployeeAsync(new EmployeeContract()));
-                Assert.Equal("grace@pos.example", (await employees.GetEmployeeAsync(grace.EmployeeID)).WorkEmail);
+                Assert.Equal(("grace@pos.example", boss), ((await employees.GetEmployeeAsync(grace.EmployeeID)).WorkEmail, (await employees.GetEmployeeAsync(boss)).ManagerID));
             }
             using (var s = _fx.CreateScope())
             {
@@ -295,7 +297,7 @@ namespace ZaldaTix.Tests
         }
 
         [Fact]
-        public async Task Countries_FollowTheRequestsFilterAndPage()
+        public async Task Countries_FollowTheRequestsFilterAndPage_AndOneIsFoundByItsKey()
         {
             using var s = _fx.CreateScope();
             var countries = S<ICountryService>(s);
@@ -303,6 +305,8 @@ namespace ZaldaTix.Tests
             Assert.True(all.Count > 1);
             Assert.Equal(all[1].Name, (await countries.GetCountriesAsync(new DataRequest<Country> { Where = c => c.CountryID == all[1].CountryID })).Single().Name);
             Assert.Single(await countries.GetCountriesAsync(new DataRequest<Country> { Take = 1 }));
+            Assert.Equal(all[1].Name, (await countries.GetCountryAsync(all[1].CountryID)).Name);
+            Assert.Null(await countries.GetCountryAsync(-1));
         }
     }
 }

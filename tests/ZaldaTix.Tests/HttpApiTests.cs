@@ -164,17 +164,25 @@ namespace ZaldaTix.Tests
         public async Task Vendor_CreateListGetSearchUpdateDelete()
         {
             var c = await Client();
-            await Ok(c.PostAsJsonAsync("api/vendor", new VendorContract { Name = "Acme Flour", Email = "acme@pos.example", VendorAddresses = new List<VendorAddressContract>() }));
+            int country;
+            using (var s = _fx.CreateScope())
+                country = S<DefaultDbContext>(s).Countries.First().CountryID;
+            List<VendorAddressContract> At(string line) => new() { new VendorAddressContract { Address = new AddressContract { AddressLine1 = line, PostalCode = "75001", CountryID = country } } };
+            await Ok(c.PostAsJsonAsync("api/vendor", new VendorContract { Name = "Acme Flour", Email = "acme@pos.example", VendorAddresses = At("1 Mill Road") }));
             var v = (await Get<List<VendorContract>>(c, "api/vendor")).Single(x => x.Name == "Acme Flour");
             Assert.Equal("acme@pos.example", (await Get<VendorContract>(_fx.CreateClient(), $"api/vendor/{v.VendorID}")).Email);
             Assert.Equal(v.VendorID, (await Get<List<VendorContract>>(c, "api/vendor/search?SearchTerm=FLOUR")).Single().VendorID);
             Assert.Equal(1, await Get<int>(c, "api/vendor/searchcount?searchTerm=flour"));
+            v = await Get<VendorContract>(c, $"api/vendor/{v.VendorID}");
             v.Name = "Acme Mill";
+            v.VendorAddresses.AddRange(At("2 Mill Road"));
             await Ok(c.PutAsJsonAsync($"api/vendor/{v.VendorID}", v));
-            Assert.Equal("Acme Mill", (await Get<VendorContract>(c, $"api/vendor/{v.VendorID}")).Name);
-            await Ok(c.DeleteAsync($"api/vendor/{v.VendorID}"));
-            await Ok(c.PostAsJsonAsync("api/vendor", new VendorContract { Name = "Acme Salt", VendorAddresses = new List<VendorAddressContract>() }));
+            var mill = await Get<VendorContract>(c, $"api/vendor/{v.VendorID}");
+            Assert.Equal(("Acme Mill", 2), (mill.Name, mill.VendorAddresses.Select(a => a.AddressID).Distinct().Count()));
+            await Ok(c.PostAsJsonAsync("api/vendor", new VendorContract { Name = "Acme Salt", VendorAddresses = At("3 Salt Road") }));
             var salt = (await Get<List<VendorContract>>(c, "api/vendor")).Single(x => x.Name == "Acme Salt");
+            Assert.DoesNotContain((await Get<VendorContract>(c, $"api/vendor/{salt.VendorID}")).VendorAddresses.Single().AddressID, mill.VendorAddresses.Select(a => a.AddressID));
+            await Ok(c.DeleteAsync($"api/vendor/{v.VendorID}"));
             await Ok(c.PostAsJsonAsync("api/vendor/deletemany", new[] { salt.VendorID }));
             Assert.Equal(0, await Get<int>(c, "api/vendor/searchcount?searchTerm=acme"));
         }

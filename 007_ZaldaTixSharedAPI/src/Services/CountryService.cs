@@ -20,9 +20,8 @@ namespace ZaldaTix.Shared.API.Services
             _dbContext = dbContext;
         }
 
-        public async Task<CountryContract> GetCountryAsync(Guid ID)
+        public async Task<CountryContract> GetCountryAsync(int ID)
         {
-            // Country's key is an int (CountryID), so EF rejects this Guid with an ArgumentException.
             return (await _dbContext.Countries.FindAsync(ID)).MapToContract<CountryContract>();
         }
 

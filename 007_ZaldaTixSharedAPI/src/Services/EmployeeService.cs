@@ -75,9 +75,6 @@ namespace ZaldaTix.Shared.API.Services
         /// </summary>
         public async Task<int> CreateEmployeeAsync(EmployeeContract contract)
         {
-            if (contract.EmployeeID != Guid.Empty)
-                throw new InvalidActionException("Expect new Employee without an existing identifier");
-
             var model = new Employee();
             contract.MapToModel(model);
 
@@ -97,9 +94,9 @@ namespace ZaldaTix.Shared.API.Services
         /// <summary>
         /// Method to delete a specific Employee record by its id.
         /// </summary>
-        public async Task<int> DeleteEmployeeAsync(Guid customerId)
+        public async Task<int> DeleteEmployeeAsync(Guid employeeId)
         {
-            return await DeleteEntitiesAsync(new[] { customerId });
+            return await DeleteEntitiesAsync(new[] { employeeId });
         }
     }
 }

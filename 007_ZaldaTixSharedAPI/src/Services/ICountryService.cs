@@ -12,7 +12,7 @@ namespace ZaldaTix.Shared.API.Services
     /// </summary>
     public interface ICountryService
     {
-        Task<CountryContract> GetCountryAsync(Guid ID);
+        Task<CountryContract> GetCountryAsync(int ID);
         /// <summary>
         /// The request's filter and paging decide which countries come back.
         /// </summary>

@@ -56,17 +56,9 @@ namespace ZaldaTix.Shared.API.Services
             }
             ValidateName(data);
             var item = data.MapToModel<Item>();
-            if (item.ItemID == Guid.Empty)
-            {
-                item.ItemID = Guid.NewGuid();
-            }
             SetIngredientProperty(item);
             // Every ingredient keeps one location row; one is made when none was sent.
             var locationItem = item.LocationItems?.FirstOrDefault() ?? new LocationItem();
-            if (locationItem.LocationItemID == Guid.Empty)
-            {
-                locationItem.LocationItemID = Guid.NewGuid();
-            }
             locationItem.ItemID = item.ItemID;
             locationItem.Tax = null;
             item.LocationItems = new List<LocationItem> { locationItem };

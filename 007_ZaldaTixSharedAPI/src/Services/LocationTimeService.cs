@@ -95,13 +95,10 @@ namespace ZaldaTix.Shared.API.Services
                     var newEntity = i.MapToModel<LocationTimeScheduleDaysOfWeek>();
                     newEntity.LocationTimePeriodID = periodStandard.LocationTimePeriodID;
                     newEntity.TenantIdentifierID = tenantIdentifier.TenantIdentifierID;
-                    // An empty ID gets a new key, as the hours below do.
-                    if (newEntity.LocationTimeScheduleDaysOfWeekID == Guid.Empty) newEntity.LocationTimeScheduleDaysOfWeekID = Guid.NewGuid();
                     
                     // New hours take the location's tenant identifier, the same as their day.
                     newEntity.LocationTimeScheduleHours.ToList().ForEach(a => { 
-                        a.TenantIdentifierID = tenantIdentifier.TenantIdentifierID;
-                        if (a.LocationTimeScheduleHourID == Guid.Empty) a.LocationTimeScheduleHourID = Guid.NewGuid(); });
+                        a.TenantIdentifierID = tenantIdentifier.TenantIdentifierID; });
                     _dbContext.Add(newEntity);
                     return;
                 }

@@ -865,8 +865,6 @@ namespace ZaldaTix.Shared.API.Services
                     }
 
                     var newLM = newMO.LocationModifierOptions.ElementAt(0);
-                    // The location row PreUpsertValidation adds carries no id yet.
-                    newLM.LocationModifierOptionID = newLM.LocationModifierOptionID == Guid.Empty ? Guid.NewGuid() : newLM.LocationModifierOptionID;
                     newLM.ModifierOptionID = mo.ModifierOptionID;
                     newLM.MapToModel<LocationModifierOption>();
                     newLM.LastModifiedOn = DateTime.Now;

@@ -81,17 +81,9 @@ namespace ZaldaTix.Shared.API.Services
             }
             Validate(data);
             var item = data.MapToModel<Item>();
-            if (item.ItemID == Guid.Empty)
-            {
-                item.ItemID = Guid.NewGuid();
-            }
             SetProductProperty(item);
             // Every product keeps one location row; one is made when none was sent.
             var locationItem = item.LocationItems?.FirstOrDefault() ?? new LocationItem();
-            if (locationItem.LocationItemID == Guid.Empty)
-            {
-                locationItem.LocationItemID = Guid.NewGuid();
-            }
             locationItem.ItemID = item.ItemID;
             locationItem.Tax = null;
             item.LocationItems = new List<LocationItem> { locationItem };

@@ -106,8 +106,6 @@ namespace ZaldaTix.Shared.API.Services
             }
             var vendor = new Vendor();
             contract.MapToModel(vendor);
-            // Mapping copies the contract's empty id, so the new vendor gets its key here.
-            vendor.VendorID = Guid.NewGuid();
             _dbContext.Vendors.Add(vendor);
             await _dbContext.SaveChangesAsync();
         }

@@ -15,7 +15,8 @@ namespace ZaldaTix.Shared.Contract
     /// use. Its maps are found by reflection: every XContract whose entity X is in
     /// ZaldaTix.Shared.Data.Models maps both ways, every [MapFrom] and [MapTo] adds its direction,
     /// and every entity maps onto itself (scalar properties only), which copies a detached entity
-    /// onto a tracked one without touching the tracked navigations.
+    /// onto a tracked one without touching the tracked navigations. An empty Guid in the source is
+    /// not written over a Guid member of the destination, so a new entity keeps the key it gives itself.
     /// </summary>
     public static class MapperExtensions
     {
@@ -48,18 +49,29 @@ namespace ZaldaTix.Shared.Contract
                 cfg.CreateMap<byte[], string>().ConvertUsing(b => b == null ? null : Convert.ToBase64String(b));
                 cfg.CreateMap<string, byte[]>().ConvertUsing(s => string.IsNullOrEmpty(s) ? null : Convert.FromBase64String(s));
                 foreach (var (source, destination) in pairs)
-                    cfg.CreateMap(source, destination, MemberList.None);
+                    cfg.CreateMap(source, destination, MemberList.None).ForAllMembers(KeepGuid);
                 foreach (var entity in entities.Values)
                     cfg.CreateMap(entity, entity, MemberList.None)
-                        .ForAllMembers(m => { if (!IsScalar(m.DestinationMember)) m.Ignore(); });
+                        .ForAllMembers(m => { if (!IsScalar(m.DestinationMember)) m.Ignore(); else KeepGuid(m); });
             });
+        }
+
+        private static Type MemberType(MemberInfo member)
+        {
+            var type = member is PropertyInfo p ? p.PropertyType : ((FieldInfo)member).FieldType;
+            return Nullable.GetUnderlyingType(type) ?? type;
         }
 
         private static bool IsScalar(MemberInfo member)
         {
-            var type = member is PropertyInfo p ? p.PropertyType : ((FieldInfo)member).FieldType;
-            type = Nullable.GetUnderlyingType(type) ?? type;
+            var type = MemberType(member);
             return type.IsValueType || type == typeof(string) || type == typeof(byte[]);
+        }
+
+        private static void KeepGuid(IMemberConfigurationExpression member)
+        {
+            if (MemberType(member.DestinationMember) == typeof(Guid))
+                member.Condition((source, destination, value) => !Guid.Empty.Equals(value));
         }
 
         public static T MapToModel<T>(this object src)
