@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace ZaldaTix.Shared.Contract.Models
 {
     /// <summary>
-    /// Item with its parent category ids and the spans when it cannot be sold.
+    /// Item with its parent category ids, the spans when it cannot be sold and the modifier groups
+    /// that apply to it.
     /// </summary>
     public class ItemContract : ItemBaseContract
     {
@@ -14,5 +15,6 @@ namespace ZaldaTix.Shared.Contract.Models
         /// Price, cost and tax of the item at the location (ProductService, IngredientService).
         /// </summary>
         public List<LocationItemContract> LocationItems { get; set; }
+        public List<ItemModifierContract> ItemModifiers { get; set; }
     }
 }

@@ -3,10 +3,11 @@ using System;
 namespace ZaldaTix.Shared.Contract.Models
 {
     /// <summary>
-    /// Concrete contract with no members of its own beyond the base.
+    /// Concrete contract; it carries the linked group where that is loaded.
     /// </summary>
     public class ItemModifierContract : ItemModifierBaseContract
     {
+        public ModifierGroupContract ModifierGroup { get; set; }
     }
 
     /// <summary>

@@ -226,6 +226,44 @@ namespace ZaldaTix.Tests
         }
 
         [Fact]
+        public async Task ProductModifiers_ComeFromTheProductAndEachCategoryAboveIt()
+        {
+            Guid parentId, categoryId;
+            using (var s = _fx.CreateScope())
+                categoryId = await NewCategory(s, "Teas", parentId = await NewCategory(s, "Hot"));
+            var productId = await NewProduct("Chai", categoryId);
+            using (var s = _fx.CreateScope())
+            {
+                var modifiers = S<IModifierService>(s);
+                await modifiers.CreateOrUpdate(Guid.Empty, Group("Milk", new LinkedModifierContract { Type = LinkedModifierType.Item, ItemID = productId }));
+                await modifiers.CreateOrUpdate(Guid.Empty, Group("Sugar", new LinkedModifierContract { Type = LinkedModifierType.Category, ItemID = categoryId }));
+                await modifiers.CreateOrUpdate(Guid.Empty, Group("Lid", new LinkedModifierContract { Type = LinkedModifierType.Category, ItemID = parentId }));
+            }
+            using (var s = _fx.CreateScope())
+            {
+                var product = await S<IItemService>(s).GetProductAndItemModifiers(productId);
+                Assert.Equal(new[] { "Lid", "Milk", "Sugar" }, product.ItemModifiers.Select(m => m.ModifierGroup.Name).OrderBy(n => n));
+            }
+        }
+
+        [Fact]
+        public async Task Availability_InPosAndOnline_IsSetAndCleared()
+        {
+            var items = new[] { await NewProduct("Soda"), await NewProduct("Juice") };
+            foreach (var on in new[] { true, false })
+            {
+                using (var s = _fx.CreateScope())
+                {
+                    var changes = items.Select(i => new UpdateIsActiveContract { Id = i, IsActive = on }).ToList();
+                    Assert.Equal(2, await S<ILocationItemService>(s).UpdateAvailableInPOS(changes));
+                    Assert.Equal(2, await S<ILocationItemService>(s).UpdateAvailableInOnline(changes));
+                }
+                using (var s = _fx.CreateScope())
+                    Assert.All(S<DefaultDbContext>(s).LocationItems.Where(l => items.Contains(l.ItemID)).ToList(), l => Assert.Equal((on, on), (l.IsAvailableForSelection, l.IsAvailableInOnlineMenu)));
+            }
+        }
+
+        [Fact]
         public async Task LocationRows_UpsertPerItemAndCategory()
         {
             var productId = await NewProduct("Water");

@@ -100,10 +100,12 @@ namespace ZaldaTix.Tests
             var id = await NewUser(c, "pin");
             await Ok(c.PostAsJsonAsync("api/user/preference", new UserPreferenceContract { Language = "fr", Theme = "dark" }));
             Assert.Equal("dark", (await Get<UserDataContract>(c, "api/user/current")).UserPreference.Theme);
-            int length;
+            var other = await NewUser(c, "pin2");
+            Assert.Equal(HttpStatusCode.BadRequest, (await c.PutAsJsonAsync("api/user/updatepin", new UpdateUserPINContract { UserId = id, NewPIN = "7777" })).StatusCode);
+            await Ok(c.PutAsJsonAsync("api/user/updatepin", new UpdateUserPINContract { UserId = id, NewPIN = "777777" }));
+            await Ok(c.PutAsJsonAsync("api/user/updatepin", new UpdateUserPINContract { UserId = other, NewPIN = "888888" }));
             using (var s = _fx.CreateScope())
-                length = S<DefaultDbContext>(s).OperationalSettings.First().PinLength;
-            await Ok(c.PutAsJsonAsync("api/user/updatepin", new UpdateUserPINContract { UserId = id, NewPIN = new string('7', length) }));
+                Assert.Equal((id, other), (S<IAuthService>(s).FindUserByPin("777777").Id, S<IAuthService>(s).FindUserByPin("888888").Id));
             Assert.True(await Get<bool>(c, $"api/user/pinstatus?userId={id}"));
             await Ok(c.DeleteAsync($"api/user/removepin?userId={id}"));
             Assert.False(await Get<bool>(c, $"api/user/pinstatus?userId={id}"));

@@ -41,6 +41,24 @@ namespace ZaldaTix.Tests
         }
 
         [Fact]
+        public async Task GeneralSettings_AreWrittenOntoTheOperationalSetting()
+        {
+            using (var s = _fx.CreateScope())
+            {
+                // The service reads whichever settings row comes first: keep the set-up location's alone, as on a shop's server.
+                var db = S<DefaultDbContext>(s);
+                db.OperationalSettings.RemoveRange(db.OperationalSettings.Where(o => o.TenantIdentifierID != _fx.LocationTenantID));
+                await db.SaveChangesAsync();
+                await S<IOperationalSettingService>(s).UpsertGeneralSetting(new GeneralSettingContract { Language = "de", LoginTimeOutInMinutes = 20 });
+            }
+            using (var s = _fx.CreateScope())
+            {
+                var setting = S<IOperationalSettingService>(s).GetOperationalSetting();
+                Assert.Equal(("de", 20), (setting.Language, setting.LoginTimeOutInMinutes));
+            }
+        }
+
+        [Fact]
         public async Task Settings_AreStored_AndPinLengthIsFixed()
         {
             using (var s = _fx.CreateScope())

@@ -86,6 +86,8 @@ namespace ZaldaTix.Shared.API.Services
         public async Task<ItemContract> GetProductAndItemModifiers(Guid id)
         {
             var product = await _dbContext.Items
+                .Include(r => r.ItemModifiers)
+                .ThenInclude(a => a.ModifierGroup)
                 .Include(r => r.BaseItem)
                 .ThenInclude(a => a.ItemModifiers)
                 .ThenInclude(a => a.ModifierGroup)
@@ -147,8 +149,7 @@ namespace ZaldaTix.Shared.API.Services
             {
                 // Load category and modifiers
                 currentCategory = await _dbContext.ItemCategories
-                        .Include(a => a.ParentCategory)
-                        .ThenInclude(a => a.ItemCategoryModifiers)
+                        .Include(a => a.ItemCategoryModifiers)
                         .ThenInclude(a => a.ModifierGroup)
                         .FirstAsync(c => c.ItemCategoryID == currentCategory.ParentCategoryID);
                 // Each ancestor adds its modifier groups, so the result holds item, base item,

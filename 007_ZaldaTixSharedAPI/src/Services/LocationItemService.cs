@@ -29,24 +29,26 @@ namespace ZaldaTix.Shared.API.Services
         }
         public async Task<int> UpdateAvailableInPOS(List<UpdateIsActiveContract> updateData)
         {
-            // Returns the sum of the base update and create results over the list, so an empty
-            // list returns 0. Each item is awaited in turn because a DbContext must not run
-            // operations concurrently.
+            // Sets IsAvailableForSelection from IsActive. Returns the sum of the base update and
+            // create results over the list, so an empty list returns 0. Each item is awaited in
+            // turn because a DbContext must not run operations concurrently.
             int success = 0;
             foreach (var item in updateData)
             {
                 var storedModel = _dbContext.LocationItems.FirstOrDefault(a => a.ItemID == item.Id);
                 if (storedModel != null)
                 {
+                    storedModel.IsAvailableForSelection = item.IsActive;
                     success += await UpdateEntityAsync(storedModel);
                 }
                 else
                 {
-                    // When no row matches the ItemID, a new row is created carrying only that
-                    // ItemID.
+                    // When no row matches the ItemID, a new row is created carrying that ItemID
+                    // and the flag.
                     var newModel = new LocationItem()
                     {
-                        ItemID = item.Id
+                        ItemID = item.Id,
+                        IsAvailableForSelection = item.IsActive
                     };
                     success += await CreateEntityAsync(newModel);
                 }
@@ -55,21 +57,23 @@ namespace ZaldaTix.Shared.API.Services
         }
         public async Task<int> UpdateAvailableInOnline(List<UpdateIsActiveContract> updateData)
         {
-            // Same flow as UpdateAvailableInPOS: a matching row goes through UpdateEntityAsync,
-            // otherwise a row with only the ItemID is created.
+            // Same flow as UpdateAvailableInPOS for IsAvailableInOnlineMenu: a matching row goes
+            // through UpdateEntityAsync, otherwise a row with the ItemID and the flag is created.
             int success = 0;
             foreach (var item in updateData)
             {
                 var storedModel = _dbContext.LocationItems.FirstOrDefault(a => a.ItemID == item.Id);
                 if (storedModel != null)
                 {
+                    storedModel.IsAvailableInOnlineMenu = item.IsActive;
                     success += await UpdateEntityAsync(storedModel);
                 }
                 else
                 {
                     var newModel = new LocationItem()
                     {
-                        ItemID = item.Id
+                        ItemID = item.Id,
+                        IsAvailableInOnlineMenu = item.IsActive
                     };
                     success += await CreateEntityAsync(newModel);
                 }

@@ -25,5 +25,6 @@ namespace ZaldaTix.Shared.Data.Models
         public float SafetyStockLevel { get; set; }
         public int ShelfLifeAlertDays { get; set; }
         public bool IsAvailableForSelection { get; set; }
+        public bool IsAvailableInOnlineMenu { get; set; }
     }
 }

@@ -21,7 +21,10 @@ namespace ZaldaTix.Shared.Data.Models
         /// An integer number of minutes, for example 15.
         /// </summary>
         public int LoginTimeOutInMinutes { get; set; }
-        public int PinLength { get; set; }
+        /// <summary>
+        /// Six digits unless set otherwise, the length of the seeded PINs.
+        /// </summary>
+        public int PinLength { get; set; } = 6;
         public string Language { get; set; }
         /// <summary>
         /// Optional here, whereas Order.CurrencyID is required.
