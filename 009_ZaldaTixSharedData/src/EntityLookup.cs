@@ -26,10 +26,13 @@ namespace ZaldaTix.Shared.Data
                 .Where(c =>
                 {
                     // When a scope is given, types with no DataScopeAttribute are excluded,
-                    // because their scope is null.
+                    // because their scope is null. CompanyOrLocation takes the types tagged
+                    // Company, Location or CompanyOrLocation; any other scope matches exactly.
                     if (dataScope.HasValue == true)
                     {
                         var customDataScope = c.GetCustomAttribute<DataScopeAttribute>()?.DataScope;
+                        if (dataScope == DataScope.CompanyOrLocation)
+                            return customDataScope == DataScope.Company || customDataScope == DataScope.Location || customDataScope == DataScope.CompanyOrLocation;
                         return customDataScope == dataScope;
                     }
                     return true;

@@ -227,8 +227,8 @@ namespace ZaldaTix.Tests
                 o.Transports = HttpTransportType.LongPolling;
                 o.AccessTokenProvider = () => Task.FromResult(_cloud.Token);
             }).Build();
-            var arrived = new TaskCompletionSource<bool>();
-            connection.On<OnlineOrder>("OnlineOrderArrived", order => arrived.TrySetResult(true));
+            var arrived = new System.Collections.Concurrent.ConcurrentDictionary<string, OnlineOrder>();
+            connection.On<OnlineOrder>("OnlineOrderArrived", order => arrived[order.OrderNo] = order);
             await connection.StartAsync();
             using var queue = new StanMessageService(Options.Create(new StanConfiguration
             {
@@ -236,13 +236,16 @@ namespace ZaldaTix.Tests
                 DurableName = "test", ReconnectInMillisecond = 1000
             }));
             var channel = new OnlineOrderConfiguration().MakeLocalAPIDataMessageChannelName(setup.LocationTenantIdentifierID);
-            // Nothing is kept for a subscriber that has not subscribed yet, so the order goes out until one arrives.
-            for (int i = 0; i < 30 && !arrived.Task.IsCompleted; i++)
-            {
-                await queue.PublishAsync(channel, new OnlineOrder());
-                await Task.WhenAny(arrived.Task, Task.Delay(1000));
-            }
-            Assert.True(arrived.Task.IsCompleted);
+            // Nothing is kept for a subscriber that has not subscribed yet, so each order goes out until it arrives.
+            foreach (var (no, price) in new[] { ("W-1", 4m), ("W-2", 6m) })
+                for (int i = 0; i < 30 && !arrived.ContainsKey(no); i++)
+                {
+                    await queue.PublishAsync(channel, new OnlineOrder { OrderNo = no, TotalDueAmount = 3 * price, OrderLines = new[] { 1, 2 }.Select(q => new OrderLineContract { OrderQuantity = q, Price = price }).ToList() });
+                    for (int j = 0; j < 10 && !arrived.ContainsKey(no); j++)
+                        await Task.Delay(100);
+                }
+            Assert.Equal((12m, 18m), (arrived["W-1"].TotalDueAmount, arrived["W-2"].TotalDueAmount));
+            Assert.All(arrived.Values, o => Assert.Equal(o.TotalDueAmount, o.OrderLines.Sum(l => l.OrderQuantity * l.Price)));
             await connection.DisposeAsync();
         }
     }

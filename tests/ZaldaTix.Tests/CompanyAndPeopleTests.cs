@@ -58,17 +58,42 @@ namespace ZaldaTix.Tests
         }
 
         [Fact]
-        public async Task Location_CreateGivesAKeyAndATenantAndSeedsIt_RefusesATakenSubdomain_AndCopiesASource()
+        public async Task Location_CreateGivesAKeyAndATenantAndSeedsIt_AndRefusesATakenSubdomain()
         {
             var (north, tenant) = await NewLocation("north");
-            var (copy, copyTenant) = await NewLocation("north-copy", true);
             using var s = _fx.CreateScope();
             var db = S<DefaultDbContext>(s);
             var location = db.Locations.Single(l => l.LocationID == north);
             Assert.Equal((32, 16, tenant), (Convert.FromBase64String(location.EncryptionKey).Length, Convert.FromBase64String(location.EncryptionIV).Length, location.TenantIdentifierID.Value));
             await Assert.ThrowsAsync<InvalidActionException>(() => S<ILocationService>(s).Create(new LocationContract { Name = "N", CompanyID = _fx.CompanyID }, "NORTH"));
             Assert.NotEmpty(db.LocationOrderFulfillmentTypes.Where(f => f.TenantIdentifierID == tenant));
-            Assert.NotEqual(location.EncryptionKey, db.Locations.Single(l => l.LocationID == copy && l.TenantIdentifierID == copyTenant).EncryptionKey);
+        }
+
+        [Fact]
+        public async Task Location_CopyGetsItsOwnCopiesOfTheSourcesLocationRows_ButNoClientsOrTerminals()
+        {
+            async Task<int[]> Rows(Guid tenant)
+            {
+                using var s = _fx.CreateScope();
+                var db = S<DefaultDbContext>(s);
+                return new[] { await db.OperationalSettings.CountAsync(r => r.TenantIdentifierID == tenant), await db.PaymentSettings.CountAsync(r => r.TenantIdentifierID == tenant),
+                    await db.ServiceChargeSettings.CountAsync(r => r.TenantIdentifierID == tenant), await db.LocationTimeScheduleDaysOfWeeks.CountAsync(r => r.TenantIdentifierID == tenant),
+                    await db.LocationOrderFulfillmentTypes.CountAsync(r => r.TenantIdentifierID == tenant), await db.LocationItems.CountAsync(r => r.TenantIdentifierID == tenant),
+                    await db.Clients.CountAsync(r => r.TenantIdentifierID == tenant), await db.PosTerminals.CountAsync(r => r.TenantIdentifierID == tenant) };
+            }
+            using (var s = _fx.CreateScope())
+            {
+                await S<ILocationTimeService>(s).UpdateWithRequest(_fx.LocationID, new[] { new LocationTimeScheduleDaysOfWeekContract { DaysOfWeek = "6,7", IsOpen = true, LocationTimeScheduleHours = new List<LocationTimeScheduleHourContract>() } });
+                var db = S<DefaultDbContext>(s);
+                var client = new Client { Name = "Till", TenantIdentifierID = _fx.LocationTenantID };
+                db.AddRange(client, new PosTerminal { ClientID = client.ClientID, TenantIdentifierID = _fx.LocationTenantID }, new LocationItem { ItemID = db.Items.First().ItemID, TenantIdentifierID = _fx.LocationTenantID });
+                await db.SaveChangesAsync();
+            }
+            var source = await Rows(_fx.LocationTenantID);
+            var (_, copyTenant) = await NewLocation("copied", true);
+            Assert.Equal(source, await Rows(_fx.LocationTenantID));
+            Assert.Equal(source[..6].Append(0).Append(0), await Rows(copyTenant));
+            Assert.DoesNotContain(0, source);
         }
 
         [Fact]
@@ -109,6 +134,9 @@ namespace ZaldaTix.Tests
                     Assert.Contains(setting.Locations, l => l.Location.LocationID == _fx.LocationID && l.LocationOrderFulfillments.Count > 0);
                     Assert.Equal(setting.IsCompanyUser, setting.Locations.Count > 1);
                 }
+                // Removed again: the program's CreateUser gives no user a location tenant, and copying a location copies such a user under the same name.
+                using (var s = _fx.CreateScope())
+                    await S<UserManager<ApplicationUser>>(s).DeleteAsync(await S<UserManager<ApplicationUser>>(s).FindByEmailAsync(email));
             }
         }
 

@@ -132,11 +132,11 @@ namespace ZaldaTix.Tests
         }
 
         [Fact]
-        public async Task MissingId_Gives404()
+        public async Task MissingId_Gives404_AndAMissingVariantGroupAValidationError()
         {
             var c = await Client();
             Assert.Equal(HttpStatusCode.NotFound, (await c.GetAsync($"api/vendor/{Guid.NewGuid()}")).StatusCode);
-            Assert.Equal(HttpStatusCode.NotFound, (await c.GetAsync($"api/variant/{Guid.NewGuid()}")).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await c.GetAsync($"api/variant/{Guid.NewGuid()}")).StatusCode);
             Assert.Equal(HttpStatusCode.NotFound, (await c.PutAsJsonAsync($"api/user/{Guid.NewGuid()}", new UpdateUserContract())).StatusCode);
         }
 

@@ -61,7 +61,7 @@ namespace ZaldaTix.Shared.API.Services
                 .Include(v => v.ItemVariantGroups).ThenInclude(vg => vg.Item).AsNoTracking()
                 .FirstOrDefaultAsync(v => v.VariantGroupID == id);
             if (edo == null)
-                throw new NotFoundException("Variant group not found.");
+                throw new HttpResponseException(ErrorType.Validation, "Variant group not found.");
 
             var contract = edo.MapToContract<VariantGroupContract>();
             // Options are returned ordered by SortNumber, since the order of included rows is not
