@@ -57,11 +57,7 @@ namespace ZaldaTix.Shared.API.Services
             ValidateName(data);
             var item = data.MapToModel<Item>();
             SetIngredientProperty(item);
-            // Every ingredient keeps one location row; one is made when none was sent.
-            var locationItem = item.LocationItems?.FirstOrDefault() ?? new LocationItem();
-            locationItem.ItemID = item.ItemID;
-            locationItem.Tax = null;
-            item.LocationItems = new List<LocationItem> { locationItem };
+            ProductService.KeepOneLocationItem(item);
             _dbContext.Items.Add(item);
             await _dbContext.SaveChangesAsync();
         }
@@ -82,7 +78,7 @@ namespace ZaldaTix.Shared.API.Services
             ValidateName(data);
             _dbContext.Entry(existing).CurrentValues.SetValues(data);
             SetIngredientProperty(existing);
-            await UpdateLocationItem(id, data.LocationItems?.FirstOrDefault());
+            await ProductService.UpdateLocationItem(_dbContext, id, data.LocationItems?.FirstOrDefault());
             await _dbContext.SaveChangesAsync();
         }
 
@@ -129,24 +125,6 @@ namespace ZaldaTix.Shared.API.Services
         {
             InputValidationUtils.ValidateStringDuplications(_dbContext.Items.Select(i => new Tuple<Guid, String>(i.ItemID, i.Name)).AsNoTracking(),
                 data.ItemID, data.Name, duplicateNameError);
-        }
-
-        private async Task UpdateLocationItem(Guid itemId, LocationItemContract sent)
-        {
-            if (sent == null)
-            {
-                return;
-            }
-            var locationItem = await _dbContext.LocationItems.FirstOrDefaultAsync(l => l.ItemID == itemId);
-            if (locationItem == null)
-            {
-                locationItem = new LocationItem { ItemID = itemId };
-                _dbContext.LocationItems.Add(locationItem);
-            }
-            // The stored keys are kept whatever the contract carries.
-            sent.LocationItemID = locationItem.LocationItemID;
-            sent.ItemID = itemId;
-            _dbContext.Entry(locationItem).CurrentValues.SetValues(sent);
         }
 
         private static void SetIngredientProperty(Item item)

@@ -82,11 +82,7 @@ namespace ZaldaTix.Shared.API.Services
             Validate(data);
             var item = data.MapToModel<Item>();
             SetProductProperty(item);
-            // Every product keeps one location row; one is made when none was sent.
-            var locationItem = item.LocationItems?.FirstOrDefault() ?? new LocationItem();
-            locationItem.ItemID = item.ItemID;
-            locationItem.Tax = null;
-            item.LocationItems = new List<LocationItem> { locationItem };
+            KeepOneLocationItem(item);
             _dbContext.Items.Add(item);
             await _dbContext.SaveChangesAsync();
         }
@@ -110,7 +106,7 @@ namespace ZaldaTix.Shared.API.Services
             _dbContext.Entry(existing).CurrentValues.SetValues(data);
             SetProductProperty(existing);
             existing.CompositeItemType = compositeItemType;
-            await UpdateLocationItem(id, data.LocationItems?.FirstOrDefault());
+            await UpdateLocationItem(_dbContext, id, data.LocationItems?.FirstOrDefault());
             await _dbContext.SaveChangesAsync();
         }
 
@@ -259,22 +255,33 @@ namespace ZaldaTix.Shared.API.Services
                     data.ItemID, data.SKU, duplicateSKUError);
         }
 
-        private async Task UpdateLocationItem(Guid itemId, LocationItemContract sent)
+        /// <summary>
+        /// Every product and ingredient keeps one location row; one is made when none was sent.
+        /// </summary>
+        internal static void KeepOneLocationItem(Item item)
+        {
+            var locationItem = item.LocationItems?.FirstOrDefault() ?? new LocationItem();
+            locationItem.ItemID = item.ItemID;
+            locationItem.Tax = null;
+            item.LocationItems = new List<LocationItem> { locationItem };
+        }
+
+        internal static async Task UpdateLocationItem(DefaultDbContext dbContext, Guid itemId, LocationItemContract sent)
         {
             if (sent == null)
             {
                 return;
             }
-            var locationItem = await _dbContext.LocationItems.FirstOrDefaultAsync(l => l.ItemID == itemId);
+            var locationItem = await dbContext.LocationItems.FirstOrDefaultAsync(l => l.ItemID == itemId);
             if (locationItem == null)
             {
                 locationItem = new LocationItem { ItemID = itemId };
-                _dbContext.LocationItems.Add(locationItem);
+                dbContext.LocationItems.Add(locationItem);
             }
             // The stored keys are kept whatever the contract carries.
             sent.LocationItemID = locationItem.LocationItemID;
             sent.ItemID = itemId;
-            _dbContext.Entry(locationItem).CurrentValues.SetValues(sent);
+            dbContext.Entry(locationItem).CurrentValues.SetValues(sent);
         }
 
         private static void SetProductProperty(Item item)
