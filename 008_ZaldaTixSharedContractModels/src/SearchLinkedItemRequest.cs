@@ -8,8 +8,8 @@ namespace ZaldaTix.Shared.Contract.Models
     /// </summary>
     public class SearchLinkedItemRequest
     {
-        public Guid LinkedItemID { get; set; }
-        public Guid ModifierGroupID { get; set; }
+        public Guid? LinkedItemID { get; set; }
+        public Guid? ModifierGroupID { get; set; }
         public LinkedModifierType Type { get; set; }
     }
 }

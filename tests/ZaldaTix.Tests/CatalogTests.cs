@@ -228,21 +228,29 @@ namespace ZaldaTix.Tests
         [Fact]
         public async Task ProductModifiers_ComeFromTheProductAndEachCategoryAboveIt()
         {
-            Guid parentId, categoryId;
+            Guid parentId, categoryId, milkId;
             using (var s = _fx.CreateScope())
                 categoryId = await NewCategory(s, "Teas", parentId = await NewCategory(s, "Hot"));
             var productId = await NewProduct("Chai", categoryId);
             using (var s = _fx.CreateScope())
             {
                 var modifiers = S<IModifierService>(s);
-                await modifiers.CreateOrUpdate(Guid.Empty, Group("Milk", new LinkedModifierContract { Type = LinkedModifierType.Item, ItemID = productId }));
+                milkId = (await modifiers.CreateOrUpdate(Guid.Empty, Group("Milk", new LinkedModifierContract { Type = LinkedModifierType.Item, ItemID = productId }))).ModifierGroupID;
                 await modifiers.CreateOrUpdate(Guid.Empty, Group("Sugar", new LinkedModifierContract { Type = LinkedModifierType.Category, ItemID = categoryId }));
                 await modifiers.CreateOrUpdate(Guid.Empty, Group("Lid", new LinkedModifierContract { Type = LinkedModifierType.Category, ItemID = parentId }));
             }
+            ModifierGroupContract milk;
+            using (var s = _fx.CreateScope())
+                milk = await S<IModifierService>(s).GetById(milkId);
+            Assert.Contains(milk.ApplyToList, l => l.ItemID == productId);
+            milk.Name = "Oat milk";
+            milk.ModifierOptions.RemoveAt(1);
+            using (var s = _fx.CreateScope())
+                await S<IModifierService>(s).CreateOrUpdate(milkId, milk);
             using (var s = _fx.CreateScope())
             {
                 var product = await S<IItemService>(s).GetProductAndItemModifiers(productId);
-                Assert.Equal(new[] { "Lid", "Milk", "Sugar" }, product.ItemModifiers.Select(m => m.ModifierGroup.Name).OrderBy(n => n));
+                Assert.Equal(new[] { "Lid", "Oat milk", "Sugar" }, product.ItemModifiers.Select(m => m.ModifierGroup.Name).OrderBy(n => n));
             }
         }
 
