@@ -31,15 +31,7 @@ namespace ZaldaTix.Local.DataMessage
             foreach (var change in data.Changes)
             {
                 var entityType = dbContext.Model.FindEntityType(change.EntityName);
-                var keyNames = entityType.FindPrimaryKey().Properties.Select(p => p.Name).ToList();
-                var rows = dbContext.Set(entityType.ClrType).IgnoreQueryFilters();
-                for (int i = 0; i < keyNames.Count; i++)
-                {
-                    var keyName = keyNames[i];
-                    var keyValue = change.EntityKeys[i];
-                    rows = rows.Where(r => EF.Property<Guid>(r, keyName) == keyValue);
-                }
-                var entity = await rows.FirstOrDefaultAsync();
+                var entity = await dbContext.RowByKeys(entityType, change.EntityKeys).FirstOrDefaultAsync();
 
                 if (change.Action == DataChangeAction.Deleted)
                 {

@@ -50,15 +50,7 @@ namespace ZaldaTix.Shared.Data
                 if (change.Action != DataChangeAction.Deleted)
                 {
                     var entityType = dbContext.Model.FindEntityType(change.EntityName);
-                    var keyNames = entityType.FindPrimaryKey().Properties.Select(p => p.Name).ToList();
-                    var rows = dbContext.Set(entityType.ClrType).IgnoreQueryFilters();
-                    for (int i = 0; i < keyNames.Count; i++)
-                    {
-                        var keyName = keyNames[i];
-                        var keyValue = change.EntityKeys[i];
-                        rows = rows.Where(r => EF.Property<Guid>(r, keyName) == keyValue);
-                    }
-                    var entity = rows.FirstOrDefault();
+                    var entity = dbContext.RowByKeys(entityType, change.EntityKeys).FirstOrDefault();
                     if (entity != null) dataChange.Values = ValuesOf(dbContext.Entry(entity));
                 }
                 Changes.Add(dataChange);

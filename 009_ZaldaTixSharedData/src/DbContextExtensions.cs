@@ -1,4 +1,5 @@
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Metadata;
 using System;
 using System.Linq;
 using System.Reflection;
@@ -23,6 +24,22 @@ namespace ZaldaTix.Shared.Data
         public static IQueryable<T> Set<T>(this DbContext context, Type entityType)
         {
             return (IQueryable<T>)SetMethod.MakeGenericMethod(entityType).Invoke(context, null);
+        }
+
+        /// <summary>
+        /// The row of the entity type with this key (one Guid per key property, in key order), query filters ignored.
+        /// </summary>
+        public static IQueryable<object> RowByKeys(this DbContext context, IEntityType entityType, Guid[] keys)
+        {
+            var keyNames = entityType.FindPrimaryKey().Properties.Select(p => p.Name).ToList();
+            var rows = context.Set(entityType.ClrType).IgnoreQueryFilters();
+            for (int i = 0; i < keyNames.Count; i++)
+            {
+                var keyName = keyNames[i];
+                var keyValue = keys[i];
+                rows = rows.Where(r => EF.Property<Guid>(r, keyName) == keyValue);
+            }
+            return rows;
         }
     }
 }
