@@ -20,6 +20,8 @@ namespace ZaldaTix.Shared.ImportExport
                 var zipStream = new MemoryStream();
                 zipStream.Seek(0, SeekOrigin.Begin);
                 zipClient.Password = password;
+                // WinZip AES-256 instead of the weak legacy zip cipher; ExtractWithPassword reads both.
+                zipClient.Encryption = EncryptionAlgorithm.WinZipAes256;
                 // An empty directory path stores the file at the archive root, so the entry name
                 // is the bare file name.
                 zipClient.AddFile(databaseFullPath, string.Empty);

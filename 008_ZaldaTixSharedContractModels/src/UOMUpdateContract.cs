@@ -19,6 +19,6 @@ namespace ZaldaTix.Shared.Contract.Models
         /// <summary>
         /// Class the unit belongs to, by ID.
         /// </summary>
-        public Guid UOMClassID { get; set; }
+        public int UOMClassID { get; set; }
     }
 }

@@ -54,9 +54,11 @@ namespace ZaldaTix.Shared.Data
             List<Type> sortedTenantEntityTypes)
         {
             // Each pass moves every type whose referenced types have all been emitted. Passes
-            // repeat until every type is placed.
+            // repeat until every type is placed. A pass that places none (a reference cycle) places
+            // the last remaining type regardless, so the loop always ends.
             while (remainingTenantEntityTypes.Count > 0)
             {
+                int countBeforePass = remainingTenantEntityTypes.Count;
                 // The loop runs backwards so that RemoveAt does not shift entries that have not
                 // been visited yet.
                 for (int i = remainingTenantEntityTypes.Count - 1; i >= 0; i--)
@@ -73,6 +75,11 @@ namespace ZaldaTix.Shared.Data
                         sortedTenantEntityTypes.Add(entityTypeWithProps.Item1);
                         remainingTenantEntityTypes.RemoveAt(i);
                     }
+                }
+                if (remainingTenantEntityTypes.Count == countBeforePass)
+                {
+                    sortedTenantEntityTypes.Add(remainingTenantEntityTypes[^1].Item1);
+                    remainingTenantEntityTypes.RemoveAt(remainingTenantEntityTypes.Count - 1);
                 }
             }
         }

@@ -52,6 +52,13 @@ namespace ZaldaTix.Shared.Data
                         new ModuleActionPermission(SYSTEM_SETUP_UPDATE,"", "The action allowing system setup of the accounting system.", "System Setup"),
                         new ModuleActionPermission(MANAGE_LOCATION_ROLE,"", "", "Manage Location Role"),
                         new ModuleActionPermission(MANAGE_COMPANY_ROLE,"", "", "Manage Company Role"),
+                        new ModuleActionPermission(MANAGE_ROLE_PERMISSION,"", "", "Manage Role Permission"),
+                        new ModuleActionPermission(POS_SETUP_MENU,"", "", "POS Setup"),
+                        new ModuleActionPermission(POS_SETUP_SALES_PROCESSING,"", "", "POS Setup"),
+                        new ModuleActionPermission(POS_SETUP_VOID_COMP_REASONS,"", "", "POS Setup"),
+                        new ModuleActionPermission(POS_SETUP_TABLE_LAYOUT,"", "", "POS Setup"),
+                        new ModuleActionPermission(REPORT_DAILY_SALE,"", "", "Report"),
+                        new ModuleActionPermission(REPORT_SALES_PROCESSING,"", "", "Report"),
                         new ModuleActionPermission(SETUP_COMPANY,"", "", "Manage Company"),
                         new ModuleActionPermission(SETUP_LOCATION,"", "", "Manage Location")
                     };

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
+using Newtonsoft.Json;
 using Xunit;
 using ZaldaTix.Shared.Contract;
 using ZaldaTix.Shared.Contract.Models;
@@ -100,6 +101,24 @@ namespace ZaldaTix.Tests
             Assert.Equal(2, Assert.Single(groups).VariantOptions.Count);
             var options = await db.VariantOptions.Where(o => o.VariantGroupID == groupId).OrderBy(o => o.SortNumber).SelectTo<VariantOptionContract>().ToListAsync();
             Assert.Equal(new[] { "S", "L" }, options.Select(o => o.Name));
+        }
+
+        [Fact]
+        public async Task PurchaseOrderAmount_KeepsItsCents_AndUOMUpdateMapsItsIntClassId()
+        {
+            var order = JsonConvert.DeserializeObject<PurchaseOrderContract>("{\"Amount\":123456.78}").MapToModel<PurchaseOrder>();
+            using (var db = NewDb())
+            {
+                db.PurchaseOrders.Add(order);
+                await db.SaveChangesAsync();
+            }
+            using (var db = NewDb())
+            {
+                var saved = await db.PurchaseOrders.SingleAsync(p => p.PurchaseOrderID == order.PurchaseOrderID);
+                Assert.Equal(123456.78m, Convert.ToDecimal(saved.MapToContract<PurchaseOrderContract>().Amount));
+            }
+            var uom = JsonConvert.DeserializeObject<UOMUpdateContract>("{\"Symbol\":\"BOX\",\"UOMClassID\":3}").MapToModel(new UOM { UOMClassID = 1 });
+            Assert.Equal((3, "BOX"), (uom.UOMClassID, uom.Symbol));
         }
 
         [Fact]

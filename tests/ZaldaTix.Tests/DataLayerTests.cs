@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -121,6 +123,13 @@ namespace ZaldaTix.Tests
             Assert.Equal(synced.VendorID, Assert.Single(next.Changes).EntityKeys.Single());
         }
 
+        public class CycleA { public CycleB CycleB { get; set; } public Guid CycleBID { get; set; } }
+        public class CycleB { public CycleA CycleA { get; set; } public Guid CycleAID { get; set; } }
+        private class CycleLookup : EntityLookup
+        {
+            protected override IEnumerable<Type> GetAllTenantBasedEntityTypes() => new[] { typeof(CycleA), typeof(CycleB) };
+        }
+
         [Fact]
         public void EntityLookup_ReturnsEveryTenantType_AfterTheTypesItReferences()
         {
@@ -140,6 +149,35 @@ namespace ZaldaTix.Tests
                     Assert.True(sorted.IndexOf(reference.PropertyType) < i, $"{sorted[i].Name} comes before {reference.PropertyType.Name}");
                 }
             }
+
+            var cycle = Task.Run(() => new CycleLookup().GetAllTenantEntitiyTypesSortByDependency());
+            Assert.True(cycle.Wait(TimeSpan.FromSeconds(10)), "two types referencing each other hang the sort");
+            Assert.Equal(2, cycle.Result.Count);
+        }
+
+        [Fact]
+        public void ModuleActionPermission_EveryDeclaredCodeConvertsBothWays()
+        {
+            foreach (var code in typeof(ModuleActionPermission).GetFields().Where(f => f.IsLiteral).Select(f => (string)f.GetValue(null)).Where(c => c.Contains('|')))
+                Assert.Equal(code, (string)(ModuleActionPermission)code);
+        }
+
+        [Fact]
+        public async Task SeedCore_UnderACommaDecimalCulture_ReadsTheDotDecimalRounding()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using var db = NewContext();
+                await new DefaultDbContextInitializer(db, null, null).SeedCore(seedTenant: false);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            using var check = NewContext();
+            Assert.Equal(0.01, (await check.Currencies.SingleAsync(c => c.Label == "USD")).Rounding);
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Ionic.Zip;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
@@ -95,6 +96,18 @@ namespace ZaldaTix.Tests
             Assert.True(File.Exists(resolver.DatabaseFullPath));
             resolver.DeleteDatabase();
             Assert.False(File.Exists(resolver.DatabaseFullPath));
+            Assert.Equal(EncryptionAlgorithm.WinZipAes256, ZipFile.Read(new MemoryStream(zip))[0].Encryption);
+
+            // An archive in the legacy zip cipher, as made before, still reads.
+            using var legacy = new ZipFile { Password = "pass-1" };
+            legacy.AddEntry("old.db", "old export");
+            var stream = new MemoryStream();
+            legacy.Save(stream);
+            stream.Position = 0;
+            var folder = Path.Combine(Path.GetTempPath(), "legacy-" + Guid.NewGuid().ToString("N"));
+            Assert.Equal("old.db", DataCompress.DecompressFile(stream, "pass-1", folder));
+            Assert.Equal("old export", File.ReadAllText(Path.Combine(folder, "old.db")));
+            Directory.Delete(folder, true);
         }
 
         [Fact]

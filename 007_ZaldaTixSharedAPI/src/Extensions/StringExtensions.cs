@@ -11,7 +11,7 @@ namespace ZaldaTix.Shared.API.Extensions
 			// Splits only at a lower-case letter or digit followed by a capital, e.g.
 			// "OrderLineId" becomes "order_line_id".
 			return Regex.Match(input, "^_+")?.ToString() +
-				   Regex.Replace(input, "([a-z0-9])([A-Z])", "$1_$2").ToLower();
+				   Regex.Replace(input.TrimStart('_'), "([a-z0-9])([A-Z])", "$1_$2").ToLower();
 		}
 
 		//return null if the string is empty or only whitespace

@@ -12,6 +12,7 @@ using Newtonsoft.Json;
 
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.IO;
@@ -565,10 +566,8 @@ namespace ZaldaTix.Shared.Data.DataContexts
                         parsedReferenceUOMId = int.Parse(split[4]);
                     }
                     var isBaseUOM = split[5].Trim() == "Yes";
-                    // double.Parse uses the current culture, so a decimal comma locale reads these
-                    // columns differently.
-                    var conversion = double.Parse(split[6]);
-                    var factor = double.Parse(split[7]);
+                    var conversion = double.Parse(split[6], CultureInfo.InvariantCulture);
+                    var factor = double.Parse(split[7], CultureInfo.InvariantCulture);
 
                     var uom = new UOM
                     {

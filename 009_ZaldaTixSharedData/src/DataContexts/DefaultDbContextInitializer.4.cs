@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -28,7 +29,7 @@ namespace ZaldaTix.Shared.Data.DataContexts
                     string symbol = splits[2];
                     // Rounding and decimals must parse or the whole read throws; columns five and
                     // six are never read.
-                    var rounding = double.Parse(splits[3]);
+                    var rounding = double.Parse(splits[3], CultureInfo.InvariantCulture);
                     int decimals = int.Parse(splits[4]);
                     string name = splits[7];
                     string subLabel = splits[8];
@@ -196,9 +197,10 @@ namespace ZaldaTix.Shared.Data.DataContexts
                 return input;
             }
             
-            // Strips every outer quote from both ends and turns each doubled quote into one, so "a
+            // Strips one outer quote from each end and turns each doubled quote into one, so "a
             // ""b""" becomes a "b".
-            return input.TrimStart('"').TrimEnd('"').Replace("\"\"","\"");
+            var start = input.StartsWith('"') ? 1 : 0;
+            return input.Substring(start, input.Length - start - (input.EndsWith('"') ? 1 : 0)).Replace("\"\"","\"");
         }
 
         private static List<ItemCategoryCSV> ParseItemCategoriesCSV(string path)

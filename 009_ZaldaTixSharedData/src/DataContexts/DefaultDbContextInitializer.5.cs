@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -62,15 +63,13 @@ namespace ZaldaTix.Shared.Data.DataContexts
                         {
                             new() {
                                 // Cost falls back to 0 when the value is empty or not a number.
-                                // decimal.TryParse uses the current culture, so a comma decimal
-                                // separator depends on the machine locale.
-                                Cost = decimal.TryParse(itemCSV.Cost, out decimal cost) ? cost : 0,
+                                Cost = decimal.TryParse(itemCSV.Cost, CultureInfo.InvariantCulture, out decimal cost) ? cost : 0,
                                 Price = 0,
                                 Tax = null,
                                 IsTaxInclusive = false,
                                 PreferedVendor = !string.IsNullOrEmpty(itemCSV.PreferredVendor) ? _context.Vendors.Single(v => v.Name == itemCSV.PreferredVendor) : null,
-                                StockUnits = float.TryParse(itemCSV.StockUnits, out float stockUnit) ? stockUnit : 0,
-                                SafetyStockLevel = float.TryParse(itemCSV.SafetyStockLevel, out float safetyStockLevel) ? safetyStockLevel : 0,
+                                StockUnits = float.TryParse(itemCSV.StockUnits, CultureInfo.InvariantCulture, out float stockUnit) ? stockUnit : 0,
+                                SafetyStockLevel = float.TryParse(itemCSV.SafetyStockLevel, CultureInfo.InvariantCulture, out float safetyStockLevel) ? safetyStockLevel : 0,
                                 ShelfLifeAlertDays = int.TryParse(itemCSV.ShelfLifeAlertDays, out int shelfLifeAlertDays) ? shelfLifeAlertDays : 0,
                                 IsAvailableForSelection = false,
                             }
@@ -284,7 +283,7 @@ namespace ZaldaTix.Shared.Data.DataContexts
                     {
                         Item = item,
                         ElementItem = elementItem,
-                        Quantity = float.TryParse(itemUnitCSV.Quantity, out float quantity) ? quantity : 0,
+                        Quantity = float.TryParse(itemUnitCSV.Quantity, CultureInfo.InvariantCulture, out float quantity) ? quantity : 0,
                         Note = itemUnitCSV.Note
                     };
                     itemUnits.Add(itemUnit);
@@ -473,7 +472,7 @@ namespace ZaldaTix.Shared.Data.DataContexts
                                 IsDefaultOption = !string.IsNullOrEmpty(productVariant.IsDefaultOption) && productVariant.IsDefaultOption == "YES",
                                 LocationComboChoiceItemVariantOptions = new List<LocationComboChoiceItemVariantOption>
                                 {
-                                    new() { PriceAdd = decimal.TryParse(productVariant.PriceAdd, out decimal variantPriceAdd) ? variantPriceAdd : 0 }
+                                    new() { PriceAdd = decimal.TryParse(productVariant.PriceAdd, CultureInfo.InvariantCulture, out decimal variantPriceAdd) ? variantPriceAdd : 0 }
                                 }
                             };
                             comboChoiceItemVariantOptions.Add(comboChoiceItemVariantOption);
@@ -483,7 +482,7 @@ namespace ZaldaTix.Shared.Data.DataContexts
                         {
                             Item = _context.Items.Single(i => i.Name == productInfo.ItemName),
                             LocationComboChoiceItems = new List<LocationComboChoiceItem> {
-                                new() { PriceAdd = decimal.TryParse(productInfo.PriceAdd, out decimal priceAdd) ? priceAdd : 0 }
+                                new() { PriceAdd = decimal.TryParse(productInfo.PriceAdd, CultureInfo.InvariantCulture, out decimal priceAdd) ? priceAdd : 0 }
                             },
                             ComboChoiceItemVariantOptions = comboChoiceItemVariantOptions
                         };

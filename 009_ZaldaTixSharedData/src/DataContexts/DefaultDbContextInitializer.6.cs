@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -142,14 +143,14 @@ namespace ZaldaTix.Shared.Data.DataContexts {
                             Type = (ModifierOptionType) (modifierOptionCSV.ModifierOptionType == "DEDUCT" ? 1 : 0),
                             DisplayName = modifierOptionName,
                             Item = modifierOptionItem,
-                            Quantity = float.TryParse(modifierOptionCSV.Quantity, out var quantity) ? quantity : 0,
+                            Quantity = float.TryParse(modifierOptionCSV.Quantity, CultureInfo.InvariantCulture, out var quantity) ? quantity : 0,
                             IsDefaultOption = (!string.IsNullOrEmpty(modifierOptionCSV.IsDefaultOption) && modifierOptionCSV.IsDefaultOption == "YES") ? true : false,
                             SortNumber = sortNumber,
                             LocationModifierOptions = new List<LocationModifierOption>() {
                                 new LocationModifierOption {
                                     // A blank or unparsable price becomes zero. Each option gets
                                     // exactly one location price entry, available for selection.
-                                    PriceAdd = decimal.TryParse(modifierOptionCSV.PriceAdd, out var priceAdd) ? priceAdd : decimal.Zero,
+                                    PriceAdd = decimal.TryParse(modifierOptionCSV.PriceAdd, CultureInfo.InvariantCulture, out var priceAdd) ? priceAdd : decimal.Zero,
                                     IsAvailableForSelection = true
                                 }
                             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.Json;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Identity;
@@ -83,11 +84,10 @@ namespace ZaldaTix.Shared.Data.DataContexts
                         {
                             new LocationItem()
                             {
-                                // Price falls back to zero when the cell does not parse, for
-                                // example "12,50" under a culture that uses a dot, so a bad price
-                                // is stored silently rather than rejected.
+                                // Price falls back to zero when the cell is empty or not a number,
+                                // so a bad price is stored silently rather than rejected.
                                 Cost = decimal.Zero,
-                                Price = decimal.TryParse(itemCSV.Price, out var parsedPriceCSV) ? parsedPriceCSV : decimal.Zero,
+                                Price = decimal.TryParse(itemCSV.Price, CultureInfo.InvariantCulture, out var parsedPriceCSV) ? parsedPriceCSV : decimal.Zero,
                                 Tax = tax ?? category?.LocationItemCategories?.Single().Tax,
                                 IsTaxInclusive = !string.IsNullOrEmpty(itemCSV.IsTaxInclusive) ? (bool?)(itemCSV.IsTaxInclusive == "YES") : (tax ?? category?.LocationItemCategories?.Single().Tax) == null ? false : category?.LocationItemCategories?.Single().IsTaxInclusive,
                                 PreferedVendor = null,

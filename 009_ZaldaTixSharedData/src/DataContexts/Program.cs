@@ -3,6 +3,7 @@ using ZaldaTix.Shared.Data.Models;
 using ZaldaTix.Shared.Data.Models.Enums;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using Microsoft.Extensions.DependencyInjection;
@@ -108,9 +109,9 @@ namespace ZaldaTix.Shared.Data.DataContexts
                         new LocationItem
                         {
                             // Unparseable or empty numbers become zero instead of failing the
-                            // import; parsing uses the current culture's decimal separator.
-                            Cost = decimal.TryParse(itemCSV.Cost, out var cost) ? cost : 0,
-                            Price = decimal.TryParse(itemCSV.Price, out var price) ? price : 0,
+                            // import; the file's numbers use a dot as decimal separator.
+                            Cost = decimal.TryParse(itemCSV.Cost, CultureInfo.InvariantCulture, out var cost) ? cost : 0,
+                            Price = decimal.TryParse(itemCSV.Price, CultureInfo.InvariantCulture, out var price) ? price : 0,
                             Tax = tax ?? category?.LocationItemCategories?.Single().Tax,
                             IsTaxInclusive = string.IsNullOrEmpty(itemCSV.IsTaxInclusive) ?
                                 (tax is null && category?.LocationItemCategories?.Single().Tax is null ?
@@ -122,8 +123,8 @@ namespace ZaldaTix.Shared.Data.DataContexts
                             PreferedVendor = string.IsNullOrEmpty(itemCSV.PreferredVendor) ? null : this._context
                             .Vendors
                             .Single(v => v.Name == itemCSV.PreferredVendor),
-                            StockUnits = float.TryParse(itemCSV.StockUnits, out var stockUnits) ? stockUnits : 0,
-                            SafetyStockLevel = float.TryParse(itemCSV.SafetyStockLevel, out var safetyStockLevel) ? safetyStockLevel : 0,
+                            StockUnits = float.TryParse(itemCSV.StockUnits, CultureInfo.InvariantCulture, out var stockUnits) ? stockUnits : 0,
+                            SafetyStockLevel = float.TryParse(itemCSV.SafetyStockLevel, CultureInfo.InvariantCulture, out var safetyStockLevel) ? safetyStockLevel : 0,
                             ShelfLifeAlertDays = int.TryParse(itemCSV.ShelfLifeAlertDays, out var shelfLifeAlertDays) ? shelfLifeAlertDays : 0,
                             IsAvailableForSelection = true
                         }
@@ -309,13 +310,12 @@ namespace ZaldaTix.Shared.Data.DataContexts
                             o.Name == itemCSV.VariantOptionName3);
 
                     // Each present option contributes its VariantOptionID joined by '*', e.g.
-                    // options 12 and 7 give "12*7". The three-part branch assumes group 2 resolved
-                    // whenever group 3 did; a null second option there throws a
-                    // NullReferenceException.
+                    // options 12 and 7 give "12*7". When group 3 resolved but group 2 did not, the
+                    // key holds the first and third options.
                     var combinationIndices = (pvg03Name is null) ?
                         ((pvg02Name is null) ? $"{pvgO1.VariantOptionID}" : $"{pvgO1.VariantOptionID}" + "*" + $"{pvg02Name.VariantOptionID}")
                         :
-                        $"{pvgO1.VariantOptionID}" + "*" + $"{pvg02Name.VariantOptionID}" + "*" + $"{pvg03Name.VariantOptionID}";
+                        $"{pvgO1.VariantOptionID}" + (pvg02Name is null ? "" : "*" + $"{pvg02Name.VariantOptionID}") + "*" + $"{pvg03Name.VariantOptionID}";
 
                     var itemVariantToSeed = new Item()
                     {
@@ -347,13 +347,13 @@ namespace ZaldaTix.Shared.Data.DataContexts
                     {
                         new LocationItem
                         {
-                            Cost = decimal.TryParse(itemCSV.Cost, out var cost) ? cost : 0,
-                            Price = decimal.TryParse(itemCSV.Price, out var price) ? price : 0,
+                            Cost = decimal.TryParse(itemCSV.Cost, CultureInfo.InvariantCulture, out var cost) ? cost : 0,
+                            Price = decimal.TryParse(itemCSV.Price, CultureInfo.InvariantCulture, out var price) ? price : 0,
                             Tax = baseItem.LocationItems.Single().Tax,
                             IsTaxInclusive = baseItem.LocationItems.Single().IsTaxInclusive,
                             PreferedVendor = baseItem.LocationItems.Single().PreferedVendor,
-                            StockUnits = float.TryParse(itemCSV.StockUnits, out var stockUnits) ? stockUnits : 0,
-                            SafetyStockLevel = float.TryParse(itemCSV.SafetyStockLevel, out var safetyStockLevel) ? safetyStockLevel : 0,
+                            StockUnits = float.TryParse(itemCSV.StockUnits, CultureInfo.InvariantCulture, out var stockUnits) ? stockUnits : 0,
+                            SafetyStockLevel = float.TryParse(itemCSV.SafetyStockLevel, CultureInfo.InvariantCulture, out var safetyStockLevel) ? safetyStockLevel : 0,
                             ShelfLifeAlertDays = baseItem.LocationItems.Single().ShelfLifeAlertDays,
                             IsAvailableForSelection = true
                         }

@@ -12,7 +12,7 @@ namespace ZaldaTix.Shared.Data.Extensions
             // Example: "OrderLineID" becomes "order_line_id". An underscore goes in only where a
             // lower-case letter or digit is followed by an upper-case letter. Null and empty input
             // are returned as they are.
-            return startUnderscores + Regex.Replace(input, @"([a-z0-9])([A-Z])", "$1_$2").ToLower();
+            return startUnderscores + Regex.Replace(input.TrimStart('_'), @"([a-z0-9])([A-Z])", "$1_$2").ToLower();
         }
 
         public static T ParseEnum<T>(this string value)

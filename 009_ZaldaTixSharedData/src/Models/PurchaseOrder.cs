@@ -10,7 +10,7 @@ namespace ZaldaTix.Shared.Data.Models
         [Required]
         [DatabaseGenerated(DatabaseGeneratedOption.None)]
         public Guid PurchaseOrderID { get; set; } = Guid.NewGuid();
-        public float Amount { get; set; }
+        public decimal Amount { get; set; }
         public string Description { get; set; }
         public Guid VendorID { get; set; }
     }
