@@ -22,17 +22,18 @@ namespace ZaldaTix.Local.DataMessage
         private readonly ILocalGrpcDataSyncSubscriber _localGrpcDataSyncSubscriber;
         private readonly ILocalGrpcDbExportReadySubscriber _localGrpcDbExportReadySubscriber;
         /// <summary>
-        /// These flags are static, so they are shared by every instance in the process. Shown code
-        /// never resets them, so each part starts at most once per process, even after a tenant
-        /// change.
+        /// These flags are static, so they are shared by every instance in the process. Only a new
+        /// run of a worker that started a part resets its flag, so each part starts at most once per
+        /// run, even after a tenant change.
         /// </summary>
         private static bool _startedDbExportReady = false; // When there are multiple shop, there will be only 1 CloudLocation on cloud, need to prevent the worker run multiple times
         private static bool _startedDataSync = false; // When there are multiple shop, there will be only 1 CloudLocation on cloud, need to prevent the worker run multiple times
         /// <summary>
-        /// Both start methods overwrite this field. Stopping cancels only the source held at that
-        /// moment.
+        /// One source for each start method, so stopping cancels both data sync and the export
+        /// wait.
         /// </summary>
         private CancellationTokenSource _cancellationTokenSource;
+        private CancellationTokenSource _dbExportReadyCancellationTokenSource;
 
         public LocalGrpcDataMessageWorker(ILogger<LocalGrpcDataMessageWorker> logger,
             IOptionsMonitor<DataSyncConfig> dataSyncConfig, IOptionsMonitor<TenantIdentifierSetting> tenantIdentifierSetting,
@@ -59,11 +60,13 @@ namespace ZaldaTix.Local.DataMessage
             });
             dbExportReadyConfiguration.OnChange(async setting =>
             {
-                // Only reacts when Enable flips and a location is known. Other changes to the
-                // configuration are not stored.
-                if(_dbExportReadyConfiguration.Enable == setting.Enable || !_tenantIdentifierSetting.LocationTenantID.HasValue)
+                // Only reacts when Enable flips; a start is tried once a location is known. Other
+                // changes to the configuration are not stored.
+                if(_dbExportReadyConfiguration.Enable == setting.Enable)
                     return;
                 _dbExportReadyConfiguration = setting;
+                if(!_tenantIdentifierSetting.LocationTenantID.HasValue)
+                    return;
                 _logger.LogDebug("DB Export Ready Configuration is updated, try to start db export ready subscribe worker");
                 await StartDBExportReadyAsync();
             });
@@ -82,10 +85,19 @@ namespace ZaldaTix.Local.DataMessage
 
         protected override async Task ExecuteAsync(CancellationToken stoppingToken)
         {
-            // Cancels a source left over from an earlier run before stop is registered.
+            // Cancels sources left over from an earlier run before stop is registered; the parts
+            // they ran start again below.
             if (_cancellationTokenSource != null)
+            {
                 _cancellationTokenSource.Cancel();
-            stoppingToken.Register(() => _cancellationTokenSource?.Cancel()); // Register cancellation for background worker stopping
+                _startedDataSync = false;
+            }
+            if (_dbExportReadyCancellationTokenSource != null)
+            {
+                _dbExportReadyCancellationTokenSource.Cancel();
+                _startedDbExportReady = false;
+            }
+            stoppingToken.Register(() => { _cancellationTokenSource?.Cancel(); _dbExportReadyCancellationTokenSource?.Cancel(); }); // Register cancellation for background worker stopping
             // ExecuteAsync completes only when both long-running starts have finished.
             await Task.WhenAll(new []
             {
@@ -98,7 +110,8 @@ namespace ZaldaTix.Local.DataMessage
         {
             if(!_dataSyncConfig.Enable)
                 return;
-            if(!_tenantIdentifierSetting.LocationTenantID.HasValue)
+            // The publisher needs the company tenant as well.
+            if(!_tenantIdentifierSetting.LocationTenantID.HasValue || !_tenantIdentifierSetting.CompanyTenantID.HasValue)
                 return;
             if(_startedDataSync)
                 return;
@@ -123,8 +136,8 @@ namespace ZaldaTix.Local.DataMessage
             if (_startedDbExportReady)
                 return;
             _startedDbExportReady = true;
-            _cancellationTokenSource = new CancellationTokenSource();
-            await _localGrpcDbExportReadySubscriber.StartAsync(_dbExportReadyConfiguration, _tenantIdentifierSetting, _cancellationTokenSource.Token);
+            _dbExportReadyCancellationTokenSource = new CancellationTokenSource();
+            await _localGrpcDbExportReadySubscriber.StartAsync(_dbExportReadyConfiguration, _tenantIdentifierSetting, _dbExportReadyCancellationTokenSource.Token);
         }
     }
 }

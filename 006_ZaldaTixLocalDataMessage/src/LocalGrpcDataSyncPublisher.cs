@@ -116,8 +116,10 @@ namespace ZaldaTix.Local.DataMessage
                 try
                 {
                     // Acknowledgements are read on a separate task while the batches are still
-                    // being written, so server replies are handled as they arrive. The flags they
-                    // set are saved only after this task ends.
+                    // being written, so server replies are collected as they arrive. The DbContext
+                    // is not shared across threads, so their flags are set and saved only after
+                    // this task ends.
+                    var acknowledged = new List<Guid>();
                     var readTask = Task.Run(async () =>
                     {
                         while (await call.ResponseStream.MoveNext())
@@ -125,7 +127,7 @@ namespace ZaldaTix.Local.DataMessage
                             var response = call.ResponseStream.Current;
                             if (response.WellReceived)
                             {
-                                MarkSyncCompleted(dbContext, new Guid(response.SaveChangeId));
+                                acknowledged.Add(new Guid(response.SaveChangeId));
                             }
                         }
                     }, cancellationToken);
@@ -153,6 +155,7 @@ namespace ZaldaTix.Local.DataMessage
 
                     await call.RequestStream.CompleteAsync();
                     await readTask;
+                    acknowledged.ForEach(id => MarkSyncCompleted(dbContext, id));
                     await dbContext.SaveChangesAsyncWithoutDataSync();//Sync Update the DB "SaveSyncCompleted" status
                 }
                 catch (RpcException e)

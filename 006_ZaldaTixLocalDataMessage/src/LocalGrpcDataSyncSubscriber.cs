@@ -100,13 +100,14 @@ namespace ZaldaTix.Local.DataMessage
                 Console.WriteLine("Data Sync Subscriber: Start subscribe for location tenant identifier " + tenantIdentifierSetting.LocationTenantID.ToString());
                 // Outer loop need to set initialize a new call here since the TryWrite is set once by close by the server
                 while (!cancellationToken.IsCancellationRequested)
+                {
                     try
                     {
                         await _dataMessageServiceGrpcClient.HandshakesAsync(new Empty(), metadata);
                         // The stream is opened before the past-change request and the cache
                         // publish. A failure in any of these steps goes to the handlers below and
                         // leads to a reconnect.
-                        var call = _dataMessageServiceGrpcClient.SubscribeDataChangesStream(metadata,
+                        using var call = _dataMessageServiceGrpcClient.SubscribeDataChangesStream(metadata,
                             cancellationToken: cancellationToken);
                         await RequestPastDataChangesFromCloud(metadata);
                         await _localGrpcDataSyncPublisher.PublishDataFromDataChangeCache(cancellationToken);
@@ -142,6 +143,7 @@ namespace ZaldaTix.Local.DataMessage
 
                     // Since the process should be very fast, we add some delay here before reconnecting
                     await Task.Delay(3000, cancellationToken);
+                }
             }
             catch (TaskCanceledException)
             {

@@ -5,6 +5,8 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using Grpc.Core;
+using Grpc.Core.Interceptors;
+using Grpc.Net.Client;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http.Connections;
@@ -17,6 +19,7 @@ using Xunit;
 using ZaldaTix.CloudStandIn;
 using ZaldaTix.Local.API;
 using ZaldaTix.Local.API.Services;
+using ZaldaTix.Local.Common;
 using ZaldaTix.Local.DataMessage;
 using ZaldaTix.MessagingQueue;
 using ZaldaTix.Shared.Contract;
@@ -25,6 +28,7 @@ using ZaldaTix.Shared.Data;
 using ZaldaTix.Shared.Data.DataContexts;
 using ZaldaTix.Shared.Data.Models;
 using ZaldaTix.Shared.DataMessage;
+using ZaldaTix.Shared.DataMessage.Grpc;
 
 namespace ZaldaTix.Tests
 {
@@ -161,6 +165,9 @@ namespace ZaldaTix.Tests
         {
             var setup = await _cloud.Imported();
             var handler = _cloud.Services.GetRequiredService<IDataMessageHandler<(DbExportReady, Exception)>>();
+            // A download that cannot reach its server fails the import.
+            Assert.False(await handler.Handler(null, (new DbExportReady(setup.LocationTenantIdentifierID, new Uri("http://127.0.0.1:1/export"), DateTime.UtcNow.AddMinutes(5), ""), null)));
+            await Until(() => Configuration["DataImportStatus:Status"] == DataImportStatus.Fail);
             var expired = new DbExportReady(setup.LocationTenantIdentifierID, new Uri(_cloud.Url + "/api/export/" + Guid.NewGuid()), DateTime.UtcNow.AddMinutes(-1), "");
             Assert.False(await handler.Handler(null, (expired, null)));
             await Until(() => Configuration["DataImportStatus:Status"] == DataImportStatus.DownloadFail);
@@ -186,18 +193,20 @@ namespace ZaldaTix.Tests
             await Until(() => Synced() != null);
             Assert.Equal("555-0101", _cloud.Store.Published[Synced().SaveChangeID].Changes.Single().Values["Phone"].ToString());
 
-            var unsent = new DataChangeSyncStatus
+            // Several groups, so acknowledgements arrive while later groups are still being written.
+            var unsent = Enumerable.Range(0, 30).Select(_ => new DataChangeSyncStatus
             {
                 SaveChangeID = Guid.NewGuid(), SavedAt = DateTime.UtcNow, EntityName = entityName, EntityKeys = new[] { location.LocationID },
                 Action = DataChangeAction.Modified, ModifiedProperties = new[] { "Phone" }, TenantIdentifierID = setup.LocationTenantIdentifierID
-            };
-            db.DataChangeSyncStatuses.Add(unsent);
+            }).ToList();
+            db.DataChangeSyncStatuses.AddRange(unsent);
             await db.SaveChangesAsyncWithoutDataSync();
-            await db.DataChangeSyncStatuses.Where(s => s.DataChangeID == unsent.DataChangeID)
+            var ids = unsent.Select(u => u.DataChangeID).ToList();
+            await db.DataChangeSyncStatuses.Where(s => ids.Contains(s.DataChangeID))
                 .ExecuteUpdateAsync(s => s.SetProperty(x => x.LastModifiedOn, DateTime.UtcNow.AddHours(-1)));
             await _cloud.Services.GetRequiredService<ILocalGrpcDataSyncPublisher>().PublishDataFromDataChangeCache(CancellationToken.None);
-            Assert.True(_cloud.Store.Published.ContainsKey(unsent.SaveChangeID));
-            Assert.True(db.DataChangeSyncStatuses.AsNoTracking().Single(s => s.DataChangeID == unsent.DataChangeID).IsSyncd);
+            Assert.All(unsent, u => Assert.True(_cloud.Store.Published.ContainsKey(u.SaveChangeID)));
+            Assert.True(db.DataChangeSyncStatuses.AsNoTracking().Where(s => ids.Contains(s.DataChangeID)).All(s => s.IsSyncd));
         }
 
         [Fact]
@@ -215,6 +224,16 @@ namespace ZaldaTix.Tests
             await Until(() => db.Locations.AsNoTracking().Single(l => l.LocationID == setup.LocationID).Mobile == "555-0202");
             var applied = db.DataChangeSyncStatuses.AsNoTracking().First(s => s.FromExternal && s.EntityKeys[0] == setup.LocationID);
             await Until(() => _cloud.Store.Acknowledged.ContainsKey(applied.SaveChangeID));
+        }
+
+        [Fact]
+        public async Task DataSyncSubscribe_UnavailableCloudIsCalledAgainOnlyAfterAPause()
+        {
+            int calls = 0;
+            var client = new DataMessageServiceGrpc.DataMessageServiceGrpcClient(GrpcChannel.ForAddress("http://127.0.0.1:1").Intercept(m => { Interlocked.Increment(ref calls); return m; }));
+            var subscriber = ActivatorUtilities.CreateInstance<LocalGrpcDataSyncSubscriber>(_cloud.Services, client);
+            await subscriber.StartAsync(new DataSyncConfig { Enable = true }, new TenantIdentifierSetting { LocationTenantID = Guid.NewGuid() }, new CancellationTokenSource(1500).Token);
+            Assert.Equal(1, calls);
         }
 
         [Fact]

@@ -84,10 +84,11 @@ namespace ZaldaTix.MessagingQueue
         {
             lock (__reconnectLock)
             {
-                // A new connection is built only when none exists or its NATS connection is gone;
-                // otherwise the current one is reused.
+                // A new connection is built when none exists, its NATS connection is gone or its
+                // streaming session was lost; otherwise the current one is reused.
                 if (_connection == null
-                    || _connection.NATSConnection == null)
+                    || _connection.NATSConnection == null
+                    || _isStanConnectionLost)
                 {
                     var opts = StanOptions.GetDefaultOptions();
                     opts.NatsURL = _natsServerURL;
@@ -238,6 +239,7 @@ namespace ZaldaTix.MessagingQueue
         }
         public void Dispose()
         {
+            _retryToConnectTimer.Dispose();
             if (_connection == null)
             {
                 return;

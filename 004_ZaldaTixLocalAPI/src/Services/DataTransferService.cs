@@ -22,6 +22,7 @@ namespace ZaldaTix.Local.API.Services
         private IMemoryCache _cache { get; set; }
 
         static bool isSeeding { get; set; }
+        private static readonly object __seedingLock = new object();
 
         private readonly string _setupContractCacheName = "APP_SETUP_DATA";
         
@@ -47,14 +48,17 @@ namespace ZaldaTix.Local.API.Services
         public async Task<bool> TransferDatabase(Stream zipFile,  DbExportReady dbExportReady)
         {
             Console.WriteLine("Seeding downloaded database");
-            if (isSeeding)
+            lock (__seedingLock)
             {
-                return false;
+                if (isSeeding)
+                {
+                    return false;
+                }
+
+                // The flag is cleared on success just before the cloud call, and in the catch block on
+                // any exception, so a failed run can be retried.
+                isSeeding = true;
             }
-           
-            // The flag is cleared on success just before the cloud call, and in the catch block on
-            // any exception, so a failed run can be retried.
-            isSeeding = true;
             try
             {
                 using (var scope = _serviceProvider.CreateScope())

@@ -6,6 +6,7 @@ using ZaldaTix.Shared.Data.DataContexts;
 using System.Collections.Generic;
 using Microsoft.EntityFrameworkCore;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using ZaldaTix.Shared.API.Services;
 using ZaldaTix.Shared.Data.Models;
 
@@ -30,6 +31,7 @@ namespace ZaldaTix.Local.API.Services
         /// Returns an empty string, and caches nothing, when no tenant identifier has this ID. A
         /// later call queries the database again.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public string GetTenantSecretKey(Guid locationTenantIdentifierID)
         {
             // made this less hacky by getting and setting once into cache

@@ -70,19 +70,20 @@ namespace ZaldaTix.Local.DataMessage
 
             Console.WriteLine($"DB Snapshot download url is {request.DownloadUrl}");
 
-            using var httpClient = new HttpClient();
-            httpClient.Timeout = TimeSpan.FromMinutes(5);
-            using var responseMessage = await httpClient.GetAsync(request.DownloadUrl);
-            if (responseMessage.StatusCode == System.Net.HttpStatusCode.NotFound)
-            {
-                Console.WriteLine($"File not found: {request.DownloadUrl}");
-                AppSettingUpdater.UpdateDataStatus(new DataImportStatus { Status = DataImportStatus.DownloadFail });
-                await _logService.WriteAsync(LogType.Error, LogSource.System, nameof(DbExportReadyRequestHandler), nameof(Handler), "DB Export download failed", "File not found");
-                return false;
-            }
-            using var zipFile = await responseMessage.Content.ReadAsStreamAsync();
             try
             {
+                using var httpClient = new HttpClient();
+                httpClient.Timeout = TimeSpan.FromMinutes(5);
+                using var responseMessage = await httpClient.GetAsync(request.DownloadUrl);
+                if (responseMessage.StatusCode == System.Net.HttpStatusCode.NotFound)
+                {
+                    Console.WriteLine($"File not found: {request.DownloadUrl}");
+                    AppSettingUpdater.UpdateDataStatus(new DataImportStatus { Status = DataImportStatus.DownloadFail });
+                    await _logService.WriteAsync(LogType.Error, LogSource.System, nameof(DbExportReadyRequestHandler), nameof(Handler), "DB Export download failed", "File not found");
+                    return false;
+                }
+                responseMessage.EnsureSuccessStatusCode();
+                using var zipFile = await responseMessage.Content.ReadAsStreamAsync();
                 var result = await this._dataTransferService.TransferDatabase(zipFile, request);
                 await _logService.WriteAsync(LogType.Information, LogSource.System, nameof(DbExportReadyRequestHandler), nameof(Handler), "DB Export sucessfully received and transfered", "DB Export sucessfully received and transfered");
 
