@@ -139,6 +139,7 @@ namespace ZaldaTix.Tests
                 var combos = S<IComboService>(s);
                 Assert.Equal("comboChoices.ComboChoiceItem.Count", (await Assert.ThrowsAsync<HttpResponseException>(() => combos.Create(Combo(5m, productId, productId)))).Message);
                 Assert.Equal("product.error.price", (await Assert.ThrowsAsync<HttpResponseException>(() => combos.Create(Combo(0m, productId)))).Message);
+                await Assert.ThrowsAsync<NotFoundException>(() => combos.Delete(new[] { productId }));
                 var created = await combos.Create(Combo(5m, productId));
                 Assert.Equal((5m, productId), (created.LocationItems.Single().Price, created.ComboChoices.Single().ComboChoiceItems.Single().ItemID));
             }
@@ -152,7 +153,9 @@ namespace ZaldaTix.Tests
             }
             using (var s = _fx.CreateScope())
             {
-                await S<IComboService>(s).Update(comboId, Combo(6m, productId));
+                var noKey = Combo(6m, productId);
+                noKey.ItemID = Guid.Empty;
+                await S<IComboService>(s).Update(comboId, noKey);
                 var item = await S<DefaultDbContext>(s).Items.AsNoTracking().SingleAsync(i => i.ItemID == comboId);
                 Assert.Equal(250, Image.Identify(item.Image).Width);
                 Assert.Equal(6m, (await S<IComboService>(s).GetById(comboId)).LocationItems.Single().Price);
@@ -168,16 +171,18 @@ namespace ZaldaTix.Tests
             using (var s = _fx.CreateScope())
             {
                 var db = S<DefaultDbContext>(s);
-                db.Items.Add(new Item { ItemID = bareId, Name = "Bare", IsSellable = true, UOMID = uomId = db.UOM.First().UOMID });
+                db.Items.Add(new Item { ItemID = bareId, Name = "Bare", IsSellable = true, CompositeItemType = CompositeItemType.Combo, UOMID = uomId = db.UOM.First().UOMID });
                 await db.SaveChangesAsync();
             }
             using (var s = _fx.CreateScope())
             {
-                var combo = await S<IComboService>(s).Update(bareId, new ComboContract
+                var contract = new ComboContract
                 {
                     ItemID = bareId, Name = "Bare", IsActive = true, UOMID = uomId, LocationItems = new List<LocationItemContract> { new LocationItemContract { Price = 3m } },
                     ComboChoices = new List<ComboChoiceContract> { new ComboChoiceContract { ComboChoiceID = Guid.NewGuid(), Quantity = 1, ComboChoiceItems = new List<ComboChoiceItemContract> { new ComboChoiceItemContract { ComboChoiceItemID = Guid.NewGuid(), ItemID = productId } } } }
-                });
+                };
+                Assert.Equal("Combo not found.", (await Assert.ThrowsAsync<HttpResponseException>(() => S<IComboService>(s).Update(productId, contract))).Message);
+                var combo = await S<IComboService>(s).Update(bareId, contract);
                 Assert.Equal(3m, combo.LocationItems.Single().Price);
             }
         }
@@ -194,6 +199,10 @@ namespace ZaldaTix.Tests
             var negative = Group("Neg");
             negative.ModifierOptions[0].LocationModifierOptions = new[] { new LocationModifierOptionContract { PriceAdd = -1 } };
             Assert.Equal("modifier.option.error.wrong_price_or_type", (await Assert.ThrowsAsync<HttpResponseException>(() => modifiers.CreateOrUpdate(Guid.Empty, negative))).Message);
+            var subNegative = Group("SubNeg");
+            subNegative.SubGroups = new List<SubModifierGroupContract> { new SubModifierGroupContract { Name = "Big", ModifierOptions = new List<ModifierOptionContract> { new ModifierOptionContract { DisplayName = "XL",
+                LocationModifierOptions = new[] { new LocationModifierOptionContract { PriceAdd = -1 } } } } } };
+            Assert.Equal("modifier.option.error.wrong_price_or_type", (await Assert.ThrowsAsync<HttpResponseException>(() => modifiers.CreateOrUpdate(Guid.Empty, subNegative))).Message);
             var category = await NewCategory(s, "Sides");
             var tooMany = Group("Max", new LinkedModifierContract { Type = LinkedModifierType.Category, ItemID = category, MaxSelectedOptions = 3 });
             Assert.StartsWith("Max. selection", (await Assert.ThrowsAsync<HttpResponseException>(() => modifiers.CreateOrUpdate(Guid.Empty, tooMany))).Message);
@@ -247,8 +256,16 @@ namespace ZaldaTix.Tests
             milk.ModifierOptions.RemoveAt(1);
             using (var s = _fx.CreateScope())
                 await S<IModifierService>(s).CreateOrUpdate(milkId, milk);
+            ItemCategoryContract teas;
+            using (var s = _fx.CreateScope())
+                teas = await S<IItemCategoryService>(s).Get(categoryId);
+            teas.ItemCategoryID = Guid.Empty;
+            teas.Modifiers.Single().MaxSelectedOptions = 1;
+            using (var s = _fx.CreateScope())
+                await S<IItemCategoryService>(s).Update(categoryId, teas);
             using (var s = _fx.CreateScope())
             {
+                Assert.Equal(1, (await S<IItemCategoryService>(s).Get(categoryId)).Modifiers.Single().MaxSelectedOptions);
                 var product = await S<IItemService>(s).GetProductAndItemModifiers(productId);
                 Assert.Equal(new[] { "Lid", "Oat milk", "Sugar" }, product.ItemModifiers.Select(m => m.ModifierGroup.Name).OrderBy(n => n));
             }
@@ -305,10 +322,14 @@ namespace ZaldaTix.Tests
             Assert.Equal("buyAnyItemFrom and getAnyItemFrom must not be empty", (await Assert.ThrowsAsync<ModelInvalidException>(() => discounts.Create(bogo))).Message);
             bogo.BuyAnyItemFrom = DiscountBuyItemFrom.Item;
             bogo.GetAnyItemFrom = DiscountGetItemFrom.Order;
-            bogo.BuyIds = new List<Guid> { productId };
+            bogo.BuyIds = new List<Guid> { productId, productId };
+            bogo.OrderChannelIds = new List<int> { 1, 1 };
             await discounts.Create(bogo);
             Assert.Equal("duplicate name", (await Assert.ThrowsAsync<ModelInvalidException>(() => discounts.Create(bogo))).Message);
             var stored = (await discounts.All(true)).Single(d => d.Name == "2for1");
+            Assert.Equal(1, stored.OrderChannelIds.Single());
+            using (var u = _fx.CreateScope())
+                await S<IDiscountService>(u).Update(stored.DiscountID, bogo);
             await discounts.UpdateFlag(stored.DiscountID, "IsActive", true);
             Assert.Equal(productId, stored.BuyIds.Single());
             Assert.True((await discounts.One(stored.DiscountID)).IsActive);
@@ -323,16 +344,22 @@ namespace ZaldaTix.Tests
         [Fact]
         public async Task Menu_BuiltInMenuTakesOnlyAColourAndIsNotDeleted()
         {
+            var productId = await NewProduct("Bun");
+            var userMenu = Guid.NewGuid();
             using (var s = _fx.CreateScope())
             {
                 var builtIn = (await S<IMenuService>(s).All()).First(m => !m.IsUserDefinedMenu);
                 await S<IMenuService>(s).Update(builtIn.MenuID, new MenuContract { Name = "Renamed", DefaultMenuItemBGColor = "#123456" });
-                await S<IMenuService>(s).DeleteMany(new[] { builtIn.MenuID });
+                S<DefaultDbContext>(s).MenuItems.Add(new MenuItem { MenuID = builtIn.MenuID, ItemID = productId });
+                await S<DefaultDbContext>(s).SaveChangesAsync();
+                await S<IMenuService>(s).Create(new MenuContract { MenuID = userMenu, Name = "Brunch", MenuItems = new List<MenuItemContract>() });
+                await S<IMenuService>(s).DeleteMany(new[] { builtIn.MenuID, userMenu });
             }
             using (var s = _fx.CreateScope())
             {
                 var builtIn = (await S<IMenuService>(s).All()).First(m => !m.IsUserDefinedMenu && m.DefaultMenuItemBGColor == "#123456");
                 Assert.NotEqual("Renamed", builtIn.Name);
+                Assert.Contains((await S<IMenuService>(s).One(builtIn.MenuID)).MenuItems, mi => mi.ItemID == productId);
             }
         }
     }

@@ -100,6 +100,9 @@ namespace ZaldaTix.Tests
 
             var lines = csv.Split(Environment.NewLine);
             Assert.Equal(new[] { "Name,Price", "\"Tea, \"\"hot\"\"\",2.50", "Cake,4", "" }, lines);
+            var multiLine = new ExportReportModel { Header = new List<string> { "Note" }, Body = new List<ICollection<string>> { new List<string> { "a\nb" }, new List<string> { "say \"hi\"" } } };
+            Assert.Equal("Note" + Environment.NewLine + "\"a\nb\"" + Environment.NewLine + "\"say \"\"hi\"\"\"" + Environment.NewLine,
+                Encoding.UTF8.GetString(ReportGeneratorProvider.GetGenerator(ExportType.CSV).Create(multiLine)));
         }
 
         [Theory]

@@ -97,6 +97,10 @@ namespace ZaldaTix.Shared.API.Services
                 .Include(a => a.ComboChoices).ThenInclude(a => a.ComboChoiceItems).ThenInclude(a => a.LocationComboChoiceItems)
                 .Include(a => a.ComboChoices).ThenInclude(a => a.ComboChoiceItems).ThenInclude(a => a.ComboChoiceItemVariantOptions).ThenInclude(a => a.LocationComboChoiceItemVariantOptions)
                 .Where(a => a.CompositeItemType == CompositeItemType.Combo && a.ItemID == id).FirstOrDefaultAsync();
+            if (item == null)
+            {
+                throw new NotFoundException("Combo not found.");
+            }
 
             var allEntities = new List<ISoftDeleteEntity>();
             allEntities.Add(item);
@@ -135,8 +139,8 @@ namespace ZaldaTix.Shared.API.Services
 
         public async Task<ComboContract> Update(Guid id, ComboContract contract)
         {
-            // Only sellable items can be updated; SetItemProperty makes every combo sellable.
-            var existing = await _dbContext.Items.Include(i => i.LocationItems).AsNoTracking().Where(i => i.ItemID == id && i.IsSellable).FirstOrDefaultAsync();
+            // Only combos can be updated here; another item is not turned into a combo.
+            var existing = await _dbContext.Items.Include(i => i.LocationItems).AsNoTracking().Where(i => i.ItemID == id && i.CompositeItemType == CompositeItemType.Combo).FirstOrDefaultAsync();
 
             if (existing == null)
             {
@@ -150,8 +154,8 @@ namespace ZaldaTix.Shared.API.Services
                 hasLocationItem = true;
             }
 
-            ValidateAndNormalizeContract(contract);
             contract.ItemID = id;
+            ValidateAndNormalizeContract(contract);
             // Only the first location entry is kept; the rest of the service reads and writes a
             // single location price per combo.
             contract.LocationItems = contract.LocationItems.Take(1).ToList();

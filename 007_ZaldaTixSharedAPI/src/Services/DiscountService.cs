@@ -319,7 +319,7 @@ namespace ZaldaTix.Shared.API.Services
         /// Syncs the stored item rows for one discount and component type to exactly itemIds. For
         /// example, stored {A, B} with itemIds [B, C] keeps B, adds C and soft-deletes A. Rows are
         /// loaded untracked, so the leftovers must be attached as Modified for the soft delete to
-        /// be saved. A duplicate id in itemIds that is not yet stored is added twice.
+        /// be saved. A duplicate id in itemIds is taken once.
         /// </summary>
         private async Task upsertDiscountItems(Guid discountId, List<Guid> itemIds, DiscountComponentType type)
         {
@@ -328,7 +328,7 @@ namespace ZaldaTix.Shared.API.Services
             var discountItems = await _dbContext.DiscountItems.AsNoTracking().Where(e => e.DiscountID == discountId && e.ComponentType == type)
                 .ToDictionaryAsync(e => e.ItemID);
 
-            foreach (var itemId in itemIds)
+            foreach (var itemId in itemIds.Distinct())
             {
                 if (discountItems.ContainsKey(itemId))
                 {
@@ -366,7 +366,7 @@ namespace ZaldaTix.Shared.API.Services
                 .Where(e => e.DiscountID == discountId && e.ComponentType == type)
                 .ToDictionaryAsync(e => e.ItemCategoryID);
 
-            foreach (var id in itemCategoryIds)
+            foreach (var id in itemCategoryIds.Distinct())
             {
                 if (discountItemCategories.ContainsKey(id))
                 {
@@ -401,7 +401,7 @@ namespace ZaldaTix.Shared.API.Services
                 .Where(e => e.DiscountID == discountId)
                 .ToDictionaryAsync(e => e.OrderChannelID);
 
-            foreach (var itemId in orderChannelIds)
+            foreach (var itemId in orderChannelIds.Distinct())
             {
                 if (discountItems.ContainsKey(itemId))
                 {
@@ -435,7 +435,7 @@ namespace ZaldaTix.Shared.API.Services
                 .Where(e => e.DiscountID == discountId)
                 .ToDictionaryAsync(e => e.OrderFulfillmentTypeID);
 
-            foreach (var itemId in fulfillmentIds)
+            foreach (var itemId in fulfillmentIds.Distinct())
             {
                 if (discountItems.ContainsKey(itemId))
                 {

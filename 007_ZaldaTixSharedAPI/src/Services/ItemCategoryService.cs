@@ -276,8 +276,9 @@ namespace ZaldaTix.Shared.API.Services
             if (itemCategory == null)
                 throw new HttpResponseException(ErrorType.Validation, "Category not found.");
             contract.MapToModel(itemCategory);
-            // Re-applied after mapping so the route id wins over any id in the contract body.
-            itemCategory.ItemCategoryID = id;
+            // Re-applied after mapping so the route id wins over any id in the contract body, for
+            // the category and for its modifier links.
+            itemCategory.ItemCategoryID = contract.ItemCategoryID = id;
 
             var transaction = await _dbContext.Database.BeginTransactionAsync();
 

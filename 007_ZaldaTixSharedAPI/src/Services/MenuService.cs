@@ -47,7 +47,8 @@ namespace ZaldaTix.Shared.API.Services
                     if (menus.Count == 0)
                         return;
                     menus.ForEach(m => m.SoftDelete());
-                    var menuItems = await db.MenuItems.Where(mi => ids.Contains(mi.MenuID)).ToListAsync();
+                    var menuIds = menus.Select(m => m.MenuID).ToList();
+                    var menuItems = await db.MenuItems.Where(mi => menuIds.Contains(mi.MenuID)).ToListAsync();
                     menuItems.ForEach(mi => mi.SoftDelete());
                     await db.SaveChangesAsync();
                     await transaction.CommitAsync();

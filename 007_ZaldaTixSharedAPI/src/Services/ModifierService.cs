@@ -338,6 +338,8 @@ namespace ZaldaTix.Shared.API.Services
                 .Include(a => a.VariantOptionModifiers)
                 .Include(a => a.ModifierOptionModifiers)
                 .FirstOrDefault(a => a.ModifierGroupID == id);
+            if (modifierGroup is null)
+                throw new HttpResponseException(ErrorType.Validation, "Modifier not found.", null, StatusCodes.Status404NotFound);
 
             List<ZaldaTix.Shared.Data.ISoftDeleteEntity> entities = new List<ZaldaTix.Shared.Data.ISoftDeleteEntity>();
 
@@ -434,9 +436,11 @@ namespace ZaldaTix.Shared.API.Services
                 throw new HttpResponseException(ErrorType.Validation, "modifier.option.error.required_more_options");
             }
 
+            // The option checks below cover the sub-group options too.
+            var options = contract.ModifierOptions.Concat(contract.SubGroups.SelectMany(g => g.ModifierOptions)).ToList();
             // Each option gets at least one location entry, available and with no added price, so
             // ElementAt(0) below always has an element.
-            contract.ModifierOptions.ForEach((m) =>
+            options.ForEach((m) =>
             {
                 if (m.LocationModifierOptions == null || m.LocationModifierOptions.Count == 0)
                 {
@@ -454,7 +458,7 @@ namespace ZaldaTix.Shared.API.Services
             // Additive options may not carry a negative price, and subtractive ones may not carry
             // a positive price. Zero is allowed for both. Only the first location entry is
             // checked.
-            if (contract.ModifierOptions.Any(
+            if (options.Any(
        m => (m.Type == ModifierOptionType.Additive && m.LocationModifierOptions.ElementAt(0).PriceAdd < 0) ||
             (m.Type == ModifierOptionType.Subtractive && m.LocationModifierOptions.ElementAt(0).PriceAdd > 0)
                 )
@@ -464,7 +468,7 @@ namespace ZaldaTix.Shared.API.Services
             }
             if (contract.OptionType == ModifierGroupOptionType.Custom)
             {
-                if (contract.ModifierOptions.Any(a => a.DisplayName == string.Empty || a.DisplayName == null))
+                if (options.Any(a => a.DisplayName == string.Empty || a.DisplayName == null))
                 {
                     throw new HttpResponseException(ErrorType.Validation, "modifier.option.error.displayName_is_require");
                 }
@@ -472,7 +476,7 @@ namespace ZaldaTix.Shared.API.Services
 
             if (contract.OptionType == ModifierGroupOptionType.UseItemAsOption)
             {
-                if (contract.ModifierOptions.Any(a => a.ItemID == null))
+                if (options.Any(a => a.ItemID == null))
                 {
                     throw new HttpResponseException(ErrorType.Validation, "modifier.option.error.itemId_is_require");
                 }

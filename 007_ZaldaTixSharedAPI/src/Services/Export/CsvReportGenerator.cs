@@ -26,9 +26,9 @@ namespace ZaldaTix.Shared.API.Services.Export
 
         private string safeWrite(string s)
         {
-            // Only values holding a comma are quoted, and inner quotes are doubled there, so
-            // "a,\"b\"" becomes "\"a,\"\"b\"\"\"". A null value throws here.
-            if (s.Contains(','))
+            // Values holding a comma, a quote or a line break are quoted, and inner quotes are
+            // doubled there, so "a,\"b\"" becomes "\"a,\"\"b\"\"\"". A null value throws here.
+            if (s.IndexOfAny(new[] { ',', '"', '\r', '\n' }) >= 0)
             {
                 return "\"" + s.Replace("\"", "\"\"") + "\"";
             }
