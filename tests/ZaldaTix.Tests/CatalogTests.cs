@@ -203,6 +203,8 @@ namespace ZaldaTix.Tests
             subNegative.SubGroups = new List<SubModifierGroupContract> { new SubModifierGroupContract { Name = "Big", ModifierOptions = new List<ModifierOptionContract> { new ModifierOptionContract { DisplayName = "XL",
                 LocationModifierOptions = new[] { new LocationModifierOptionContract { PriceAdd = -1 } } } } } };
             Assert.Equal("modifier.option.error.wrong_price_or_type", (await Assert.ThrowsAsync<HttpResponseException>(() => modifiers.CreateOrUpdate(Guid.Empty, subNegative))).Message);
+            subNegative.SubGroups[0].ModifierOptions[0].LocationModifierOptions.Single().PriceAdd = 1;
+            Assert.Equal("XL", (await modifiers.CreateOrUpdate(Guid.Empty, subNegative)).SubGroups.Single().ModifierOptions.Single().DisplayName);
             var category = await NewCategory(s, "Sides");
             var tooMany = Group("Max", new LinkedModifierContract { Type = LinkedModifierType.Category, ItemID = category, MaxSelectedOptions = 3 });
             Assert.StartsWith("Max. selection", (await Assert.ThrowsAsync<HttpResponseException>(() => modifiers.CreateOrUpdate(Guid.Empty, tooMany))).Message);

@@ -160,7 +160,8 @@ namespace ZaldaTix.Shared.API.Services
                 {
                     var targetSubModifierGroup = result.SubGroups.FirstOrDefault(a => a.SubModifierGroupID == option.SubModifierGroupID);
 
-                    targetSubModifierGroup.ModifierOptions.Add(option);
+                    // The stored sub-group has no option list, so the contract's list starts empty.
+                    (targetSubModifierGroup.ModifierOptions ??= new List<ModifierOptionContract>()).Add(option);
 
                     result.ModifierOptions.Remove(option);
                 }
