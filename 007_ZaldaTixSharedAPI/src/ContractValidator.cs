@@ -76,11 +76,7 @@ namespace ZaldaTix.Shared.API
             if (type == typeof(IActionResult)) return false;
             if (type.IsGenericType)
                 foreach (var subType in type.GetGenericArguments())
-                    if (Type.GetTypeCode(subType) == TypeCode.Object)
-                    {
-                        var fullName = $"ZaldaTix.Shared.Data.Models.{subType.Name}";
-                        if (subType.FullName == fullName) return false;
-                    }
+                    if (!IsFreindlyType(subType)) return false;
 
             // Generic types whose arguments passed and non-object type codes, such as int or
             // string, are accepted.

@@ -108,9 +108,9 @@ namespace ZaldaTix.Shared.API
 				using (CryptoStream cryptoStream = new CryptoStream(memoryStream, CryptoTransform, CryptoStreamMode.Read))
 				{
 					output = new byte[input.Length];
-					// A single Read call fills output; the Trim in DecryptSecure depends on the
-					// unused tail staying zero.
-					cryptoStream.Read(output, 0, output.Length);
+					// Reads until output is full or the stream ends; the Trim in DecryptSecure
+					// depends on the unused tail staying zero.
+					cryptoStream.ReadAtLeast(output, output.Length, false);
 				}
 			}
 		}

@@ -76,7 +76,8 @@ namespace ZaldaTix.Shared.API
                 // Identified property in class
                 var propertyValue = propertyInfo.GetValue(value);
 
-                // Values of these types are written as leaves; every other property type is
+                // Values of these types (and any other value type, such as a nullable number,
+                // an enum or a date) are written as leaves; every other property type is
                 // treated as a nested object and recursed into.
                 if (
                         // Property type is primitive (bool, decimal, string, int double)
@@ -91,6 +92,8 @@ namespace ZaldaTix.Shared.API
                         propertyInfo.PropertyType == typeof(Guid)
                         ||
                         propertyInfo.PropertyType == typeof(Guid?)
+                        ||
+                        propertyInfo.PropertyType.IsValueType
                     )
                 {
                     // ignore null values
@@ -101,7 +104,7 @@ namespace ZaldaTix.Shared.API
                         try
                         {
                             // This case update field value with new value
-                            if (propertyValue != null && propertyInfo.PropertyType == typeof(Boolean))
+                            if (propertyValue != null && propertyValue is Boolean)
                             {
                                 // Booleans keep their JSON type; all other leaves become strings,
                                 // so 5 is stored as "5".

@@ -255,6 +255,8 @@ namespace ZaldaTix.Tests
             Assert.Equal(keyedTenant.ToString(), Encryption.Decrypt(secret, new EncryptionOptions { Key = stored.EncryptionKey, IV = stored.EncryptionIV }));
             Assert.NotEqual(secret, keys.GetTenantSecretKey(_fx.KeyLocationTenantID));
             Assert.Equal("", keys.GetTenantSecretKey(Guid.NewGuid()));
+            Encryption.DecryptSecure(ref secret, new EncryptionOptions { Key = stored.EncryptionKey, IV = stored.EncryptionIV });
+            Assert.Equal(keyedTenant.ToString(), secret);
         }
 
         [Fact]
@@ -271,6 +273,7 @@ namespace ZaldaTix.Tests
             Assert.Equal(0, await customers.UpdateCustomerAsync(new CustomerContract { GivenName = "Nobody" }));
             Assert.Equal("Countess", (await customers.GetCustomerAsync(ada.CustomerID)).PreferredName);
             Assert.Equal(1, await customers.DeleteCustomerAsync(ada.CustomerID));
+            Assert.Equal(0, await customers.DeleteCustomerAsync(Guid.NewGuid()));
             Assert.Equal(0, await customers.GetCustomersCountAsync(request));
         }
 

@@ -91,6 +91,11 @@ namespace ZaldaTix.Tests
                 await Ok(c.PostAsJsonAsync($"api/user/permission/{scope}/{id}", new[] { new UpdatePermissionContract { ModuleActionId = action, IsAllow = IsAllow.False } }));
                 Assert.Equal(IsAllow.False, (await Get<List<UpdatePermissionContract>>(c, $"api/user/permission/{scope}/{id}")).Single(p => p.ModuleActionId == action).IsAllow);
             }
+            // An id of no user changes nothing.
+            var missing = Guid.NewGuid();
+            await Ok(c.PostAsJsonAsync($"api/user/permission/location/{missing}", new UpdatePermissionContract[0]));
+            await Ok(c.PostAsJsonAsync($"api/user/role/location/{missing}", new[] { roles[1] }));
+            await Ok(c.GetAsync($"api/user/deactive/{missing}"));
         }
 
         [Fact]
@@ -125,6 +130,9 @@ namespace ZaldaTix.Tests
                 manageLocation = S<DefaultDbContext>(s).ModuleActions.First(a => a.Code == "SYSTEM_SETUP|MANAGE_LOCATION_ROLE").ModuleActionID;
             var lead = await Client("lead@pos.example");
             Assert.Equal(HttpStatusCode.Forbidden, (await lead.PutAsJsonAsync($"api/user/{id}", new UpdateUserContract { FirstName = "x", Active = true })).StatusCode);
+            Assert.Equal(HttpStatusCode.Forbidden, (await lead.GetAsync($"api/user/deactive/{id}")).StatusCode);
+            Assert.Equal(HttpStatusCode.Forbidden, (await lead.PutAsJsonAsync("api/user/updatepin", new UpdateUserPINContract { UserId = id, NewPIN = "424242" })).StatusCode);
+            Assert.Equal(HttpStatusCode.Forbidden, (await lead.DeleteAsync($"api/user/removepin?userId={id}")).StatusCode);
             await Ok(admin.PostAsJsonAsync($"api/user/permission/location/{id}", new[] { new UpdatePermissionContract { ModuleActionId = manageLocation, IsAllow = IsAllow.True } }));
             await Ok(lead.PutAsJsonAsync($"api/user/{id}", new UpdateUserContract { FirstName = "x", Email = "lead@pos.example", Active = true }));
             await Ok(lead.PostAsJsonAsync($"api/user/role/location/{id}", new Guid[0]));
@@ -138,6 +146,13 @@ namespace ZaldaTix.Tests
             Assert.Equal(HttpStatusCode.NotFound, (await c.GetAsync($"api/vendor/{Guid.NewGuid()}")).StatusCode);
             Assert.Equal(HttpStatusCode.BadRequest, (await c.GetAsync($"api/variant/{Guid.NewGuid()}")).StatusCode);
             Assert.Equal(HttpStatusCode.NotFound, (await c.PutAsJsonAsync($"api/user/{Guid.NewGuid()}", new UpdateUserContract())).StatusCode);
+        }
+
+        [Fact]
+        public void ContractValidator_RefusesATaskOfAnActionResultOrOfAListOfModels()
+        {
+            var friendly = typeof(ContractValidator).GetMethod("IsFreindlyType", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            Assert.Equal(new object[] { false, false, true }, new[] { typeof(Task<Microsoft.AspNetCore.Mvc.IActionResult>), typeof(Task<List<Vendor>>), typeof(Task<List<VendorContract>>) }.Select(t => friendly.Invoke(null, new object[] { t })));
         }
 
         private static VariantGroupContract Variant(string name, params string[] options) =>

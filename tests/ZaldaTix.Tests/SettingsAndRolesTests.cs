@@ -185,6 +185,25 @@ namespace ZaldaTix.Tests
         }
 
         [Fact]
+        public async Task SuperUsers_HoldAllAccessThroughRolesButNotDenied_AndAnUnknownPinOrAWeakPasswordIsRefused()
+        {
+            using var s = _fx.CreateScope(await _fx.TokenAsync(Admin));
+            var users = S<IUserService>(s);
+            await S<IRoleService>(s).CreateRole(new UpdateRoleContract { Name = "Root", IsActive = true, AllowActionIds = new List<int> { 1 } });
+            var root = (await S<IRoleService>(s).GetAllRoles()).Single(r => r.Name == "Root").Id;
+            UpdateUserContract New(string name, string password = "Passw0rd!") => new UpdateUserContract { UserName = name, Email = name, FirstName = "x", Password = password, Active = true };
+            var (viaRole, denied) = (await users.CreateUser(New("root@pos.example")), await users.CreateUser(New("denied@pos.example")));
+            await users.UpsertUserRole(viaRole, new List<Guid> { root }, AccessScope.Location);
+            await users.UpsertUserPermission(denied, new List<UpdatePermissionContract> { new UpdatePermissionContract { ModuleActionId = 1, IsAllow = IsAllow.False } }, AccessScope.Location);
+            var superUsers = await users.GetSuperUserIds();
+            Assert.Contains(viaRole, superUsers);
+            Assert.DoesNotContain(denied, superUsers);
+            Assert.Null(await users.GetModuleActionFromPin("000000"));
+            await Assert.ThrowsAsync<InvalidActionException>(() => users.CreateUser(New("weak@pos.example", "x")));
+            Assert.False(S<DefaultDbContext>(s).Users.Any(u => u.UserName == "weak@pos.example"));
+        }
+
+        [Fact]
         public async Task Role_MadeInactive_NoLongerGrantsItsActions()
         {
             async Task SetCashierRoleActive(bool active)

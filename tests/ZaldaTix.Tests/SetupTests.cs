@@ -83,6 +83,15 @@ namespace ZaldaTix.Tests
         }
 
         [Fact]
+        public void SettingHelper_WritesNullableNumbersAndEnumsAsValues()
+        {
+            SettingHelper.AddOrUpdateAppSetting(new { Probe = new { Count = (int?)5, On = (bool?)true, Day = DayOfWeek.Friday } });
+            SettingHelper.AddOrUpdateAppSetting(new { Probe = new { Count = (int?)7, On = (bool?)false } });
+            var probe = Settings()["Probe"];
+            Assert.Equal((7, false, 5), ((int)probe["Count"], (bool)probe["On"], (int)probe["Day"]));
+        }
+
+        [Fact]
         public async Task SetCloudAndDataStreamURL_WriteSettings_AndRefuseEmpty()
         {
             using var scope = _program.CreateScope();

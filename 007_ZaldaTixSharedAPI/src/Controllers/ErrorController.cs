@@ -16,13 +16,13 @@ namespace ZaldaTix.Shared.API.Controllers
                // this path, carrying the caught exception.
                var context = HttpContext.Features.Get<IExceptionHandlerFeature>();
                var errorMsg = "";
-               if (context.Error != null)
+               if (context?.Error != null)
                {
                     errorMsg = context.Error.Message;
                }
                // The stack trace becomes the problem detail and the exception message becomes its
                // title.
-               return Problem(context.Error.StackTrace, title: errorMsg);
+               return Problem(context?.Error?.StackTrace, title: errorMsg);
           }
 
           [Route("/error-non-development")]

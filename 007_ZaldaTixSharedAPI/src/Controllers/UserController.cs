@@ -146,12 +146,14 @@ namespace ZaldaTix.Shared.API.Controllers
         }
 
         [HttpGet("active/{id}")]
+        [EitherPermission("SYSTEM_SETUP|MANAGE_COMPANY_ROLE", "SYSTEM_SETUP|MANAGE_LOCATION_ROLE")]
         public async Task SetActiveTrue(Guid id)
         {
             await _userService.UpdateUserActive(id, true);
         }
 
         [HttpGet("deactive/{id}")]
+        [EitherPermission("SYSTEM_SETUP|MANAGE_COMPANY_ROLE", "SYSTEM_SETUP|MANAGE_LOCATION_ROLE")]
         public async Task SetActiveFalse(Guid id)
         {
             await _userService.UpdateUserActive(id, false);
@@ -169,12 +171,14 @@ namespace ZaldaTix.Shared.API.Controllers
         }
 
         [HttpPut("updatepin")]
+        [EitherPermission("SYSTEM_SETUP|MANAGE_COMPANY_ROLE", "SYSTEM_SETUP|MANAGE_LOCATION_ROLE")]
         public async Task UpdateUserPIN([FromBody] UpdateUserPINContract payload)
         {
             await _userService.UpdateUserPIN(payload.UserId, payload.NewPIN);
         }
 
         [HttpDelete("removepin")]
+        [EitherPermission("SYSTEM_SETUP|MANAGE_COMPANY_ROLE", "SYSTEM_SETUP|MANAGE_LOCATION_ROLE")]
         public async Task RemoveUserPIN(Guid userId)
         {
             await _userService.RemoveUserPIN(userId);

@@ -60,17 +60,22 @@ namespace ZaldaTix.Shared.API.Services
 
             string securityToken;
 
-            if (cachedTenantSecretKey.TryGetValue(locationTenantIdentifierID, out string tenantSecretKey))
+            // The dictionary is shared through the cache by every request, so it is read and written
+            // under a lock on itself.
+            lock (cachedTenantSecretKey)
             {
-                securityToken = tenantSecretKey;
-            }
-            else
-            {
-                var location = _dbContext.TenantIdentifiers.Include(a => a.Location).FirstOrDefault(a => a.TenantIdentifierID == locationTenantIdentifierID).Location;
-                EncryptionOptions encryption = new EncryptionOptions { Key = location.EncryptionKey, IV = location.EncryptionIV };
-                securityToken = Encryption.Encrypt(locationTenantIdentifierID.ToString(), encryption);
-                cachedTenantSecretKey[locationTenantIdentifierID] = securityToken;
-                _cache.Set(TENANT_SECRET_KEY_CACHE_KEY, cachedTenantSecretKey);
+                if (cachedTenantSecretKey.TryGetValue(locationTenantIdentifierID, out string tenantSecretKey))
+                {
+                    securityToken = tenantSecretKey;
+                }
+                else
+                {
+                    var location = _dbContext.TenantIdentifiers.Include(a => a.Location).FirstOrDefault(a => a.TenantIdentifierID == locationTenantIdentifierID).Location;
+                    EncryptionOptions encryption = new EncryptionOptions { Key = location.EncryptionKey, IV = location.EncryptionIV };
+                    securityToken = Encryption.Encrypt(locationTenantIdentifierID.ToString(), encryption);
+                    cachedTenantSecretKey[locationTenantIdentifierID] = securityToken;
+                    _cache.Set(TENANT_SECRET_KEY_CACHE_KEY, cachedTenantSecretKey);
+                }
             }
 
             var securityKey = new SymmetricSecurityKey(Encoding.UTF8.GetBytes(securityToken));

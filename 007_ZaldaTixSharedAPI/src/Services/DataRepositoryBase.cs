@@ -75,9 +75,10 @@ namespace ZaldaTix.Shared.API.Services
 
         public async Task<int> DeleteEntitiesAsync(params Guid[] keys)
         {
-            // Each key is resolved through its own Find call before the removal.
-            var models = keys.Select(key => GetDbSet(DBContext).Find(new object[] { key })).ToArray();
-            return await DeleteEntitiesAsync(GetDbSet, models);
+            // Each key is resolved through its own Find call before the removal; keys that match no
+            // row are skipped, and when none match nothing is deleted.
+            var models = keys.Select(key => GetDbSet(DBContext).Find(new object[] { key })).Where(model => model != null).ToArray();
+            return keys.Length > 0 && models.Length == 0 ? 0 : await DeleteEntitiesAsync(GetDbSet, models);
         }
 
         protected async Task<T> GetEntityAsync(Func<DefaultDbContext, DbSet<T>> entity, Guid ID)

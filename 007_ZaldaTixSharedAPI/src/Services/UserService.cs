@@ -53,12 +53,12 @@ namespace ZaldaTix.Shared.API.Services
             var superUsers = (await _dbContext.ApplicationUsers
                 .Include(c => c.UserPermissions)
                 .ThenInclude(c => c.ModuleAction)
-                .Include(UR => UR.UserRoles)
+                .Include(UR => UR.UserRoles.Where(UR => UR.Role.IsActive))
                 .ThenInclude(RP => RP.Role)
                 .ThenInclude(RP => RP.RolePermissions)
                 .ThenInclude(RP => RP.ModuleAction)
                 .ToListAsync()).Where(user =>
-                user.UserPermissions.Select(a => a.ModuleAction).Any(isAllAccessAction)).Select(user => user.Id)
+                GetUserUnionModuleActions(user).Any(isAllAccessAction)).Select(user => user.Id)
                 .ToList();
             return superUsers;
         }
@@ -73,7 +73,7 @@ namespace ZaldaTix.Shared.API.Services
                 .ThenInclude(RP => RP.RolePermissions)
                 .ThenInclude(RP => RP.ModuleAction)
                 .SingleOrDefaultAsync(c => c.Id == userId);
-            return GetUserUnionModuleActions(user);
+            return user == null ? null : GetUserUnionModuleActions(user);
         }
         private List<ModuleAction> GetUserUnionModuleActions(ApplicationUser user)
         {
@@ -208,6 +208,7 @@ namespace ZaldaTix.Shared.API.Services
             }
 
             var userEntity = _dbContext.ApplicationUsers.Find(userId);
+            if (userEntity == null) { return; }
             userEntity.Active = isActive;
             userEntity.LastModifiedOn = DateTime.UtcNow;
             _dbContext.ApplicationUsers.Update(userEntity);
@@ -233,7 +234,10 @@ namespace ZaldaTix.Shared.API.Services
             user.Active = true;
             user.EmailConfirmed = true;
             user.CreatedOn = user.LastModifiedOn = DateTime.UtcNow;
-            await _userManager.CreateAsync(user, contract.Password);
+            if (!(await _userManager.CreateAsync(user, contract.Password)).Succeeded)
+            {
+                throw new InvalidActionException("Cannot create user");
+            }
             return user.Id;
         }
 
@@ -399,6 +403,10 @@ namespace ZaldaTix.Shared.API.Services
             {
                 throw new HttpResponseException(ErrorType.Validation, "Unable to update role's permission.");
             }
+            if (await GetEntityAsync(userId) == null)
+            {
+                return;
+            }
             var targetTenantId = GetTargetTenantId(scope);
             var validRoleIds = _dbContext.ApplicationRoles.AsNoTracking().Select(e => e.Id).ToHashSet();
             var oldUserRoles = _dbContext.UserRoles.AsNoTracking().Where(e => e.UserId == userId).ToList();
@@ -501,7 +509,11 @@ namespace ZaldaTix.Shared.API.Services
         public async Task<List<ModuleActionContract>> GetModuleActionFromPin(string pin)
         {
             var userPIN = await _dbContext.UserPins.FirstOrDefaultAsync(i => i.Pin == pin);
-            return (await GetUserAuthorizedModuleActions(userPIN.ApplicationUserId)).MapToContracts<ModuleActionContract>().ToList();
+            if (userPIN == null)
+            {
+                return null;
+            }
+            return (await GetUserAuthorizedModuleActions(userPIN.ApplicationUserId)).MapToContracts<ModuleActionContract>()?.ToList();
         }
         private Guid? GetTargetTenantId(AccessScope scope)
         {
