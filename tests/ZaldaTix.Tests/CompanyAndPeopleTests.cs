@@ -103,13 +103,22 @@ namespace ZaldaTix.Tests
             using (var s = _fx.CreateScope())
             {
                 var locations = S<ILocationService>(s);
+                var addresses = S<IAddressService>(s);
+                var country = (await S<ICountryService>(s).GetCountriesAsync(null)).First().CountryID;
+                await addresses.InsertEntityAddress(id, new AddressContract { AddressLine1 = "4 Quay", City = "Lorient", PostalCode = "56100", CountryID = country }, AddressEntityType.Location);
+                await addresses.CreateAddressAsync(new AddressContract { AddressLine1 = "5 Quay", City = "Rennes", PostalCode = "35000", CountryID = country });
                 var contract = await locations.Get(id);
                 (contract.Name, contract.CompanyID) = ("South Side", Guid.NewGuid());
+                // An address sent with another address's id still updates the location's own address.
+                contract.Address = (await addresses.GetAddressesAsync(new DataRequest<Address> { Where = a => a.City == "Rennes" })).Single();
+                contract.Address.City = "Auray";
                 Assert.True(await locations.Update(id, contract) > 0);
                 Assert.Equal(0, await locations.Update(Guid.NewGuid(), contract));
             }
             using (var s = _fx.CreateScope())
             {
+                var db = S<DefaultDbContext>(s);
+                Assert.Equal(("Auray", 1), (db.Locations.Include(l => l.Address).Single(l => l.LocationID == id).Address.City, db.Addresses.Count(a => a.City == "Rennes")));
                 var locations = S<ILocationService>(s);
                 var request = new DataRequest<Location> { Where = l => l.Name.StartsWith("South") };
                 Assert.Equal(_fx.CompanyID, (await locations.Search(request)).Single().CompanyID);

@@ -226,12 +226,30 @@ namespace ZaldaTix.Tests
             }
             var provider = _fx.Services.GetRequiredService<IKitchenMonitorProvider>();
             await using var hub = Hub("hubs/kitchenmonitor", await _fx.TokenAsync(), key);
+            var got = new List<string>();
+            hub.On<KitchenOrder>("ReceiveOrder", o => { lock (got) got.Add(o.OrderNo); });
             await hub.StartAsync();
+            // Orders placed while no monitor is connected all reach the first monitor that connects.
+            provider.NotifyOrder(new Order { OrderNo = "K1", OrderLines = new List<OrderLine>() });
+            provider.NotifyOrder(new Order { OrderNo = "K2", OrderLines = new List<OrderLine>() });
             await hub.InvokeAsync("AqquireMonitor", monitorId);
+            for (var i = 0; i < 50 && got.Count < 2; i++)
+                await Task.Delay(100);
+            Assert.Equal(new[] { "K1", "K2" }, got);
             Assert.Equal(1, (await provider.GetAvailableMonitors()).Single(m => m.Id == monitorId).ActiveClientNumber);
             await hub.InvokeAsync("ReleaseMonitor");
             Assert.Equal(0, (await provider.GetAvailableMonitors()).Single(m => m.Id == monitorId).ActiveClientNumber);
             await Assert.ThrowsAsync<HubException>(() => hub.InvokeAsync("AqquireMonitor", Guid.NewGuid()));
+            // The provider is shared: connections acquired at once are all counted, and all gone once released at once.
+            var connections = Enumerable.Range(0, 1000).Select(i => "c" + i).ToList();
+            for (var round = 0; round < 3; round++)
+            {
+                foreach (var chunk in connections.Chunk(20))
+                    await Task.WhenAll(chunk.Select(c => Task.Run(() => provider.TryAqquireMonitor(monitorId, c))));
+                Assert.Equal(1000, (await provider.GetAvailableMonitors()).Single(m => m.Id == monitorId).ActiveClientNumber);
+                Parallel.ForEach(connections, provider.ReleaseMonitor);
+                Assert.Equal(0, (await provider.GetAvailableMonitors()).Single(m => m.Id == monitorId).ActiveClientNumber);
+            }
         }
 
         [Fact]

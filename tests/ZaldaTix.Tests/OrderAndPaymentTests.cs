@@ -146,6 +146,12 @@ namespace ZaldaTix.Tests
             Assert.Equal((PaymentStatus.Paid, -0.02m, 25.20m), (receipt.PaymentStatus, receipt.CashRoundingAdjustAmount, receipt.BalanceDueAmount));
             Assert.Equal(PaymentStatus.Paid, receipt.Order.PaymentStatus);
             Assert.Equal(("Noodles", 30m), (receipt.Order.OrderLines.Single().Item.Name, receipt.Payments.Single().TenderedAmount));
+
+            // A card payment takes no cash rounding, so its receipt keeps none.
+            using var s2 = _fx.CreateScope(await _fx.TokenAsync());
+            var card = Pay(await PlaceOrder(s2), 24.22m, 0);
+            card.payments[0].PaymentTypeID = 2;
+            Assert.Equal(0m, (await S<IPaymentService>(s2).ProcessPayment(card)).CashRoundingAdjustAmount);
         }
 
         [Fact]
@@ -161,6 +167,8 @@ namespace ZaldaTix.Tests
             Assert.Equal("Order not found", (await Assert.ThrowsAsync<HttpResponseException>(() => payments.ProcessPayment(Pay(Guid.NewGuid(), 1, 0)))).Message);
             await Assert.ThrowsAsync<NotFoundException>(() => S<IReceiptService>(s).GetFullReceipt(Guid.NewGuid()));
             await Assert.ThrowsAsync<NotFoundException>(() => payments.UpdatePaymentTypeActive(99, true));
+            // Card is offered in the country but has no setting row until it is switched.
+            await Assert.ThrowsAsync<NotFoundException>(() => payments.GetPaymentSetting(2));
         }
 
         [Fact]

@@ -15,8 +15,7 @@ namespace ZaldaTix.Shared.API.Providers
 {
     /// <summary>
     /// Keeps in-memory state across calls: monitor to connections, pending orders, and monitor
-    /// round-robin order. The collections have no locking, so concurrent calls share them
-    /// unguarded.
+    /// round-robin order. The instance is shared, so every use of the collections holds syncRoot.
     /// </summary>
     public class KitchenMonitorProvider : IKitchenMonitorProvider
     {
@@ -25,6 +24,7 @@ namespace ZaldaTix.Shared.API.Providers
         private Dictionary<Guid, List<string>> connectionClientIdPairs = new Dictionary<Guid, List<string>>();
         private Queue<KitchenOrder> orderQueue = new Queue<KitchenOrder>();
         private List<Guid> clientQueue = new List<Guid>();
+        private object syncRoot = new object();
 
         public KitchenMonitorProvider(IHubContext<KitchenMonitorHub, IKitchenMonitorClient> hubContext, IServiceProvider serviceProvider)
         {
@@ -47,15 +47,15 @@ namespace ZaldaTix.Shared.API.Providers
                         Note = o.Note
                     }).ToList() ;
 
-                orderQueue.Enqueue(new KitchenOrder { 
-                    OrderNo = order.OrderNo,
-                    Items = orderItems,
-                    FulfillmentTypeId = order.OrderFulfillmentTypeID,
-                });
+                lock (syncRoot) {
+                    orderQueue.Enqueue(new KitchenOrder { 
+                        OrderNo = order.OrderNo,
+                        Items = orderItems,
+                        FulfillmentTypeId = order.OrderFulfillmentTypeID,
+                    });
+                }
             }
             
-            // Sends at most one order per call, so orders queued while no monitor was connected
-            // leave one per later NotifyOrder or TryAqquireMonitor.
             TrySendNotify();
         }
 
@@ -64,17 +64,19 @@ namespace ZaldaTix.Shared.API.Providers
         /// </summary>
         public void ReleaseMonitor(string connectionId)
         {
-            Guid foundMonitorGuid = Guid.Empty;
-            foreach (var pair in connectionClientIdPairs) {
-                if (pair.Value.Contains(connectionId)) {
-                    foundMonitorGuid = pair.Key;
+            lock (syncRoot) {
+                Guid foundMonitorGuid = Guid.Empty;
+                foreach (var pair in connectionClientIdPairs) {
+                    if (pair.Value.Contains(connectionId)) {
+                        foundMonitorGuid = pair.Key;
+                    }
                 }
-            }
-            if (foundMonitorGuid != Guid.Empty) {
-                connectionClientIdPairs[foundMonitorGuid].Remove(connectionId);
-                if (connectionClientIdPairs[foundMonitorGuid].Count == 0) {
-                    connectionClientIdPairs.Remove(foundMonitorGuid);
-                    clientQueue.Remove(foundMonitorGuid);
+                if (foundMonitorGuid != Guid.Empty) {
+                    connectionClientIdPairs[foundMonitorGuid].Remove(connectionId);
+                    if (connectionClientIdPairs[foundMonitorGuid].Count == 0) {
+                        connectionClientIdPairs.Remove(foundMonitorGuid);
+                        clientQueue.Remove(foundMonitorGuid);
+                    }
                 }
             }
         }
@@ -86,31 +88,36 @@ namespace ZaldaTix.Shared.API.Providers
                 if (!validMonitor) { return false; }
             }
 
-            // Releases first, so one connection is held by at most one monitor.
-            ReleaseMonitor(connectionId);
-            if (!connectionClientIdPairs.ContainsKey(monitorId)) {
-                connectionClientIdPairs.Add(monitorId, new List<string>());
-                // A newly used monitor joins the end of the round-robin.
-                clientQueue.Add(monitorId);
+            lock (syncRoot) {
+                // Releases first, so one connection is held by at most one monitor.
+                ReleaseMonitor(connectionId);
+                if (!connectionClientIdPairs.ContainsKey(monitorId)) {
+                    connectionClientIdPairs.Add(monitorId, new List<string>());
+                    // A newly used monitor joins the end of the round-robin.
+                    clientQueue.Add(monitorId);
+                }
+                connectionClientIdPairs[monitorId].Add(connectionId);
+                TrySendNotify();
             }
-            connectionClientIdPairs[monitorId].Add(connectionId);
-            TrySendNotify();
             return true;
         }
 
         private void TrySendNotify() {
-            // Takes the first monitor, sends it the oldest order on all its connections, then
-            // moves it to the back. Example: monitors A,B and orders 1,2 give 1 to A and 2 to B.
-            if (clientQueue.Count > 0 && orderQueue.Count > 0) {
-                Guid selectedClientId = clientQueue.First();
-                clientQueue.RemoveAt(0);
-                var orderData = orderQueue.Dequeue();
-                foreach(var connection in connectionClientIdPairs[selectedClientId]) {
-                    // Not awaited; a failed send is not noticed, and the order is already
-                    // dequeued.
-                    _hubContext.Clients.Client(connection).ReceiveOrder(orderData);
+            // While a monitor and an order are waiting, takes the first monitor, sends it the oldest
+            // order on all its connections, then moves it to the back. Example: monitors A,B and
+            // orders 1,2,3 give 1 to A, 2 to B and 3 to A.
+            lock (syncRoot) {
+                while (clientQueue.Count > 0 && orderQueue.Count > 0) {
+                    Guid selectedClientId = clientQueue.First();
+                    clientQueue.RemoveAt(0);
+                    var orderData = orderQueue.Dequeue();
+                    foreach(var connection in connectionClientIdPairs[selectedClientId]) {
+                        // Not awaited; a failed send is not noticed, and the order is already
+                        // dequeued.
+                        _hubContext.Clients.Client(connection).ReceiveOrder(orderData);
+                    }
+                    clientQueue.Add(selectedClientId);
                 }
-                clientQueue.Add(selectedClientId);
             }
         }
 
@@ -119,16 +126,18 @@ namespace ZaldaTix.Shared.API.Providers
                 var _dataContext = scope.ServiceProvider.GetRequiredService<DefaultDbContext>();
                 return (await _dataContext.Clients.Where(c => c.Type == ClientType.VD).ToListAsync())
                     .Select(c => {
-                        int activeClient = 0;
-                        if (connectionClientIdPairs.ContainsKey(c.ClientID)) {
-                            activeClient = connectionClientIdPairs[c.ClientID].Count;
+                        lock (syncRoot) {
+                            int activeClient = 0;
+                            if (connectionClientIdPairs.ContainsKey(c.ClientID)) {
+                                activeClient = connectionClientIdPairs[c.ClientID].Count;
+                            }
+                            return new MonitorStatus {
+                                Id = c.ClientID,
+                                Name = c.Name,
+                                ActiveClientNumber = activeClient,
+                                Sessions = activeClient > 0 ? connectionClientIdPairs[c.ClientID].ToList() : new List<string>()
+                            };
                         }
-                        return new MonitorStatus {
-                            Id = c.ClientID,
-                            Name = c.Name,
-                            ActiveClientNumber = activeClient,
-                            Sessions = activeClient > 0 ? connectionClientIdPairs[c.ClientID].ToList() : new List<string>()
-                        };
                     }).ToList();
             }
         }

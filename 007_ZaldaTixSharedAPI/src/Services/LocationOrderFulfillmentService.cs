@@ -38,6 +38,7 @@ namespace ZaldaTix.Shared.API.Services
             var data = await _dbContext.LocationOrderFulfillmentTypes
                                        .Where(i => i.LocationOrderFulfillmentTypeID == id)
                                        .FirstOrDefaultAsync();
+            if (data == null) return;
             // The row stays in the table and is marked by SoftDelete instead of being removed.
             data.SoftDelete();
             await _dbContext.SaveChangesAsync();
@@ -57,6 +58,7 @@ namespace ZaldaTix.Shared.API.Services
             var tenantIdentifier = await _dbContext.TenantIdentifiers
                                                    .Where(i => i.LocationID == locationID)
                                                    .FirstOrDefaultAsync();
+            if (tenantIdentifier == null) return new List<LocationOrderFulfillmentTypeContract>();
             // Fulfillment types are keyed by TenantIdentifierID, so the location is first resolved
             // to its tenant identifier.
             return await _dbContext.LocationOrderFulfillmentTypes

@@ -156,6 +156,7 @@ namespace ZaldaTix.Shared.API.Services
                 var address = contract.Address;
                 // A supplied address is updated in place through the address service, under the
                 // address id kept from the stored row.
+                address.AddressID = l.AddressID ?? Guid.Empty;
                 await _addressService.UpdateAddressAsync(address);
             }
 

@@ -45,7 +45,8 @@ namespace ZaldaTix.Shared.API.Services
             }
             // The new setup row carries the location's tenant identifier, taken from the first row
             // that matches this location.
-            var tenantID = (await _dbContext.TenantIdentifiers.FirstOrDefaultAsync(i => i.LocationID == locationID)).TenantIdentifierID;
+            var tenantID = (await _dbContext.TenantIdentifiers.FirstOrDefaultAsync(i => i.LocationID == locationID))?.TenantIdentifierID
+                ?? throw new InvalidActionException("Unable to find Location");
             locationSetupCode = new LocationSetups()
             {
                 LocationID = locationID,
@@ -162,7 +163,7 @@ namespace ZaldaTix.Shared.API.Services
             var max = Convert.ToInt32(Math.Pow(10, len) - 1);
             // RandomNumberGenerator gives a cryptographic random value, so codes cannot be
             // predicted from earlier ones. When max is not above min, the code falls back to min.
-            var randomNumber = max > min ? RandomNumberGenerator.GetInt32(min, max) : min;
+            var randomNumber = max > min ? RandomNumberGenerator.GetInt32(min, max + 1) : min;
             return randomNumber.ToString();
         }
 

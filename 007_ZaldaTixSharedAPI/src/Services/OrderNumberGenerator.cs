@@ -33,11 +33,11 @@ namespace ZaldaTix.Shared.API.Services
                 return string.Format("{0}-{1}{2:D5}", testMode, today, 1);
             }
 
-            var now = DateTime.Now;
-            var todayStaringDate = new DateTime(now.Year, now.Month, now.Day, 0, 0, 0);
+            var now = DateTime.UtcNow;
+            var todayStaringDate = new DateTime(now.Year, now.Month, now.Day, 0, 0, 0, DateTimeKind.Utc);
 
-            // A last order created at or before local midnight belongs to a previous day, so the
-            // sequence restarts at 00001.
+            // A last order created at or before UTC midnight belongs to a previous day (the date in
+            // the number is the UTC date), so the sequence restarts at 00001.
             if (new DateTimeOffset(todayStaringDate) >= lastOrder.CreatedOn)
             {
                 return string.Format("{0}-{1}{2:D5}", testMode, today, 1);

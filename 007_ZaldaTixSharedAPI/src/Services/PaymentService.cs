@@ -68,7 +68,11 @@ namespace ZaldaTix.Shared.API.Services
         }
         public Task<List<PaymentTypeContract>> GetPaymentTypes(Guid tenantLocationId)
         {
-            Location lo = db.TenantIdentifiers.Include(a => a.Location).ThenInclude(a => a.Address).Where(a => a.TenantIdentifierID == tenantLocationId).FirstOrDefault().Location;
+            Location lo = db.TenantIdentifiers.Include(a => a.Location).ThenInclude(a => a.Address).Where(a => a.TenantIdentifierID == tenantLocationId).FirstOrDefault()?.Location;
+            if (lo == null)
+            {
+                throw new NotFoundException("Location not found");
+            }
             return Task.FromResult(db.CountryPaymentTypes.Include(a => a.PaymentType).ThenInclude(a => a.paymentSettings).Where(cp => cp.CountryID == lo.Address.CountryID).Select(cp => cp.PaymentType).MapToContracts<PaymentTypeContract>().ToList());
         }
 
@@ -76,6 +80,10 @@ namespace ZaldaTix.Shared.API.Services
         {
             paymentValidation(paymentTypeId);
             PaymentSetting? setting = db.PaymentSettings.Include(p => p.PaymentType).FirstOrDefault(a => a.PaymentTypeID == paymentTypeId);
+            if (setting == null)
+            {
+                throw new NotFoundException("Payment setting not found");
+            }
             var contract = setting.MapToContract<PaymentSettingContract>();
             contract.name = setting.PaymentType.Name;
             return Task.FromResult(contract);
@@ -136,6 +144,7 @@ namespace ZaldaTix.Shared.API.Services
             // The receipt takes the tip and amounts only after both checks pass, so a rejected
             // request leaves it untouched.
             receipt.TipAmount = contract.TipAmount;
+            receipt.CashRoundingAdjustAmount = contract.CashRoundingAdjustAmount;
             receipt.TenderedAmount = contract.TenderedAmount;
             receipt.ChangeAmount = contract.ChangeAmount;
             receipt.BalanceDueAmount = contract.BalanceDueAmount;

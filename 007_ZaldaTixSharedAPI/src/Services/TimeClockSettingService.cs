@@ -86,6 +86,7 @@ namespace ZaldaTix.Shared.API.Services
             foreach (var role in contract.RoleContracts)
             {
                 var roleEntity = _dbContext.ApplicationRoles.Where(a => a.Id == role.Id).FirstOrDefault();
+                if (roleEntity == null) continue;
                 roleEntity.ExcludedTimeClock = role.ExcludedTimeClock;
                 await _dbContext.SaveChangesAsync();
             }

@@ -128,13 +128,15 @@ namespace ZaldaTix.Shared.API.Services
         }  
 
         /// <summary>
-        /// Saves after each id, so a failure partway keeps the vendors already deleted.
+        /// Saves after each id, so a failure partway keeps the vendors already deleted. Ids that
+        /// match no vendor are skipped.
         /// </summary>
         public async Task DeleteMany(Guid[] ids)
         {
             foreach (var id in ids)
             {
                 var vendor = _dbContext.Vendors.Include(a => a.VendorAddresses).ThenInclude(a => a.Address).AsNoTracking().Where(v => v.VendorID == id).FirstOrDefault();
+                if (vendor == null) continue;
                 foreach (var vendorAddress in vendor.VendorAddresses)
                 {
                     vendorAddress.SoftDelete();
