@@ -45,7 +45,7 @@ namespace ZaldaTix.Tests
                 company = await S<ICompanyService>(s).GetCurrentCompany();
                 (company.Name, company.AddressID) = ("Renamed Co", Guid.NewGuid());
                 company.Address ??= await S<IAddressService>(s).GetAddressAsync(S<DefaultDbContext>(s).Companies.Single(c => c.CompanyID == company.CompanyID).AddressID ?? Guid.Empty);
-                company.Address.City = "Lyon";
+                (company.Address.City, company.Address.AddressID) = ("Lyon", Guid.NewGuid());
                 await S<ICompanyService>(s).Update(company.CompanyID, company);
                 await S<ICompanyService>(s).Update(Guid.NewGuid(), new CompanyContract { Name = "Nobody" });
             }

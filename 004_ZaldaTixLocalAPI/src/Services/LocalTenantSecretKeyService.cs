@@ -6,7 +6,6 @@ using ZaldaTix.Shared.Data.DataContexts;
 using System.Collections.Generic;
 using Microsoft.EntityFrameworkCore;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using ZaldaTix.Shared.API.Services;
 using ZaldaTix.Shared.Data.Models;
 
@@ -31,7 +30,6 @@ namespace ZaldaTix.Local.API.Services
         /// Returns an empty string, and caches nothing, when no tenant identifier has this ID. A
         /// later call queries the database again.
         /// </summary>
-        [MethodImpl(MethodImplOptions.Synchronized)]
         public string GetTenantSecretKey(Guid locationTenantIdentifierID)
         {
             // made this less hacky by getting and setting once into cache
@@ -39,37 +37,42 @@ namespace ZaldaTix.Local.API.Services
             {
                 _tenantSecretTokenKeyCache = new Dictionary<Guid, string>();
             }
-            // A cached key is returned without a database lookup, so a change to a location's
-            // encryption key is not reflected until the cache entry goes away.
-            if (_tenantSecretTokenKeyCache.TryGetValue(locationTenantIdentifierID, out var secreteKey))
+            // The dictionary is shared through the cache with AuthService and every request, so it
+            // is read and written under a lock on itself.
+            lock (_tenantSecretTokenKeyCache)
             {
-                return secreteKey;
-            }
-            using (var scope = _serviceProvider.CreateScope())
-            using (var _defalt_dbContext = scope.ServiceProvider.GetRequiredService<DefaultDbContext>())
-            {
-                var tenantIdentityModel = _defalt_dbContext
-                    .TenantIdentifiers
-                    .Include(a => a.Location)
-                    .FirstOrDefault(t => t.TenantIdentifierID == locationTenantIdentifierID);
-                if (tenantIdentityModel == null)
+                // A cached key is returned without a database lookup, so a change to a location's
+                // encryption key is not reflected until the cache entry goes away.
+                if (_tenantSecretTokenKeyCache.TryGetValue(locationTenantIdentifierID, out var secreteKey))
                 {
-                    return string.Empty;
+                    return secreteKey;
                 }
+                using (var scope = _serviceProvider.CreateScope())
+                using (var _defalt_dbContext = scope.ServiceProvider.GetRequiredService<DefaultDbContext>())
+                {
+                    var tenantIdentityModel = _defalt_dbContext
+                        .TenantIdentifiers
+                        .Include(a => a.Location)
+                        .FirstOrDefault(t => t.TenantIdentifierID == locationTenantIdentifierID);
+                    if (tenantIdentityModel == null)
+                    {
+                        return string.Empty;
+                    }
 
-                // Assumes every tenant identifier found here has a Location; a company-only
-                // identifier would leave this null and throw on the next line.
-                var locationModel = tenantIdentityModel.Location;
-                var options = new EncryptionOptions {
-                    Key = locationModel.EncryptionKey,
-                    IV = locationModel.EncryptionIV
-                };
-                var cipherText = Encryption.Encrypt(locationTenantIdentifierID.ToString(), options);
-                _tenantSecretTokenKeyCache[locationTenantIdentifierID] = cipherText;
+                    // Assumes every tenant identifier found here has a Location; a company-only
+                    // identifier would leave this null and throw on the next line.
+                    var locationModel = tenantIdentityModel.Location;
+                    var options = new EncryptionOptions {
+                        Key = locationModel.EncryptionKey,
+                        IV = locationModel.EncryptionIV
+                    };
+                    var cipherText = Encryption.Encrypt(locationTenantIdentifierID.ToString(), options);
+                    _tenantSecretTokenKeyCache[locationTenantIdentifierID] = cipherText;
                 
-                // after update _tenantSecretTokenKeyCache
-                _cache.Set(TENANT_SECRET_KEY_CACHE_KEY, _tenantSecretTokenKeyCache);
-                return cipherText;
+                    // after update _tenantSecretTokenKeyCache
+                    _cache.Set(TENANT_SECRET_KEY_CACHE_KEY, _tenantSecretTokenKeyCache);
+                    return cipherText;
+                }
             }
         }
     }

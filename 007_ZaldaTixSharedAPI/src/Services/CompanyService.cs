@@ -42,8 +42,12 @@ namespace ZaldaTix.Shared.API.Services
             // address is saved separately below.
             existingData.Address = null;
 
+            // A supplied address is updated under the stored address key, not the one it was sent with.
             if (contract.Address != null)
+            {
+                contract.Address.AddressID = existingData.AddressID ?? Guid.Empty;
                 await _addressService.UpdateAddressAsync(contract.Address);
+            }
 
             if (existingData != null)
                 await UpdateEntityAsync(existingData);
