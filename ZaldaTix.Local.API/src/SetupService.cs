@@ -201,8 +201,8 @@ namespace ZaldaTix.Local.API
             if (modeSetup == ModeSetup.Default)
                 _dbContextInitializer.SeedDemo().GetAwaiter().GetResult();
 
-            // STEP 3 let's make application readt for user
-            var locations = new LocationSetups
+            // let's make application readt for user
+            var locationSetup = new LocationSetups
             {
                 LocationID = locationID,
                 Code = "LocalSetup",
@@ -213,7 +213,7 @@ namespace ZaldaTix.Local.API
                 TenantIdentifierID = locationTenantIdentifier.TenantIdentifierID
             };
 
-            _dbContext.LocationSetups.Add(locations);
+            _dbContext.LocationSetups.Add(locationSetup);
             await _dbContext.SaveChangesAsync();
         }
 
