@@ -18,9 +18,7 @@ namespace ZaldaTix.Local.API
         public async Task<T> GetAsync<T>(string requestURL)
         {
             using var httpClient = new System.Net.Http.HttpClient() { BaseAddress = new Uri(_cloudAPIURL) };
-            var result = await httpClient.GetFromJsonAsync<T>(requestURL);
-
-            return result;
+            return await httpClient.GetFromJsonAsync<T>(requestURL);
         }
 
         public async Task<TOutput> PostAsync<T, TOutput>(string requestURL, T param)
@@ -28,9 +26,7 @@ namespace ZaldaTix.Local.API
             using var httpClient = new System.Net.Http.HttpClient() { BaseAddress = new Uri(_cloudAPIURL) };
             using var response = await httpClient.PostAsJsonAsync<T>(requestURL, param);
             response.EnsureSuccessStatusCode();
-            var result = await response.Content.ReadFromJsonAsync<TOutput>();
-
-            return result;
+            return await response.Content.ReadFromJsonAsync<TOutput>();
         }
 
         public async Task PostAsync(string requestURL)

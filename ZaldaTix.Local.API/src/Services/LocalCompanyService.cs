@@ -22,7 +22,7 @@ namespace ZaldaTix.Local.API.Services
         }
         public async Task<CompanyContract> Create(CompanyContract contract)
         {
-            var newCompany = (Company)MapperExtensions.MapToModel<Company>(contract);
+            var newCompany = MapperExtensions.MapToModel<Company>(contract);
             // The company must be saved first so its generated CompanyID is available for the
             // tenant identifier.
             await CreateEntityAsync(newCompany);
@@ -32,7 +32,7 @@ namespace ZaldaTix.Local.API.Services
             // The tenant identifier is saved separately; if this save fails, the company already
             // exists without one.
             _dbContext.SaveChanges();
-            return (CompanyContract)MapperExtensions.MapToContract<CompanyContract>(newCompany);
+            return MapperExtensions.MapToContract<CompanyContract>(newCompany);
         }
     }
 }

@@ -33,7 +33,7 @@ namespace ZaldaTix.Local.API.Services
             _dbContext.TenantIdentifiers.Add(newTenant);
             // Separate save: a failure here leaves the location stored with no tenant identifier.
             _dbContext.SaveChanges();
-            return (LocationContract)MapperExtensions.MapToContract<LocationContract>(newLocation);
+            return MapperExtensions.MapToContract<LocationContract>(newLocation);
         }
 
 
