@@ -74,15 +74,15 @@ namespace ZaldaTix.Local.API.Services
                             password = "<extract-password>";
                         }
 
-                        var _databaseResolver = new DatabaseResolver(password, zipFile, dbExportReady);
+                        var databaseResolver = new DatabaseResolver(password, zipFile, dbExportReady);
                         // An export that fails validation throws, and the catch below resets the
                         // seeding flag before rethrowing.
-                        if (!_databaseResolver.IsValidData)
+                        if (!databaseResolver.IsValidData)
                         {
                             throw new Exception("File is invalid");
                         }
 
-                        var cloudDbContext = GetContext(_databaseResolver);
+                        var cloudDbContext = GetContext(databaseResolver);
                         var entityLookup = new EntityLookup();
                         var tenantEntityTypes = entityLookup.GetAllTenantEntitiyTypesSortByDependency();
 
@@ -149,7 +149,7 @@ namespace ZaldaTix.Local.API.Services
                         await dbContext.SaveChangesAsyncWithoutDataSync(true);
 
                         // The extracted export is removed only after all three saves succeed.
-                        _databaseResolver.DeleteDatabase();
+                        databaseResolver.DeleteDatabase();
 
                         AppSettingUpdater.UpdateDataStatus(new DataImportStatus { Status = DataImportStatus.UpToDate });
                         AppSettingUpdater.SetDataSyncEnable(true);
@@ -179,11 +179,10 @@ namespace ZaldaTix.Local.API.Services
         {
             // Foreign key enforcement is off on the SQLite export so it can be read regardless of
             // row order or missing references.
-            var relConnStr = "Data Source=" + databaseResolver.DatabaseFullPath + ";Foreign Keys=False";
-            var checkBuilder = new DbContextOptionsBuilder<DataTransferDbContext>();
-            checkBuilder.UseSqlite(relConnStr);
-            var relRepDbContext = new DataTransferDbContext(checkBuilder.Options, databaseResolver);
-            return relRepDbContext;
+            var connectionString = "Data Source=" + databaseResolver.DatabaseFullPath + ";Foreign Keys=False";
+            var optionsBuilder = new DbContextOptionsBuilder<DataTransferDbContext>();
+            optionsBuilder.UseSqlite(connectionString);
+            return new DataTransferDbContext(optionsBuilder.Options, databaseResolver);
         }
     }
 }

@@ -33,24 +33,24 @@ namespace ZaldaTix.Local.API.Services
         public string GetTenantSecretKey(Guid locationTenantIdentifierID)
         {
             // made this less hacky by getting and setting once into cache
-            if(!_cache.TryGetValue(TENANT_SECRET_KEY_CACHE_KEY, out Dictionary<Guid, string> _tenantSecretTokenKeyCache))
+            if(!_cache.TryGetValue(TENANT_SECRET_KEY_CACHE_KEY, out Dictionary<Guid, string> tenantSecretTokenKeyCache))
             {
-                _tenantSecretTokenKeyCache = new Dictionary<Guid, string>();
+                tenantSecretTokenKeyCache = new Dictionary<Guid, string>();
             }
             // The dictionary is shared through the cache with AuthService and every request, so it
             // is read and written under a lock on itself.
-            lock (_tenantSecretTokenKeyCache)
+            lock (tenantSecretTokenKeyCache)
             {
                 // A cached key is returned without a database lookup, so a change to a location's
                 // encryption key is not reflected until the cache entry goes away.
-                if (_tenantSecretTokenKeyCache.TryGetValue(locationTenantIdentifierID, out var secreteKey))
+                if (tenantSecretTokenKeyCache.TryGetValue(locationTenantIdentifierID, out var secreteKey))
                 {
                     return secreteKey;
                 }
                 using (var scope = _serviceProvider.CreateScope())
-                using (var _defalt_dbContext = scope.ServiceProvider.GetRequiredService<DefaultDbContext>())
+                using (var dbContext = scope.ServiceProvider.GetRequiredService<DefaultDbContext>())
                 {
-                    var tenantIdentityModel = _defalt_dbContext
+                    var tenantIdentityModel = dbContext
                         .TenantIdentifiers
                         .Include(a => a.Location)
                         .FirstOrDefault(t => t.TenantIdentifierID == locationTenantIdentifierID);
@@ -67,10 +67,10 @@ namespace ZaldaTix.Local.API.Services
                         IV = locationModel.EncryptionIV
                     };
                     var cipherText = Encryption.Encrypt(locationTenantIdentifierID.ToString(), options);
-                    _tenantSecretTokenKeyCache[locationTenantIdentifierID] = cipherText;
+                    tenantSecretTokenKeyCache[locationTenantIdentifierID] = cipherText;
                 
-                    // after update _tenantSecretTokenKeyCache
-                    _cache.Set(TENANT_SECRET_KEY_CACHE_KEY, _tenantSecretTokenKeyCache);
+                    // after update tenantSecretTokenKeyCache
+                    _cache.Set(TENANT_SECRET_KEY_CACHE_KEY, tenantSecretTokenKeyCache);
                     return cipherText;
                 }
             }
