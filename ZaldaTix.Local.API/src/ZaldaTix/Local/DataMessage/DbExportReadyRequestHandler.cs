@@ -35,9 +35,9 @@ namespace ZaldaTix.Local.DataMessage
             _overrideDBURLSetting = overrideDBURLSetting.Value;
         }
 
-        public virtual async Task<bool> Handler(string channelName, (DbExportReady, Exception) obj)
+        public virtual async Task<bool> Handler(string channelName, (DbExportReady, Exception) data)
         {
-            var (request, ex) = obj;
+            var (request, ex) = data;
 
             Console.WriteLine($"DbExportReady Handler for {request?.LocationTenantIdentifierID} with download url {request?.DownloadUrl}");
             if (ex is RpcException downloadEx)
@@ -90,11 +90,11 @@ namespace ZaldaTix.Local.DataMessage
                 Console.WriteLine($"DbExportReady Handler Complete - {result}");
                 return result;
             }
-            catch (Exception ex2)
+            catch (Exception exception)
             {
                 AppSettingUpdater.UpdateDataStatus(new DataImportStatus { Status = DataImportStatus.Fail });
-                Console.WriteLine($"DbExportReady Handler Fail - {ex2.Message}");
-                await _logService.WriteAsync(LogType.Error, LogSource.System, nameof(DbExportReadyRequestHandler), nameof(Handler), ex2);
+                Console.WriteLine($"DbExportReady Handler Fail - {exception.Message}");
+                await _logService.WriteAsync(LogType.Error, LogSource.System, nameof(DbExportReadyRequestHandler), nameof(Handler), exception);
                 return false;
             }
         }
