@@ -22,13 +22,13 @@ namespace ZaldaTix.Local.DataMessage
     {
         private readonly ILogService _logService;
         private readonly DataMessageServiceGrpc.DataMessageServiceGrpcClient _dataMessageServiceGrpcClient;
-        private readonly IDataMessageHandler<(DbExportReady onlineOrder, Exception exception)> _dbExportReadyHandler;
+        private readonly IDataMessageHandler<(DbExportReady dbExportReady, Exception exception)> _dbExportReadyHandler;
         private TenantIdentifierSetting _tenantIdentifierSetting;
         private readonly DataImportStatus _dataImportStatus;
 
         public LocalGrpcDbExportReadySubscriber(DataMessageServiceGrpc.DataMessageServiceGrpcClient dataMessageServiceGrpcClient,
             IOptions<DataImportStatus> dataImportStatus,
-            IDataMessageHandler<(DbExportReady onlineOrder, Exception exception)> dbExportReadyHandler, 
+            IDataMessageHandler<(DbExportReady dbExportReady, Exception exception)> dbExportReadyHandler, 
             IOptionsMonitor<TenantIdentifierSetting> tenantIdentifierSetting,
             ILogService logService)
         {
