@@ -10,8 +10,8 @@ namespace ZaldaTix.Shared.API
 {
 	public class Encryption
 	{	
-		static AesCryptoServiceProvider m_aes = new AesCryptoServiceProvider();
-		static UTF8Encoding m_utf8 = new System.Text.UTF8Encoding();
+		static AesCryptoServiceProvider aesProvider = new AesCryptoServiceProvider();
+		static UTF8Encoding utf8Encoding = new System.Text.UTF8Encoding();
 		
 		/// <summary>
 		/// Hashes the UTF-8 bytes of input followed by those of salt with SHA-256 and returns
@@ -19,19 +19,19 @@ namespace ZaldaTix.Shared.API
 		/// </summary>
 		public static string DoHash(string input, string salt)
 		{
-			byte[]  utf8 = m_utf8.GetBytes(input);
-			byte[] utfWithSalt = utf8.Concat(m_utf8.GetBytes(salt)).ToArray();
-			byte[] a = (new SHA256Managed()).ComputeHash(utfWithSalt);
-			return Convert.ToBase64String(a);
+			byte[]  inputBytes = utf8Encoding.GetBytes(input);
+			byte[] utfWithSalt = inputBytes.Concat(utf8Encoding.GetBytes(salt)).ToArray();
+			byte[] hash = (new SHA256Managed()).ComputeHash(utfWithSalt);
+			return Convert.ToBase64String(hash);
 		}
 
 		public static string Encrypt(string text, EncryptionOptions options)
 		{
 			// A null text is treated as empty, so it encrypts to a valid ciphertext.
 			text = text == null ? string.Empty : text;
-			byte[] array = m_utf8.GetBytes(text);
-			byte[] array2 = Transform(ref array, (ICryptoTransform)m_aes.CreateEncryptor(options.Base64Key, options.Base64IV));
-			return Convert.ToBase64String(array2);
+			byte[] plainBytes = utf8Encoding.GetBytes(text);
+			byte[] cipherBytes = Transform(ref plainBytes, aesProvider.CreateEncryptor(options.Base64Key, options.Base64IV));
+			return Convert.ToBase64String(cipherBytes);
 		}
 
 		public static string Decrypt(string text, EncryptionOptions options)
@@ -43,10 +43,10 @@ namespace ZaldaTix.Shared.API
 				{
 					return string.Empty;
 				}
-				byte[] array = Convert.FromBase64String(text);
+				byte[] cipherBytes = Convert.FromBase64String(text);
 
-				byte[] array2 = Transform(ref array, (ICryptoTransform)m_aes.CreateDecryptor(options.Base64Key, options.Base64IV));
-				ret = m_utf8.GetString(array2);
+				byte[] plainBytes = Transform(ref cipherBytes, aesProvider.CreateDecryptor(options.Base64Key, options.Base64IV));
+				ret = utf8Encoding.GetString(plainBytes);
 			}
 			catch
 			{
@@ -59,25 +59,25 @@ namespace ZaldaTix.Shared.API
 
 		public static void DecryptSecure(ref string text, EncryptionOptions options)
 		{
-			byte[] array = Convert.FromBase64String(text);
+			byte[] cipherBytes = Convert.FromBase64String(text);
 			text = string.Empty;
-			byte[] array2 = null;
-			TransformDecryptSecure(ref array, ref array2, (ICryptoTransform)m_aes.CreateDecryptor(options.Base64Key, options.Base64IV));
+			byte[] plainBytes = null;
+			TransformDecryptSecure(ref cipherBytes, ref plainBytes, aesProvider.CreateDecryptor(options.Base64Key, options.Base64IV));
 			// The output buffer is sized to the ciphertext length, so unused trailing zero bytes
 			// are trimmed off.
-			text = m_utf8.GetString(array2).Trim('\0');
-			for (int i = 0; i < array2.Length; i++)
+			text = utf8Encoding.GetString(plainBytes).Trim('\0');
+			for (int i = 0; i < plainBytes.Length; i++)
 			{
-				array2[i] = 0;
+				plainBytes[i] = 0;
 			}
 		}
 
-		private static byte[] Transform(ref byte[] input, ICryptoTransform CryptoTransform)
+		private static byte[] Transform(ref byte[] input, ICryptoTransform cryptoTransform)
 		{
 			byte[] result;
 			using (MemoryStream memoryStream = new MemoryStream())
 			{
-				using (CryptoStream cryptoStream = new CryptoStream(memoryStream, CryptoTransform, CryptoStreamMode.Write))
+				using (CryptoStream cryptoStream = new CryptoStream(memoryStream, cryptoTransform, CryptoStreamMode.Write))
 				{
 					cryptoStream.Write(input, 0, input.Length);
 					cryptoStream.FlushFinalBlock();
@@ -95,17 +95,17 @@ namespace ZaldaTix.Shared.API
 					cryptoStream.Close();
 				}
 			}
-			GCHandle gCHandle = GCHandle.Alloc(input);
-			gCHandle.Free();
+			GCHandle inputHandle = GCHandle.Alloc(input);
+			inputHandle.Free();
 			input = null;
 			return result;
 		}
 
-		private static void TransformDecryptSecure(ref byte[] input, ref byte[] output, ICryptoTransform CryptoTransform)
+		private static void TransformDecryptSecure(ref byte[] input, ref byte[] output, ICryptoTransform cryptoTransform)
 		{
 			using (MemoryStream memoryStream = new MemoryStream(input))
 			{
-				using (CryptoStream cryptoStream = new CryptoStream(memoryStream, CryptoTransform, CryptoStreamMode.Read))
+				using (CryptoStream cryptoStream = new CryptoStream(memoryStream, cryptoTransform, CryptoStreamMode.Read))
 				{
 					output = new byte[input.Length];
 					// Reads until output is full or the stream ends; the Trim in DecryptSecure
