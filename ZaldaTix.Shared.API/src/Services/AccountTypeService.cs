@@ -50,11 +50,10 @@ namespace ZaldaTix.Shared.API.Services
 		{
 			// Read-only listing: projected to contracts without tracking, after the request's
 			// filter and paging are attached.
-			var types = await base.AttachRequestToQuery(this.DBContext.AccountType, request)
+			return await base.AttachRequestToQuery(this.DBContext.AccountType, request)
 				.AsNoTracking()
 				.SelectTo<AccountType, AccountTypeContract>()
 				.ToListAsync();
-			return types;
 		}
 
 		public async Task Update(Guid id, AccountTypeUpdateContract data)

@@ -86,7 +86,6 @@ namespace ZaldaTix.Shared.API.Services
 
             if (opsSetting?.LoginTimeOutInMinutes != 0 && opsSetting != null)
             {
-                var timeout = opsSetting.LoginTimeOutInMinutes;
                 loginTimeOutInMinutes = opsSetting?.LoginTimeOutInMinutes > 0 ? opsSetting.LoginTimeOutInMinutes : 10080;
             }
 

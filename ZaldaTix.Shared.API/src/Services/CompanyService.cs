@@ -57,8 +57,7 @@ namespace ZaldaTix.Shared.API.Services
         {
             // Takes the first company row with no ordering or filter, so this assumes a single
             // company profile exists.
-            var result = await _dbContext.Companies.SelectTo<CompanyContract>().FirstOrDefaultAsync();
-            return result;
+            return await _dbContext.Companies.SelectTo<CompanyContract>().FirstOrDefaultAsync();
         }
     }
 }
