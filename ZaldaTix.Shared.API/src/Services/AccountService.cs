@@ -38,8 +38,8 @@ namespace ZaldaTix.Shared.API.Services
 		{
 			// Contains becomes an IN filter, so an empty ids array matches nothing and the save
 			// deletes no rows.
-			var test = this.DBContext.Accounts.Where(e => ids.Contains(e.AccountID));
-			this.DBContext.Accounts.RemoveRange(test);
+			var accounts = this.DBContext.Accounts.Where(e => ids.Contains(e.AccountID));
+			this.DBContext.Accounts.RemoveRange(accounts);
 			return this.DBContext.SaveChangesAsync();
 
 

@@ -118,10 +118,10 @@ namespace ZaldaTix.Shared.API.Services
 
         public async Task AutomaticClockIn(ApplicationUser user)
         {
-            var timeclocksettings = _dbContext.TimeClockSettings.FirstOrDefault();
-            bool isAuto = timeclocksettings?.PromptAtSignIn ?? false;
-            var getTimeClockDetail = await _timeClockService.GetTimeClockDetail(user.Id, false);
-            if (isAuto && getTimeClockDetail.IsRequiredTimeClock && getTimeClockDetail.LatestStatus == Data.Models.Enums.TimeClockType.SignOut)
+            var timeClockSettings = _dbContext.TimeClockSettings.FirstOrDefault();
+            bool isAuto = timeClockSettings?.PromptAtSignIn ?? false;
+            var timeClockDetail = await _timeClockService.GetTimeClockDetail(user.Id, false);
+            if (isAuto && timeClockDetail.IsRequiredTimeClock && timeClockDetail.LatestStatus == Data.Models.Enums.TimeClockType.SignOut)
             {
                 await _timeClockService.Create(new TimeClockContract
                 {

@@ -397,15 +397,15 @@ namespace ZaldaTix.Shared.API.Services
         /// </summary>
         private async Task upsertOrderChannels(Guid discountId, List<int> orderChannelIds)
         {
-            var discountItems = await _dbContext.DiscountOrderChannels.AsNoTracking()
+            var discountOrderChannels = await _dbContext.DiscountOrderChannels.AsNoTracking()
                 .Where(e => e.DiscountID == discountId)
                 .ToDictionaryAsync(e => e.OrderChannelID);
 
-            foreach (var itemId in orderChannelIds.Distinct())
+            foreach (var orderChannelId in orderChannelIds.Distinct())
             {
-                if (discountItems.ContainsKey(itemId))
+                if (discountOrderChannels.ContainsKey(orderChannelId))
                 {
-                    discountItems.Remove(itemId);
+                    discountOrderChannels.Remove(orderChannelId);
                 }
                 else
                 {
@@ -414,15 +414,15 @@ namespace ZaldaTix.Shared.API.Services
                         new DiscountOrderChannel
                     {
                         DiscountID = discountId,
-                        OrderChannelID = itemId,
+                        OrderChannelID = orderChannelId,
                     });
                 }
             }
 
-            foreach (var item in discountItems.Values)
+            foreach (var orderChannel in discountOrderChannels.Values)
             {
-                item.SoftDelete();
-                _dbContext.Attach(item).State = EntityState.Modified;
+                orderChannel.SoftDelete();
+                _dbContext.Attach(orderChannel).State = EntityState.Modified;
             }
         }
 
@@ -431,15 +431,15 @@ namespace ZaldaTix.Shared.API.Services
         /// </summary>
         private async Task upsertOrderFulfillments(Guid discountId, List<int> fulfillmentIds)
         {
-            var discountItems = await _dbContext.DiscountOrderFulfillmentTypes.AsNoTracking()
+            var discountFulfillmentTypes = await _dbContext.DiscountOrderFulfillmentTypes.AsNoTracking()
                 .Where(e => e.DiscountID == discountId)
                 .ToDictionaryAsync(e => e.OrderFulfillmentTypeID);
 
-            foreach (var itemId in fulfillmentIds.Distinct())
+            foreach (var fulfillmentId in fulfillmentIds.Distinct())
             {
-                if (discountItems.ContainsKey(itemId))
+                if (discountFulfillmentTypes.ContainsKey(fulfillmentId))
                 {
-                    discountItems.Remove(itemId);
+                    discountFulfillmentTypes.Remove(fulfillmentId);
                 }
                 else
                 {
@@ -448,15 +448,15 @@ namespace ZaldaTix.Shared.API.Services
                         new DiscountOrderFulfillmentType
                         {
                             DiscountID = discountId,
-                            OrderFulfillmentTypeID = itemId,
+                            OrderFulfillmentTypeID = fulfillmentId,
                         });
                 }
             }
 
-            foreach (var item in discountItems.Values)
+            foreach (var fulfillmentType in discountFulfillmentTypes.Values)
             {
-                item.SoftDelete();
-                _dbContext.Attach(item).State = EntityState.Modified;
+                fulfillmentType.SoftDelete();
+                _dbContext.Attach(fulfillmentType).State = EntityState.Modified;
             }
         }
 

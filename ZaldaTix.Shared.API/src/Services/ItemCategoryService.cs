@@ -200,8 +200,8 @@ namespace ZaldaTix.Shared.API.Services
         private Task<int> GetNumberItemsInCategoryAndSubCategory(Guid itemCategoryId)
         {
             var categoryGroup = LoadSubItemCategoryGroup(itemCategoryId);
-            var parentGuids = categoryGroup.Select(c => c.ItemCategoryID).ToList();
-            return _dbContext.Items.Where(i => parentGuids.Contains(i.CategoryID.Value))
+            var categoryIds = categoryGroup.Select(c => c.ItemCategoryID).ToList();
+            return _dbContext.Items.Where(i => categoryIds.Contains(i.CategoryID.Value))
                 .CountAsync();
         }
 
@@ -353,9 +353,9 @@ namespace ZaldaTix.Shared.API.Services
                 return new List<ItemCategory>();
 
             var categories = new List<ItemCategory>() { defaultCategory };	
-            foreach (var subCategories in defaultCategory.ItemSubCategories)
+            foreach (var subCategory in defaultCategory.ItemSubCategories)
             {
-                categories = categories.Union(LoadSubItemCategoryGroup(subCategories.ItemCategoryID)).ToList();
+                categories = categories.Union(LoadSubItemCategoryGroup(subCategory.ItemCategoryID)).ToList();
             }
 
             return categories;

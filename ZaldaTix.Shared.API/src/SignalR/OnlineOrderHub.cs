@@ -23,8 +23,8 @@ namespace ZaldaTix.Shared.API.SignalR
             // Single throws if that claim is missing or appears twice.
             if (_environmentOptions.Target == EnvironmentOptions.EnvironmentTarget.LOCAL)
             {
-                string userNrId = Context.User.Claims.Single(c => c.Type == "IssueViaLocationTenantIdentifierID").Value;
-                await Groups.AddToGroupAsync(Context.ConnectionId, userNrId);
+                string locationTenantId = Context.User.Claims.Single(c => c.Type == "IssueViaLocationTenantIdentifierID").Value;
+                await Groups.AddToGroupAsync(Context.ConnectionId, locationTenantId);
             }
             await base.OnConnectedAsync();
         }

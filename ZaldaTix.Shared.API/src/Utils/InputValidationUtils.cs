@@ -28,15 +28,15 @@ namespace ZaldaTix.Shared.API.Utils
         /// </summary>
         public static void ValidateStringDuplications(IEnumerable<Tuple<Guid, string>> references, IEnumerable<Tuple<Guid, string>> checkLists, string errorMessage)
         {
-            HashSet<String> guidDuplicates = new HashSet<string>(StringComparer.InvariantCultureIgnoreCase);
+            HashSet<String> checkedNames = new HashSet<string>(StringComparer.InvariantCultureIgnoreCase);
 
             foreach (var tp in checkLists)
             {
-                if (guidDuplicates.Contains(tp.Item2))
+                if (checkedNames.Contains(tp.Item2))
                 {
                     throw new HttpResponseException(ErrorType.Validation, errorMessage, new { Reference = tp.Item2 });
                 }
-                guidDuplicates.Add(tp.Item2);
+                checkedNames.Add(tp.Item2);
             }
             // ToDictionary throws if references itself holds two names differing only in case.
             var referencesDic = references.ToDictionary(d => d.Item2, d => d.Item1, StringComparer.InvariantCultureIgnoreCase);
