@@ -81,20 +81,20 @@ namespace ZaldaTix.Shared.API.Services
             return keys.Length > 0 && models.Length == 0 ? 0 : await DeleteEntitiesAsync(GetDbSet, models);
         }
 
-        protected async Task<T> GetEntityAsync(Func<DefaultDbContext, DbSet<T>> entity, Guid ID)
+        protected async Task<T> GetEntityAsync(Func<DefaultDbContext, DbSet<T>> dbSet, Guid ID)
         {
-            return await entity(DBContext).FindAsync(ID);
+            return await dbSet(DBContext).FindAsync(ID);
         }
 
-        protected async Task<TOutput> GetEntityAsync<TOutput>(Func<DefaultDbContext, DbSet<T>> entity, Guid ID) where TOutput : class
+        protected async Task<TOutput> GetEntityAsync<TOutput>(Func<DefaultDbContext, DbSet<T>> dbSet, Guid ID) where TOutput : class
         {
-            var item = await entity(DBContext).FindAsync(ID);
+            var item = await dbSet(DBContext).FindAsync(ID);
             return item?.MapToModel<TOutput>();
         }
 
-        private IQueryable<T> QueryEntity(Func<DefaultDbContext, DbSet<T>> entity, DataRequest<T> request)
+        private IQueryable<T> QueryEntity(Func<DefaultDbContext, DbSet<T>> dbSet, DataRequest<T> request)
         {
-            var items = entity(DBContext);
+            var items = dbSet(DBContext);
             return CompleteQueryEntityWithRequestParams(items, request);
         }
 
@@ -119,25 +119,25 @@ namespace ZaldaTix.Shared.API.Services
             return items;
         }
 
-        protected async Task<IList<T>> GetEntitiesAsync(Func<DefaultDbContext, DbSet<T>> entity, DataRequest<T> request = null)
+        protected async Task<IList<T>> GetEntitiesAsync(Func<DefaultDbContext, DbSet<T>> dbSet, DataRequest<T> request = null)
         {
-            var items = QueryEntity(entity, request);
+            var items = QueryEntity(dbSet, request);
             // Results are not tracked. Saving an edited copy goes through the detached branch in
             // CreateOrUpdateEntityAsync.
             return await items.AsNoTracking().ToListAsync();
         }
 
-        protected async Task<IList<TOutput>> GetEntitiesAsync<TOutput>(Func<DefaultDbContext, DbSet<T>> entity, DataRequest<T> request = null) where TOutput : class
+        protected async Task<IList<TOutput>> GetEntitiesAsync<TOutput>(Func<DefaultDbContext, DbSet<T>> dbSet, DataRequest<T> request = null) where TOutput : class
         {
-            var items = QueryEntity(entity, request);
+            var items = QueryEntity(dbSet, request);
             // The projection is part of the query, so only the output shape is read.
             var outputs = items.SelectTo<T, TOutput>();
             return await outputs.AsNoTracking().ToListAsync();
         }
 
-        protected async Task<int> GetCountAsync(Func<DefaultDbContext, DbSet<T>> entity, DataRequest<T> request = null)
+        protected async Task<int> GetCountAsync(Func<DefaultDbContext, DbSet<T>> dbSet, DataRequest<T> request = null)
         {
-            var items = QueryEntity(entity, request);
+            var items = QueryEntity(dbSet, request);
             // The count uses the same request, so a set Skip or Take also limits the count.
             return await items.CountAsync();
         }
@@ -177,12 +177,12 @@ namespace ZaldaTix.Shared.API.Services
             return await DBContext.SaveChangesAsync();
         }
 
-        protected async Task<int> DeleteEntitiesAsync(Func<DefaultDbContext, DbSet<T>> entity, params T[] items)
+        protected async Task<int> DeleteEntitiesAsync(Func<DefaultDbContext, DbSet<T>> dbSet, params T[] items)
         {
             // An empty list is rejected instead of saving nothing.
             if (items.Length == 0)
                 throw new ArgumentOutOfRangeException("Expect at least one item to delete");
-            entity(DBContext).RemoveRange(items);
+            dbSet(DBContext).RemoveRange(items);
             return await DBContext.SaveChangesAsync();
         }
 

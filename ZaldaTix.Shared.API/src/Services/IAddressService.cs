@@ -31,9 +31,9 @@ namespace ZaldaTix.Shared.API.Services
         Task<int> DeleteAddressAsync(Guid ID);
 
         /// <summary>
-        /// Links an address to the entity with the given Id; Type names the kind of entity.
+        /// Links an address to the entity with the given entityId; entityType names the kind of entity.
         /// </summary>
-        Task InsertEntityAddress(Guid Id, AddressContract AddressContract, AddressEntityType Type);
+        Task InsertEntityAddress(Guid entityId, AddressContract addressContract, AddressEntityType entityType);
         /// <summary>
         /// Removes every address whose ID is in the list.
         /// </summary>

@@ -18,9 +18,6 @@ namespace ZaldaTix.Shared.API.Services
         Task<int> UpdateEmployeeAsync(EmployeeContract contract);
         Task<int> CreateEmployeeAsync(EmployeeContract contract);
         Task<int> DeleteEmployeeAsync(EmployeeContract model);
-        /// <summary>
-        /// The argument is an employee id, even though it is named customerId.
-        /// </summary>
-        Task<int> DeleteEmployeeAsync(Guid customerId);
+        Task<int> DeleteEmployeeAsync(Guid employeeId);
     }
 }
