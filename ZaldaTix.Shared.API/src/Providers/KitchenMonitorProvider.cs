@@ -34,10 +34,10 @@ namespace ZaldaTix.Shared.API.Providers
 
         public void NotifyOrder(Order order) {
             using (var scope = _serviceProvider.CreateScope()) {
-                var _dataContext = scope.ServiceProvider.GetRequiredService<DefaultDbContext>();
+                var dataContext = scope.ServiceProvider.GetRequiredService<DefaultDbContext>();
                 // Loads every item name. The lookup below throws KeyNotFoundException for an order
                 // line whose item no longer exists.
-                var items  = _dataContext.Items.AsNoTracking().ToDictionary(i => i.ItemID, i => i.Name);
+                var items  = dataContext.Items.AsNoTracking().ToDictionary(i => i.ItemID, i => i.Name);
 
                 var orderItems = order.OrderLines.Select(o => 
                     new KitchenOrderItem {
@@ -83,8 +83,8 @@ namespace ZaldaTix.Shared.API.Providers
 
         public async Task<bool> TryAqquireMonitor(Guid monitorId, string connectionId) {
             using (var scope = _serviceProvider.CreateScope()) {
-                var _dataContext = scope.ServiceProvider.GetRequiredService<DefaultDbContext>();
-                var validMonitor = await _dataContext.Clients.AnyAsync(c => c.ClientID == monitorId && c.Type == ClientType.VD);
+                var dataContext = scope.ServiceProvider.GetRequiredService<DefaultDbContext>();
+                var validMonitor = await dataContext.Clients.AnyAsync(c => c.ClientID == monitorId && c.Type == ClientType.VD);
                 if (!validMonitor) { return false; }
             }
 
@@ -123,8 +123,8 @@ namespace ZaldaTix.Shared.API.Providers
 
         public async Task<List<MonitorStatus>> GetAvailableMonitors() {
             using (var scope = _serviceProvider.CreateScope()) {
-                var _dataContext = scope.ServiceProvider.GetRequiredService<DefaultDbContext>();
-                return (await _dataContext.Clients.Where(c => c.Type == ClientType.VD).ToListAsync())
+                var dataContext = scope.ServiceProvider.GetRequiredService<DefaultDbContext>();
+                return (await dataContext.Clients.Where(c => c.Type == ClientType.VD).ToListAsync())
                     .Select(c => {
                         lock (syncRoot) {
                             int activeClient = 0;

@@ -31,8 +31,8 @@ namespace ZaldaTix.Shared.API.Providers
 		/// </summary>
 		public byte[] CreateRawPrintData(Receipt receipt)
 		{
-			var _cmd = _commandEmitterResolver.ResolveEmitter(null);
-			return CreatePrintData(_cmd, receipt);
+			var cmd = _commandEmitterResolver.ResolveEmitter(null);
+			return CreatePrintData(cmd, receipt);
 		}
 
 		/// <summary>
@@ -65,12 +65,12 @@ namespace ZaldaTix.Shared.API.Providers
 		{
 			using (var printer = _printerFactory.CreatePrinter(context))
 			{
-				var _cmd = _commandEmitterResolver.ResolveEmitter(context);
+				var cmd = _commandEmitterResolver.ResolveEmitter(context);
 
 				//the quickest way to clear out a printer's buffer and reset it is to send it the Initialize command
-				FlushAndInitialize(printer, _cmd);
+				FlushAndInitialize(printer, cmd);
 
-				printer.Write(CreatePrintData(_cmd, receipt));
+				printer.Write(CreatePrintData(cmd, receipt));
 			}
 		}
 
@@ -78,16 +78,16 @@ namespace ZaldaTix.Shared.API.Providers
 		{
 			using (var printer = _printerFactory.CreatePrinter(context))
 			{
-				var _cmd = _commandEmitterResolver.ResolveEmitter(context);
+				var cmd = _commandEmitterResolver.ResolveEmitter(context);
 
 				//the quickest way to clear out a printer's buffer and reset it is to send it the Initialize command
-				FlushAndInitialize(printer, _cmd);
+				FlushAndInitialize(printer, cmd);
 
 				printer.Write(
 					ByteSplicer.Combine(
-						_cmd.PrintLine("================================"),
-						_cmd.PrintLine($"ZaldaTix PRN Test - {DateTime.Now:ddMMyyyyHHmmss}"),
-						_cmd.PrintLine("================================")
+						cmd.PrintLine("================================"),
+						cmd.PrintLine($"ZaldaTix PRN Test - {DateTime.Now:ddMMyyyyHHmmss}"),
+						cmd.PrintLine("================================")
 					));
 			}
 		}

@@ -254,8 +254,8 @@ namespace ZaldaTix.Shared.API.Services
             {
                 // Fills ParentCategoryIds from the category's parent group; the list is null when
                 // the item has no category.
-                var _itemCategoryGroup = await _itemCategoryService.LoadParentItemCategoryGroup((Guid)item.CategoryID);
-                item.ParentCategoryIds = _itemCategoryGroup.Select(a => a.ItemCategoryID).ToList();
+                var itemCategoryGroup = await _itemCategoryService.LoadParentItemCategoryGroup((Guid)item.CategoryID);
+                item.ParentCategoryIds = itemCategoryGroup.Select(a => a.ItemCategoryID).ToList();
             }
             else
             {
@@ -268,16 +268,16 @@ namespace ZaldaTix.Shared.API.Services
 
         public async Task<IList<ItemContract>> SearchItemWithParentCategoryAsync(DataRequest<Item> request, Guid parentCategoryID)
         {
-            var _itemGroup = LoadItemInSubCategory(parentCategoryID);
+            var itemGroup = LoadItemInSubCategory(parentCategoryID);
             if (request.Where != null)
             {
                 // The filter runs in memory over the already loaded items, not in the database.
-                _itemGroup = _itemGroup.AsQueryable().Where(request.Where).ToList();
+                itemGroup = itemGroup.AsQueryable().Where(request.Where).ToList();
             }
             var resultList = new List<ItemContract>();
-            foreach (var _item in _itemGroup.ToList())
+            foreach (var itemModel in itemGroup.ToList())
             {
-                var item = await FillContractDetailAsync(_item.MapToContract<ItemContract>());
+                var item = await FillContractDetailAsync(itemModel.MapToContract<ItemContract>());
                 resultList.Add(item);
             }
             return resultList;
@@ -287,9 +287,9 @@ namespace ZaldaTix.Shared.API.Services
         {
             var entities = await GetEntitiesAsync<ItemContract>(request);
             var resultList = new List<ItemContract>();
-            foreach (var _item in entities)
+            foreach (var itemContract in entities)
             {
-                var item = await FillContractDetailAsync(_item);
+                var item = await FillContractDetailAsync(itemContract);
                 resultList.Add(item);
             }
             return resultList;

@@ -43,8 +43,8 @@ namespace ZaldaTix.Shared.API.Utils
 
         private string keyWithTenantId(string key) {
             using (var scope = _serviceProvider.CreateScope()) {
-                var _apiContext = scope.ServiceProvider.GetRequiredService<ApiContext>();
-                var tenantId =  _apiContext.GetLocationTenantId();
+                var apiContext = scope.ServiceProvider.GetRequiredService<ApiContext>();
+                var tenantId =  apiContext.GetLocationTenantId();
                 // With no tenant the key ends in "_", so all tenant-less callers share one entry.
                 string additionInformation = tenantId.HasValue ? tenantId.Value.ToString() : "";
                 return key + "_" + additionInformation;
