@@ -485,16 +485,16 @@ namespace ZaldaTix.Shared.API.Services
         {
             foreach (var comboItem in update)
             {
-                var existCombo = old.FirstOrDefault(a => a.ComboChoiceItemID == comboItem.ComboChoiceItemID);
-                if (existCombo != null)
+                var existComboItem = old.FirstOrDefault(a => a.ComboChoiceItemID == comboItem.ComboChoiceItemID);
+                if (existComboItem != null)
                 {
-                    old.Remove(existCombo);
+                    old.Remove(existComboItem);
                     comboItem.LastModifiedOn = DateTime.Now;
                     var locationCombo = comboItem.LocationComboChoiceItems.ElementAtOrDefault(0) ?? new LocationComboChoiceItem();
 
-                    if (existCombo.LocationComboChoiceItems.Count > 0)
+                    if (existComboItem.LocationComboChoiceItems.Count > 0)
                     {
-                        locationCombo.LocationComboChoiceItemID = existCombo.LocationComboChoiceItems.ElementAt(0).LocationComboChoiceItemID;
+                        locationCombo.LocationComboChoiceItemID = existComboItem.LocationComboChoiceItems.ElementAt(0).LocationComboChoiceItemID;
                         _dbContext.Entry(locationCombo).State = EntityState.Modified;
                     }
                     else
@@ -528,38 +528,38 @@ namespace ZaldaTix.Shared.API.Services
         /// </summary>
         private void UpdateComboItemVariantOption(List<ComboChoiceItemVariantOption> update, List<ComboChoiceItemVariantOption> old)
         {
-            foreach (var comboItem in update)
+            foreach (var comboItemVariant in update)
             {
-                var existCombo = old.FirstOrDefault(a => a.ComboChoiceItemVariantOptionID == comboItem.ComboChoiceItemVariantOptionID);
-                if (existCombo != null)
+                var existComboItemVariant = old.FirstOrDefault(a => a.ComboChoiceItemVariantOptionID == comboItemVariant.ComboChoiceItemVariantOptionID);
+                if (existComboItemVariant != null)
                 {
-                    old.Remove(existCombo);
-                    comboItem.LastModifiedOn = DateTime.Now;
-                    var locationCombo = comboItem.LocationComboChoiceItemVariantOptions.ElementAtOrDefault(0) ?? new LocationComboChoiceItemVariantOption();
+                    old.Remove(existComboItemVariant);
+                    comboItemVariant.LastModifiedOn = DateTime.Now;
+                    var locationCombo = comboItemVariant.LocationComboChoiceItemVariantOptions.ElementAtOrDefault(0) ?? new LocationComboChoiceItemVariantOption();
 
-                    if (existCombo.LocationComboChoiceItemVariantOptions.Count > 0)
+                    if (existComboItemVariant.LocationComboChoiceItemVariantOptions.Count > 0)
                     {
-                        locationCombo.LocationComboChoiceItemVariantOptionID = existCombo.LocationComboChoiceItemVariantOptions.ElementAt(0).LocationComboChoiceItemVariantOptionID;
+                        locationCombo.LocationComboChoiceItemVariantOptionID = existComboItemVariant.LocationComboChoiceItemVariantOptions.ElementAt(0).LocationComboChoiceItemVariantOptionID;
                         _dbContext.Entry(locationCombo).State = EntityState.Modified;
                     }
                     else
                     {
-                        locationCombo.ComboChoiceItemVariantOptionID = comboItem.ComboChoiceItemVariantOptionID;
+                        locationCombo.ComboChoiceItemVariantOptionID = comboItemVariant.ComboChoiceItemVariantOptionID;
                         _dbContext.Entry(locationCombo).State = EntityState.Added;
                     }
 
-                    _dbContext.Entry(comboItem).State = EntityState.Modified;
+                    _dbContext.Entry(comboItemVariant).State = EntityState.Modified;
                 }
                 else
                 {
-                    var locationCombo = comboItem.LocationComboChoiceItemVariantOptions.ElementAtOrDefault(0);
+                    var locationCombo = comboItemVariant.LocationComboChoiceItemVariantOptions.ElementAtOrDefault(0);
                     if (locationCombo == null)
                     {
                         locationCombo = new LocationComboChoiceItemVariantOption();
-                        comboItem.LocationComboChoiceItemVariantOptions = new List<LocationComboChoiceItemVariantOption> { locationCombo };
+                        comboItemVariant.LocationComboChoiceItemVariantOptions = new List<LocationComboChoiceItemVariantOption> { locationCombo };
                     }
                     _dbContext.Entry(locationCombo).State = EntityState.Added;
-                    _dbContext.Entry(comboItem).State = EntityState.Added;
+                    _dbContext.Entry(comboItemVariant).State = EntityState.Added;
                 }
             }
             SetDelete(old);

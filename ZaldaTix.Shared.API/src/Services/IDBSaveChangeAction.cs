@@ -1,7 +1,7 @@
 namespace ZaldaTix.Shared.DataMessage
 {
     /// <summary>
-    /// Registered as a singleton by 007 ConfigServices; no caller names a member.
+    /// Registered as a singleton by ConfigServices; no caller names a member.
     /// </summary>
     public interface IDBSaveChangeAction
     {
