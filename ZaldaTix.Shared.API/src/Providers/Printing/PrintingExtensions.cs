@@ -39,16 +39,15 @@ namespace ZaldaTix.Shared.API.Providers.Printing
 			var lines = new List<string>();
 			var textLeft = currentLength;
 
-			var currentLine = textLeft;
 			var buffer = new StringBuilder();
 
 			// True while the current row holds neither a word nor the prefix.
-			bool addedNonNullCharacter = true;
+			bool lineIsEmpty = true;
 
 			if (prefix.Length > 0)
 			{
 				buffer.Append(prefix.PadLeft(totalPrefix));
-				addedNonNullCharacter = false;
+				lineIsEmpty = false;
 			}
 
 			var currentWord = words.Dequeue();
@@ -58,7 +57,7 @@ namespace ZaldaTix.Shared.API.Providers.Printing
 				if (currentWord.Length > textLeft)
 				{
 					//if we haven't added anything to the line, split the word and print what we'll fit
-					if (addedNonNullCharacter)
+					if (lineIsEmpty)
 					{
 						var splitText = splitString(currentWord, textLeft);
 
@@ -78,7 +77,7 @@ namespace ZaldaTix.Shared.API.Providers.Printing
 						buffer.Append(lastLine.PadLeft(lastLine.Length + totalPrefix));
 						textLeft -= lastLine.Length;
 
-						addedNonNullCharacter = false;
+						lineIsEmpty = false;
 
 						if (textLeft > 0)
 						{
@@ -99,13 +98,13 @@ namespace ZaldaTix.Shared.API.Providers.Printing
 						lines.Add(buffer.ToString().PadRight(blockLimit));
 
 						buffer.Clear();
-						addedNonNullCharacter = true;
+						lineIsEmpty = true;
 						textLeft = currentLength;
 					}
 				}
 				else
 				{
-					if (addedNonNullCharacter && totalPrefix > 0)
+					if (lineIsEmpty && totalPrefix > 0)
 					{
 						buffer.Append(currentWord.PadLeft(currentWord.Length + totalPrefix));
 					}
@@ -124,7 +123,7 @@ namespace ZaldaTix.Shared.API.Providers.Printing
 						textLeft -= 1;
 					}
 
-					addedNonNullCharacter = false;
+					lineIsEmpty = false;
 
 					if (words.Count == 0)
 					{
