@@ -25,12 +25,12 @@ namespace ZaldaTix.Shared.API.Services
         private void paymentValidation(int paymentTypeId)
         {
             // Uses the first location's country to decide which payment types are offered.
-            Location? lo = db.Locations.Include(a => a.Address).FirstOrDefault();
-            CountryPaymentType cp = db.CountryPaymentTypes.Include(a => a.PaymentType).ThenInclude(a => a.paymentSettings)
-            .FirstOrDefault(cp => cp.CountryID == lo.Address.CountryID
+            Location? location = db.Locations.Include(a => a.Address).FirstOrDefault();
+            CountryPaymentType countryPaymentType = db.CountryPaymentTypes.Include(a => a.PaymentType).ThenInclude(a => a.paymentSettings)
+            .FirstOrDefault(cp => cp.CountryID == location.Address.CountryID
             && cp.PaymentTypeID == paymentTypeId);
             // Rejects payment types that are not linked to that country.
-            if (cp == null)
+            if (countryPaymentType == null)
             {
                 throw new NotFoundException("This method is not available.");
             }
@@ -68,12 +68,12 @@ namespace ZaldaTix.Shared.API.Services
         }
         public Task<List<PaymentTypeContract>> GetPaymentTypes(Guid tenantLocationId)
         {
-            Location lo = db.TenantIdentifiers.Include(a => a.Location).ThenInclude(a => a.Address).Where(a => a.TenantIdentifierID == tenantLocationId).FirstOrDefault()?.Location;
-            if (lo == null)
+            Location location = db.TenantIdentifiers.Include(a => a.Location).ThenInclude(a => a.Address).Where(a => a.TenantIdentifierID == tenantLocationId).FirstOrDefault()?.Location;
+            if (location == null)
             {
                 throw new NotFoundException("Location not found");
             }
-            return Task.FromResult(db.CountryPaymentTypes.Include(a => a.PaymentType).ThenInclude(a => a.paymentSettings).Where(cp => cp.CountryID == lo.Address.CountryID).Select(cp => cp.PaymentType).MapToContracts<PaymentTypeContract>().ToList());
+            return Task.FromResult(db.CountryPaymentTypes.Include(a => a.PaymentType).ThenInclude(a => a.paymentSettings).Where(cp => cp.CountryID == location.Address.CountryID).Select(cp => cp.PaymentType).MapToContracts<PaymentTypeContract>().ToList());
         }
 
         public Task<PaymentSettingContract> GetPaymentSetting(int paymentTypeId)
@@ -117,10 +117,10 @@ namespace ZaldaTix.Shared.API.Services
                 throw new HttpResponseException(ErrorType.Validation, "Receipt is paid.");
             }
             // This is true only when no payment with a positive tender has a PaymentTypeID other
-            // than 1. Only then is the receipt's cash rounding carried into the balance; otherwise
+            // than Cash (1). Only then is the receipt's cash rounding carried into the balance; otherwise
             // the adjustment is zero.
-            bool isNotCash = contract.payments.Where(a => a.TenderedAmount > 0 && a.PaymentTypeID != 1).Count() == 0;
-            contract.CashRoundingAdjustAmount = isNotCash ? receipt.CashRoundingAdjustAmount : 0;
+            bool isCashOnly = contract.payments.Where(a => a.TenderedAmount > 0 && a.PaymentTypeID != (int)PaymentTypes.Cash).Count() == 0;
+            contract.CashRoundingAdjustAmount = isCashOnly ? receipt.CashRoundingAdjustAmount : 0;
             contract.TenderedAmount = contract.payments.Sum(a => a.TenderedAmount);
             contract.FinalDueAmount = receipt.TotalDueAmount + contract.TipAmount;
             // The balance is total plus tip plus rounding. With a total of 10.37, rounding of
