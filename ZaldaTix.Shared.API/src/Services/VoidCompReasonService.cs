@@ -33,10 +33,10 @@ namespace ZaldaTix.Shared.API.Services
             {
                 throw new HttpResponseException(ErrorType.Validation, "Void/Comp reason already created.", null, 400);
             } 
-            var model1 = contract.MapToModel<VoidCompReason>();
-            _dbContext.VoidReasons.Add(model1);
+            var newReason = contract.MapToModel<VoidCompReason>();
+            _dbContext.VoidReasons.Add(newReason);
             await _dbContext.SaveChangesAsync();
-            return model1.MapToContract<VoidCompReasonContract>();
+            return newReason.MapToContract<VoidCompReasonContract>();
         }
 
         /// <summary>
@@ -46,10 +46,10 @@ namespace ZaldaTix.Shared.API.Services
         public async Task DeleteVoidReasons(List<Guid> ids)
         {
             ids.ToList().ForEach((id)=>{
-                var reasons = _dbContext.VoidReasons.Where(a => id == a.VoidCompReasonID).FirstOrDefault();
-                if(reasons != null)
+                var reason = _dbContext.VoidReasons.Where(a => id == a.VoidCompReasonID).FirstOrDefault();
+                if(reason != null)
                 {
-                    reasons.SoftDelete();
+                    reason.SoftDelete();
                 }
             });
             await _dbContext.SaveChangesAsync();
