@@ -54,22 +54,22 @@ namespace ZaldaTix.Shared.API.Services
 
         public async Task<VariantGroupContract> GetById(Guid id)
         {
-            var edo = await _dbContext.VariantGroups.Include(v => v.VariantOptions)
+            var variantGroup = await _dbContext.VariantGroups.Include(v => v.VariantOptions)
                 .ThenInclude(a => a.VariantOptionModifiers)
                 .ThenInclude(a => a.ModifierGroup)
                 .Include(v => v.ItemVariantGroups).ThenInclude(vg => vg.ItemVariantGroupOptions)
                 .Include(v => v.ItemVariantGroups).ThenInclude(vg => vg.Item).AsNoTracking()
                 .FirstOrDefaultAsync(v => v.VariantGroupID == id);
-            if (edo == null)
+            if (variantGroup == null)
                 throw new HttpResponseException(ErrorType.Validation, "Variant group not found.");
 
-            var contract = edo.MapToContract<VariantGroupContract>();
+            var contract = variantGroup.MapToContract<VariantGroupContract>();
             // Options are returned ordered by SortNumber, since the order of included rows is not
             // guaranteed.
             contract.VariantOptions = contract.VariantOptions.OrderBy(a => a.SortNumber).ToList();
 
             contract.OptionModifiers = new List<LinkedModifierContract>();
-            foreach (var variantOption in edo.VariantOptions)
+            foreach (var variantOption in variantGroup.VariantOptions)
             {
                 // Setting VariantOption on each link lets the mapper reach the owning option,
                 // because the untracked query does not fill in that back-reference.
@@ -187,7 +187,7 @@ namespace ZaldaTix.Shared.API.Services
                     // one by one below.
                     await _dbContext.SaveChangesAsync(); // Needs to save before adding new children entity
 
-                    var variantOptionIds = await _dbContext.VariantOptions
+                    var existingVariantOptions = await _dbContext.VariantOptions
                         .Include(a => a.ItemVariantGroupOptions)
                         .Where(v => v.VariantGroupID == existingVariantGroup.VariantGroupID).AsNoTracking().ToListAsync();
                     List<VariantOptionModifierContract> optionModifiers = new List<VariantOptionModifierContract>();
@@ -198,7 +198,7 @@ namespace ZaldaTix.Shared.API.Services
                     foreach (var option in contract.VariantOptions)
                     {
                         option.VariantGroupID = id;
-                        var editItem = variantOptionIds.FirstOrDefault(a => a.VariantOptionID == option.VariantOptionID);
+                        var editItem = existingVariantOptions.FirstOrDefault(a => a.VariantOptionID == option.VariantOptionID);
                         if (editItem == null)
                         {
                             editItem = option.MapToModel<VariantOption>();
@@ -208,9 +208,9 @@ namespace ZaldaTix.Shared.API.Services
                         }
                         else
                         {
-                            // What is left in variantOptionIds after the loop is the set of
+                            // What is left in existingVariantOptions after the loop is the set of
                             // options the request dropped.
-                            variantOptionIds.Remove(editItem);
+                            existingVariantOptions.Remove(editItem);
                             option.MapToModel(editItem);
                             editItem.SortNumber = sortNumber++;
                             _dbContext.Entry(editItem).State = EntityState.Modified;
@@ -234,11 +234,11 @@ namespace ZaldaTix.Shared.API.Services
                     await _dbContext.SaveChangesAsync();
 
                     // Remaining item variant option
-                    if (variantOptionIds.Any(a => (a.ItemVariantGroupOptions?.Count ?? 0) > 0))
+                    if (existingVariantOptions.Any(a => (a.ItemVariantGroupOptions?.Count ?? 0) > 0))
                     {
                         throw new HttpResponseException(ErrorType.Validation, "variant.error.cannot_delete");
                     }
-                    foreach (var option in variantOptionIds)
+                    foreach (var option in existingVariantOptions)
                     {
                         _dbContext.Remove(option);
                     }
