@@ -44,22 +44,22 @@ namespace ZaldaTix.Shared.API.Services
         {
             // The subdomain check ignores case, so "Shop" and "shop" count as the same tenant
             // subdomain.
-            var l = await _dbContext.TenantIdentifiers.AnyAsync(i => i.SubDomain.ToLower() == subDomain.ToLower());  
-            if (l)
+            var subDomainExists = await _dbContext.TenantIdentifiers.AnyAsync(i => i.SubDomain.ToLower() == subDomain.ToLower());  
+            if (subDomainExists)
             {
                 throw new InvalidActionException("subdomain is exist.");
             }
 
             // Each location gets its own AES key and IV, stored as Base64 strings on the location
             // row.
-            var key = Aes.Create();
-            key.GenerateKey();
-            key.GenerateIV();
+            var aes = Aes.Create();
+            aes.GenerateKey();
+            aes.GenerateIV();
 
             var newLocation = new Location()
             {
-                EncryptionKey = Convert.ToBase64String(key.Key),
-                EncryptionIV = Convert.ToBase64String(key.IV)
+                EncryptionKey = Convert.ToBase64String(aes.Key),
+                EncryptionIV = Convert.ToBase64String(aes.IV)
             };
             // Mapping runs after the key fields are set, so the contract's other values are copied
             // onto the new location.
@@ -101,10 +101,10 @@ namespace ZaldaTix.Shared.API.Services
         /// </summary>
         public Task<int> Delete(Guid id)
         {
-            var l = _dbContext.Locations.FirstOrDefault(i => i.LocationID == id);
-            if (l != null)
+            var location = _dbContext.Locations.FirstOrDefault(i => i.LocationID == id);
+            if (location != null)
             {
-                l.SoftDelete();
+                location.SoftDelete();
                 return _dbContext.SaveChangesAsync();
             }
 
@@ -117,8 +117,8 @@ namespace ZaldaTix.Shared.API.Services
         /// </summary>
         public async Task<int> DeleteMany(Guid[] ids)
         {
-            var l = await _dbContext.Locations.Where(i => ids.Contains(i.LocationID)).ToListAsync();
-            l.ForEach(i => i.SoftDelete());
+            var locations = await _dbContext.Locations.Where(i => ids.Contains(i.LocationID)).ToListAsync();
+            locations.ForEach(i => i.SoftDelete());
 
             return await _dbContext.SaveChangesAsync();
         }
@@ -144,26 +144,26 @@ namespace ZaldaTix.Shared.API.Services
         /// </summary>
         public async Task<int> Update(Guid id, LocationContract contract)
         {
-            var l = await _dbContext.Locations.FirstOrDefaultAsync(i => i.LocationID == id);
-            if (l == null)
+            var location = await _dbContext.Locations.FirstOrDefaultAsync(i => i.LocationID == id);
+            if (location == null)
             {
                 return 0;
             }
-            contract.CompanyID = l.CompanyID;
-            contract.AddressID = l.AddressID;
+            contract.CompanyID = location.CompanyID;
+            contract.AddressID = location.AddressID;
             if(contract.Address != null)
             {
                 var address = contract.Address;
                 // A supplied address is updated in place through the address service, under the
                 // address id kept from the stored row.
-                address.AddressID = l.AddressID ?? Guid.Empty;
+                address.AddressID = location.AddressID ?? Guid.Empty;
                 await _addressService.UpdateAddressAsync(address);
             }
 
-            if (l != null)
+            if (location != null)
             {
-                contract.MapToModel(l);
-                return await UpdateEntityAsync(l);
+                contract.MapToModel(location);
+                return await UpdateEntityAsync(location);
             }
 
             return 0;
@@ -188,8 +188,8 @@ namespace ZaldaTix.Shared.API.Services
                 var locations = new List<LocationWithFulfillment>();
                 // Only identifiers tied to a location are listed, which leaves out the
                 // company-level identifier.
-                var locationContracts = await _dbContext.TenantIdentifiers.Where(i => i.CompanyID == tennatIdentifier.CompanyID && i.LocationID != null).ToListAsync();
-                locationContracts.ForEach(e => 
+                var locationTenantIdentifiers = await _dbContext.TenantIdentifiers.Where(i => i.CompanyID == tennatIdentifier.CompanyID && i.LocationID != null).ToListAsync();
+                locationTenantIdentifiers.ForEach(e => 
                 {
                     // Each location is loaded synchronously inside the loop; locations that return
                     // null are skipped, but their fulfilments are still fetched.
@@ -197,12 +197,12 @@ namespace ZaldaTix.Shared.API.Services
                     var fulfillments = _locationOrderFulfilmentService.GetFromLocation((Guid)e.LocationID).GetAwaiter().GetResult();
                     if (contract != null)
                     {
-                        var l = new LocationWithFulfillment
+                        var locationWithFulfillment = new LocationWithFulfillment
                         {
                             Location = contract,
                             LocationOrderFulfillments = fulfillments
                         };
-                        locations.Add(l);
+                        locations.Add(locationWithFulfillment);
                     }
                 });
                 response = new LocationSettingContract
@@ -252,25 +252,25 @@ namespace ZaldaTix.Shared.API.Services
 
             // Types come sorted by dependency, so parent rows are copied and given new ids before
             // the children that refer to them.
-            var keys = new EntityLookup().GetAllTenantEntitiyTypesSortByDependency(DataScope.CompanyOrLocation);
+            var entityTypes = new EntityLookup().GetAllTenantEntitiyTypesSortByDependency(DataScope.CompanyOrLocation);
             
-            foreach (var key in keys)
+            foreach (var entityType in entityTypes)
             {
-                System.Console.WriteLine("Table: " + key.Name);
-                if(!ignoreTable.Contains(key))
+                System.Console.WriteLine("Table: " + entityType.Name);
+                if(!ignoreTable.Contains(entityType))
                 {
-                    var pk_props = key.GetProperties()
+                    var pk_props = entityType.GetProperties()
                         .Where(i => Attribute.IsDefined(i, typeof(KeyAttribute)) && i.PropertyType == typeof(Guid)).ToList();
 
                     // Any other Guid property is treated as a possible reference; only values
                     // already in the id map are rewritten, so references to rows outside the copy
                     // are left unchanged.
-                    var fk_props = key.GetProperties()
+                    var fk_props = entityType.GetProperties()
                         .Where(i => !pk_props.Contains(i)
                         && !i.Name.EndsWith("TenantIdentifierID") 
                         && (i.PropertyType == typeof(Guid) || i.PropertyType == typeof(Guid?))).ToList();
 
-                    (await _dbContext.Set<ITenantEntity>(key).AsNoTracking()
+                    (await _dbContext.Set<ITenantEntity>(entityType).AsNoTracking()
                         .Where(i => i.TenantIdentifierID == dupTenant.TenantIdentifierID)
                         .ToListAsync()).ForEach(i =>
                     {
