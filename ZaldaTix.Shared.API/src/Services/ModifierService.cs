@@ -918,23 +918,23 @@ namespace ZaldaTix.Shared.API.Services
             // B linked on option o2 of C, gives A->o1->B->o2->C, so A, B and C are all excluded.
             Dictionary<Guid, Node> adjMat = new Dictionary<Guid, Node>();
 
-            var modifierOptionsModifierGroup = await _dbContext.ModifierOptionModifiers.ToListAsync();
-            foreach (ModifierOptionModifier x in modifierOptionsModifierGroup)
+            var modifierOptionModifiers = await _dbContext.ModifierOptionModifiers.ToListAsync();
+            foreach (ModifierOptionModifier optionModifier in modifierOptionModifiers)
             {
                 //ModifierGroup -> ModifierOption
-                Guid groupId = x.ModifierGroupID;
-                Guid optionId = x.ModifierOptionID;
+                Guid groupId = optionModifier.ModifierGroupID;
+                Guid optionId = optionModifier.ModifierOptionID;
 
                 addNewNode(adjMat, groupId, optionId);
                 adjMat[groupId].AdjacencyIds.Add(optionId);
             }
 
-            var modifierOptionsModifier = await _dbContext.ModifierOptions.ToListAsync();
-            foreach (ModifierOption x in modifierOptionsModifier)
+            var modifierOptions = await _dbContext.ModifierOptions.ToListAsync();
+            foreach (ModifierOption option in modifierOptions)
             {
                 //ModifierOption -> ModifierGroup
-                Guid groupId = x.ModifierGroupID;
-                Guid optionId = x.ModifierOptionID;
+                Guid groupId = option.ModifierGroupID;
+                Guid optionId = option.ModifierOptionID;
 
                 addNewNode(adjMat, groupId, optionId);
                 adjMat[optionId].AdjacencyIds.Add(groupId);
@@ -974,11 +974,11 @@ namespace ZaldaTix.Shared.API.Services
                 }
             }
 
-            var conditionalGroupId = await _dbContext.ModifierGroups.Select((e) => e.ModifierGroupID).ToListAsync();
+            var allGroupIds = await _dbContext.ModifierGroups.Select((e) => e.ModifierGroupID).ToListAsync();
 
             // The root is always among the excluded ids. A group reached along two paths can be
             // queued twice, and Except still yields each remaining id once.
-            return conditionalGroupId.Except(excludingIds).ToList();
+            return allGroupIds.Except(excludingIds).ToList();
         }
 
         /// <summary>
