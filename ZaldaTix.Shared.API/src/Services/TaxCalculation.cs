@@ -45,37 +45,37 @@ namespace ZaldaTix.Shared.API.Services
             }
             else if (isTaxInclusive)
             {
-                foreach (var t in tax.TaxComponents)
+                foreach (var component in tax.TaxComponents)
                 {
                     // Each component's share of the tax inside the gross amount, with the parent
                     // Rate taken as the combined rate: 106 with components 4 and 2 and a parent
                     // rate of 6 gives 4.00 and 2.00.
-                    var componentAmount = _rounding.Round((subtotal * t.Rate / 100M) / (1M + tax.Rate / 100M));
+                    var componentAmount = _rounding.Round((subtotal * component.Rate / 100M) / (1M + tax.Rate / 100M));
                     // Components are rounded one at a time, so the total can differ by a cent from
                     // rounding the combined tax once.
                     taxAmount += componentAmount;
 
                     logs.Add(new TLogModel()
                     {
-                        TaxID = t.TaxID,
-                        TaxRate = t.Rate,
+                        TaxID = component.TaxID,
+                        TaxRate = component.Rate,
                         TaxAmount = componentAmount
                     });
                 }
             }
             else
             {
-                foreach (var t in tax.TaxComponents)
+                foreach (var component in tax.TaxComponents)
                 {
                     // Exclusive: each component is applied to the net subtotal and rounded on its
                     // own.
-                    var componentAmount = _rounding.Round(subtotal * t.Rate / 100M);
+                    var componentAmount = _rounding.Round(subtotal * component.Rate / 100M);
                     taxAmount += componentAmount;
 
                     logs.Add(new TLogModel()
                     {
-                        TaxID = t.TaxID,
-                        TaxRate = t.Rate,
+                        TaxID = component.TaxID,
+                        TaxRate = component.Rate,
                         TaxAmount = componentAmount
                     });
                 }

@@ -109,19 +109,17 @@ namespace ZaldaTix.Shared.API.Services
             await db.SaveChangesAsync();
         }
 
-        private Tax createChildTax(Guid parentTaxId, TaxContract t)
+        private Tax createChildTax(Guid parentTaxId, TaxContract component)
         {
-            var child = new Tax
+            return new Tax
             {
-                Name = t.Name,
-                Rate = t.Rate,
+                Name = component.Name,
+                Rate = component.Rate,
                 TaxType = TaxType.Generic,
                 IsTaxComponent = true,
                 CombinedTaxID = parentTaxId,
                 TaxCalculationType = TaxCalculationType.Before
             };
-            
-            return child;
         }
 
         /// <summary>
