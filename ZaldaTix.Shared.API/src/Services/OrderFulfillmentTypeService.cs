@@ -21,10 +21,8 @@ namespace ZaldaTix.Shared.API.Services
         {
             // Projects straight to contracts in the query, so fulfilment types such as dine-in or
             // delivery come back as plain contracts; an empty table yields an empty list.
-            var allFulfillType = await _dbContext.OrderFulfillmentTypes.
+            return await _dbContext.OrderFulfillmentTypes.
                 SelectTo<OrderFulfillmentType, OrderFulfillmentTypeContract>().ToListAsync();
-
-            return allFulfillType;
         }
     }
 }

@@ -44,8 +44,7 @@ namespace ZaldaTix.Shared.API.Services
         public async Task<IList<TimeClockContract>> Search(DataRequest<TimeClock> dataRequest)
         {
             var result = await GetEntitiesAsync(dataRequest);
-            IList<TimeClockContract> contracts = result.MapToContracts<TimeClockContract>().ToList();
-            return contracts;
+            return result.MapToContracts<TimeClockContract>().ToList();
         }
 
         public async Task<TimeClockContract> Create(TimeClockContract contract)

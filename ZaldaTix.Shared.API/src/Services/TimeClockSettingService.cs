@@ -51,8 +51,7 @@ namespace ZaldaTix.Shared.API.Services
 
         public async Task<int> Delete(Guid id)
         {
-            var rowDeleted = await DeleteEntitiesAsync(new Guid[] { id });
-            return rowDeleted;
+            return await DeleteEntitiesAsync(new Guid[] { id });
         }
 
         public async Task<TimeClockSettingContract> Get()

@@ -50,7 +50,7 @@ namespace ZaldaTix.Shared.API.Services
 
         public async Task<List<Guid>> GetSuperUserIds()
         {
-            var superUsers = (await _dbContext.ApplicationUsers
+            return (await _dbContext.ApplicationUsers
                 .Include(c => c.UserPermissions)
                 .ThenInclude(c => c.ModuleAction)
                 .Include(UR => UR.UserRoles.Where(UR => UR.Role.IsActive))
@@ -60,7 +60,6 @@ namespace ZaldaTix.Shared.API.Services
                 .ToListAsync()).Where(user =>
                 GetUserUnionModuleActions(user).Any(isAllAccessAction)).Select(user => user.Id)
                 .ToList();
-            return superUsers;
         }
         private async Task<IList<ModuleAction>> GetUserAuthorizedModuleActions(Guid userId)
         {
@@ -139,14 +138,13 @@ namespace ZaldaTix.Shared.API.Services
         {
             var moduleActions = _dbContext.ModuleActions.Include(a => a.Module)
                 .Where(a => !a.Code.Contains("*")).ToList();
-            var moduleActionContracts = moduleActions.Select(model =>
+            return moduleActions.Select(model =>
             {
                 var contract = model.MapToContract<ModuleActionContract>();
                 contract.ModuleName = model.Module?.Name;
                 contract.Action = NormalizeModuleAction(contract.Code.Split('|')[1]);
                 return contract;
             }).ToList();
-            return moduleActionContracts;
         }
 
         private static string NormalizeModuleAction(string data)
