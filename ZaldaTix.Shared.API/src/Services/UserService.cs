@@ -125,13 +125,13 @@ namespace ZaldaTix.Shared.API.Services
         {
             var authorizedActions = await GetAuthorizedActions(targetUser);
             var authorizedCodes = authorizedActions.Select(c => c.Code);
-            Func<ModuleActionPermission, bool> func = c =>
+            Func<ModuleActionPermission, bool> isGranted = c =>
                 authorizedCodes.Contains(c.Code) ||
                 authorizedCodes.Contains(c.Code.Split('|')[0] + "|*") ||
                 authorizedCodes.Contains("*|*");
             return requireAllPermissions
-                ? permissions.All(func)
-                : permissions.Any(func);
+                ? permissions.All(isGranted)
+                : permissions.Any(isGranted);
         }
 
         public List<ModuleActionContract> GetModuleActions()
