@@ -717,10 +717,10 @@ namespace ZaldaTix.Shared.API.Services
                 switch (applyItem.Type)
                 {
                     case LinkedModifierType.Item:
-                        var newItemModifier = existModifiers.FirstOrDefault((a) => a.ItemModifierID == applyItem.ItemModifierID);
-                        if (newItemModifier != null)
+                        var existingItemModifier = existModifiers.FirstOrDefault((a) => a.ItemModifierID == applyItem.ItemModifierID);
+                        if (existingItemModifier != null)
                         {
-                            existModifiers.Remove(newItemModifier);
+                            existModifiers.Remove(existingItemModifier);
                             var mapItem = MapContractToItemModifier(applyItem);
                             _dbContext.Entry(mapItem).State = Microsoft.EntityFrameworkCore.EntityState.Modified;
                         }
@@ -735,10 +735,10 @@ namespace ZaldaTix.Shared.API.Services
                         }
                         break;
                     case LinkedModifierType.Category:
-                        var newCategoryModifier = existCategoryModifiers.FirstOrDefault((a) => a.ItemCategoryModifierID == applyItem.ItemModifierID);
-                        if (newCategoryModifier != null)
+                        var existingCategoryModifier = existCategoryModifiers.FirstOrDefault((a) => a.ItemCategoryModifierID == applyItem.ItemModifierID);
+                        if (existingCategoryModifier != null)
                         {
-                            existCategoryModifiers.Remove(newCategoryModifier);
+                            existCategoryModifiers.Remove(existingCategoryModifier);
                             var mapItem = MapContractToItemCategoryModifier(applyItem);
                             _dbContext.Entry(mapItem).State = Microsoft.EntityFrameworkCore.EntityState.Modified;
                         }
@@ -750,10 +750,10 @@ namespace ZaldaTix.Shared.API.Services
                         }
                         break;
                     case LinkedModifierType.Variant:
-                        var newVariantModifier = existVariantOptionModifiers.FirstOrDefault((a) => a.VariantOptionModifierID == applyItem.ItemModifierID);
-                        if (newVariantModifier != null)
+                        var existingVariantModifier = existVariantOptionModifiers.FirstOrDefault((a) => a.VariantOptionModifierID == applyItem.ItemModifierID);
+                        if (existingVariantModifier != null)
                         {
-                            existVariantOptionModifiers.Remove(newVariantModifier);
+                            existVariantOptionModifiers.Remove(existingVariantModifier);
                             var mapItem = MapContractToVariantOptionModifier(applyItem);
                             _dbContext.Entry(mapItem).State = Microsoft.EntityFrameworkCore.EntityState.Modified;
                         }
@@ -765,11 +765,11 @@ namespace ZaldaTix.Shared.API.Services
                         }
                         break;
                     case LinkedModifierType.Modifier:
-                        var newModifierModifier = existModifierOptionModifiers.FirstOrDefault((a) => a.ModifierOptionModifierID == applyItem.ItemModifierID);
+                        var existingModifierOptionModifier = existModifierOptionModifiers.FirstOrDefault((a) => a.ModifierOptionModifierID == applyItem.ItemModifierID);
 
-                        if (newModifierModifier != null)
+                        if (existingModifierOptionModifier != null)
                         {
-                            existModifierOptionModifiers.Remove(newModifierModifier);
+                            existModifierOptionModifiers.Remove(existingModifierOptionModifier);
                             var mapItem = MapContractToModifierOptionModifier(applyItem);
                             _dbContext.Entry(mapItem).State = Microsoft.EntityFrameworkCore.EntityState.Modified;
                         }
