@@ -41,9 +41,9 @@ namespace ZaldaTix.Shared.API.Services
             {
                 throw new InvalidActionException("Expect new Tax without an existing identifier");
             }
-            var _dbModel = new LocationItemCategory();
-            item.MapToModel(_dbModel);
-            return await CreateEntityAsync(_dbModel);
+            var dbModel = new LocationItemCategory();
+            item.MapToModel(dbModel);
+            return await CreateEntityAsync(dbModel);
         }
 
         public async Task<int> Delete(Guid categoryId)
