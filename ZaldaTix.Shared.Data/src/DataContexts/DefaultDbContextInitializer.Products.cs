@@ -23,8 +23,8 @@ namespace ZaldaTix.Shared.Data.DataContexts
 
                 var itemsToSeed = new List<Item>();
 
-                var zeroItemsToSeed = new List<Item>();
-                var zeroAdjustments = new List<InventoryAdjustment>();
+                var itemVariantsToSeed = new List<Item>();
+                var inventoryAdjustments = new List<InventoryAdjustment>();
 
                 // Rows marked "NO" are base products; any other value, including empty, is neither
                 // a base nor a variant and is skipped.
@@ -64,7 +64,7 @@ namespace ZaldaTix.Shared.Data.DataContexts
                             });
                     }
 
-                    var db = new Item
+                    var itemToSeed = new Item
                     {
                         Name = itemCSV.Name,
                         DisplayName = !string.IsNullOrEmpty(itemCSV.DisplayName) ? itemCSV.DisplayName : null,
@@ -132,7 +132,7 @@ namespace ZaldaTix.Shared.Data.DataContexts
                         ItemOrderChannels = orderChannels
                     };
 
-                    itemsToSeed.Add(db);
+                    itemsToSeed.Add(itemToSeed);
                 }
 
                 // Base items are committed before any variant work, because variant groups and
@@ -289,7 +289,7 @@ namespace ZaldaTix.Shared.Data.DataContexts
                         Single(i =>
                             i.Name == itemCSV.BaseItemName);
 
-                    var pvgO1 = _context.VariantOptions
+                    var variantOption1 = _context.VariantOptions
                         .Single(o =>
                             o.VariantGroup.Name == itemCSV.VariantGroupName1 &&
                             o.Name == itemCSV.VariantOptionName1);
@@ -297,14 +297,14 @@ namespace ZaldaTix.Shared.Data.DataContexts
                     // SingleOrDefault yields null when the row has no second group or the pair
                     // matches no option, so a misspelled option is dropped silently instead of
                     // failing like the first option does.
-                    var pvg02Name = _context.VariantOptions
+                    var variantOption2 = _context.VariantOptions
                         .SingleOrDefault(o =>
                             o.VariantGroup.Name == itemCSV.VariantGroupName2 &&
                             o.Name == itemCSV.VariantOptionName2);
 
                     // Same as the second option: null here means the combination key gets only one
                     // or two parts.
-                    var pvg03Name = _context.VariantOptions
+                    var variantOption3 = _context.VariantOptions
                         .SingleOrDefault(o =>
                             o.VariantGroup.Name == itemCSV.VariantGroupName3 &&
                             o.Name == itemCSV.VariantOptionName3);
@@ -312,10 +312,10 @@ namespace ZaldaTix.Shared.Data.DataContexts
                     // Each present option contributes its VariantOptionID joined by '*', e.g.
                     // options 12 and 7 give "12*7". When group 3 resolved but group 2 did not, the
                     // key holds the first and third options.
-                    var combinationIndices = (pvg03Name is null) ?
-                        ((pvg02Name is null) ? $"{pvgO1.VariantOptionID}" : $"{pvgO1.VariantOptionID}" + "*" + $"{pvg02Name.VariantOptionID}")
+                    var combinationIndices = (variantOption3 is null) ?
+                        ((variantOption2 is null) ? $"{variantOption1.VariantOptionID}" : $"{variantOption1.VariantOptionID}" + "*" + $"{variantOption2.VariantOptionID}")
                         :
-                        $"{pvgO1.VariantOptionID}" + (pvg02Name is null ? "" : "*" + $"{pvg02Name.VariantOptionID}") + "*" + $"{pvg03Name.VariantOptionID}";
+                        $"{variantOption1.VariantOptionID}" + (variantOption2 is null ? "" : "*" + $"{variantOption2.VariantOptionID}") + "*" + $"{variantOption3.VariantOptionID}";
 
                     var itemVariantToSeed = new Item()
                     {
@@ -360,21 +360,21 @@ namespace ZaldaTix.Shared.Data.DataContexts
                     }
                     };
 
-                    zeroItemsToSeed.Add(itemVariantToSeed);
+                    itemVariantsToSeed.Add(itemVariantToSeed);
                 }
 
-                this._context.Items.AddRange(zeroItemsToSeed);
+                this._context.Items.AddRange(itemVariantsToSeed);
                 await this._context.SaveChangesAsync();
 
-                // This list is never filled in the code shown, so this save adds no adjustments.
-                this._context.InventoryAdjustments.AddRange(zeroAdjustments);
+                // This list is never filled, so this save adds no adjustments.
+                this._context.InventoryAdjustments.AddRange(inventoryAdjustments);
                 await this._context.SaveChangesAsync();
 
                 // Clearing references lets the parsed file and entity lists be collected before
                 // the caller continues.
                 csvItems = null;
-                zeroItemsToSeed = null;
-                zeroAdjustments = null;
+                itemVariantsToSeed = null;
+                inventoryAdjustments = null;
                 csvVariants = null;
             }
             catch (Exception ex)
