@@ -522,7 +522,7 @@ namespace ZaldaTix.Shared.Data.DataContexts
             //1 is CASH
             var cashPaymentSetting = new PaymentSetting
             {
-                PaymentTypeID = 1,
+                PaymentTypeID = (int)PaymentTypes.Cash,
                 IsActive = true,
                 TenantIdentifierID = LocationTenantIdentifierID
             };

@@ -77,7 +77,7 @@ namespace ZaldaTix.Shared.Data.DataContexts {
 
                     var modifierGroup = new Data.Models.ModifierGroup {
                         Name = modifierGroupName,
-                        OptionType = (ModifierGroupOptionType) (modifierGroupOptionType == "ITEM" ? 1 : 0),
+                        OptionType = modifierGroupOptionType == "ITEM" ? ModifierGroupOptionType.Item : ModifierGroupOptionType.Option,
                         SubGroups = subModifierGroups
                     };
 
@@ -140,7 +140,7 @@ namespace ZaldaTix.Shared.Data.DataContexts {
                         var modifierOption = new ModifierOption {
                             ModifierGroup = modifierGroup,
                             SubModifierGroup = subModifierGroup,
-                            Type = (ModifierOptionType) (modifierOptionCSV.ModifierOptionType == "DEDUCT" ? 1 : 0),
+                            Type = modifierOptionCSV.ModifierOptionType == "DEDUCT" ? ModifierOptionType.Subtractive : ModifierOptionType.Additive,
                             DisplayName = modifierOptionName,
                             Item = modifierOptionItem,
                             Quantity = float.TryParse(modifierOptionCSV.Quantity, CultureInfo.InvariantCulture, out var quantity) ? quantity : 0,

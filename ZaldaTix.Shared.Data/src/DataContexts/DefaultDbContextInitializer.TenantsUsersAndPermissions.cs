@@ -123,7 +123,7 @@ namespace ZaldaTix.Shared.Data.DataContexts
             {
                 Day = UnsellableDayOfWeek.Weekday,
                 EffectiveFrom = DateTime.Now,
-                FromTimeOfDayInMinutes = (short)0,
+                FromTimeOfDayInMinutes = 0,
                 ToTimeOfDayInMinutes = Convert.ToInt16(new TimeSpan(15, 30, 0).TotalMinutes)
             });
             await _context.SaveChangesAsync();
