@@ -27,7 +27,7 @@ namespace ZaldaTix.Shared.Data.DataContexts
 
             // Guids are joined with ";". On reading, empty entries are dropped, so an empty string
             // gives an empty array, and any entry that is not a guid makes Guid.Parse throw.
-            var GuidIntArrayStringConverter = new ValueConverter<Guid[], string>(
+            var GuidArrayStringConverter = new ValueConverter<Guid[], string>(
                     v => string.Join(";", v),
                     v => v.Split(";", StringSplitOptions.RemoveEmptyEntries).Select(val => Guid.Parse(val)).ToArray()
                     );
@@ -41,7 +41,7 @@ namespace ZaldaTix.Shared.Data.DataContexts
 
             modelBuilder.Entity<DataChangeSyncStatus>()
                 .Property(e => e.EntityKeys)
-                .HasConversion(GuidIntArrayStringConverter);
+                .HasConversion(GuidArrayStringConverter);
 
             modelBuilder.Entity<DataChangeSyncStatus>()
                 .Property(e => e.ModifiedProperties)

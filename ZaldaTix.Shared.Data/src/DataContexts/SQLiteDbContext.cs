@@ -48,7 +48,7 @@ namespace ZaldaTix.Shared.Data.DataContexts
 
             // Same encoding as the in-memory context, so "a;b" stored for two guids comes back as
             // two guids; an entry that is not a guid throws on read.
-            var GuidIntArrayStringConverter = new ValueConverter<Guid[], string>(
+            var GuidArrayStringConverter = new ValueConverter<Guid[], string>(
                     v => string.Join(";", v),
                     v => v.Split(";", StringSplitOptions.RemoveEmptyEntries).Select(val => Guid.Parse(val)).ToArray()
                     );
@@ -64,7 +64,7 @@ namespace ZaldaTix.Shared.Data.DataContexts
             // unreadable.
             modelBuilder.Entity<DataChangeSyncStatus>()
                 .Property(e => e.EntityKeys)
-                .HasConversion(GuidIntArrayStringConverter);
+                .HasConversion(GuidArrayStringConverter);
 
             modelBuilder.Entity<DataChangeSyncStatus>()
                 .Property(e => e.ModifiedProperties)
