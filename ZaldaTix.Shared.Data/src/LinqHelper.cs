@@ -18,8 +18,7 @@ namespace ZaldaTix.Shared.Data
                 var objType = typeof(T);
                 var property = GetPropertyInfo(objType, name);
                 var parameter = Expression.Parameter(objType);
-                var expression = Expression.Lambda<Func<T, object>>(Expression.Convert(Expression.PropertyOrField(parameter, property.Name), typeof(Object)), parameter);
-                return expression;
+                return Expression.Lambda<Func<T, object>>(Expression.Convert(Expression.PropertyOrField(parameter, property.Name), typeof(Object)), parameter);
             }
             catch (ArgumentException ex)
             {

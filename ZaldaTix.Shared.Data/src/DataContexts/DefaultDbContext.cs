@@ -294,8 +294,7 @@ namespace ZaldaTix.Shared.Data.DataContexts
         {
             get
             {
-                Type[] Types = { typeof(IdentityUserClaim<Guid>), typeof(IdentityUserLogin<Guid>), typeof(IdentityRoleClaim<Guid>), typeof(IdentityUserToken<Guid>),typeof(SessionStatus) };
-                return Types;
+                return new Type[] { typeof(IdentityUserClaim<Guid>), typeof(IdentityUserLogin<Guid>), typeof(IdentityRoleClaim<Guid>), typeof(IdentityUserToken<Guid>),typeof(SessionStatus) };
             }
         }
 

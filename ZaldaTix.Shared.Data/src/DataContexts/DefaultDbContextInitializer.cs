@@ -288,8 +288,7 @@ namespace ZaldaTix.Shared.Data.DataContexts
             // throws.
             if (adminUser == null)
             {
-                var user = await _context.Users.FirstOrDefaultAsync(u => u.Email == "admin@demo-tenant.example");
-                adminUser = user;
+                adminUser = await _context.Users.FirstOrDefaultAsync(u => u.Email == "admin@demo-tenant.example");
             }
 
             // ToDictionary throws on a duplicate Code. Each lookup below throws
