@@ -59,7 +59,7 @@ namespace ZaldaTix.Shared.Data.DataContexts
         private async Task SeedTaxes()
         {
             //Add tax info
-            Tax tax1 = new Tax
+            Tax salesTax = new Tax
             {
                 Name = "Sales Tax",
                 IsTaxComponent = false,
@@ -97,7 +97,7 @@ namespace ZaldaTix.Shared.Data.DataContexts
 
             // Adding the parent also inserts its TaxComponents in the same save, so one call
             // writes all four rows.
-            await _context.Taxes.AddAsync(tax1);
+            await _context.Taxes.AddAsync(salesTax);
 
             await _context.SaveChangesAsync();
         }
