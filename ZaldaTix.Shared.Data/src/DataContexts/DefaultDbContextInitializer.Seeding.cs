@@ -24,8 +24,8 @@ namespace ZaldaTix.Shared.Data.DataContexts
         {
             try
             {
-                // ParseCombosCSV is not shown here, so the number of rows and the empty-file
-                // behaviour depend on it; an empty result adds nothing but still saves.
+                // The number of rows and the empty-file behaviour depend on ParseCombosCSV; an
+                // empty result adds nothing but still saves.
                 var combos = ParseCombosCSV(GetAbsoluteFilePath("./Seed_Data/Imports/IMPORT_COMBOS.csv"));
 
                 List<Item> items = new List<Item>();
